@@ -1,0 +1,4 @@
+/// <summary>
+/// Click callback whose caption defaults to empty when left out.
+/// </summary>
+public delegate void ActionClickHandlerWithCaption(string data = "");

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the collectables; every entry needs a Collectable in its children.
+/// </summary>
+public class CollectableContainer : MonoBehaviour {
+	public GameObject[] collectablesArray;
+	
+	public virtual void activateCollectableItems() {
+		for(int i = 0; i < collectablesArray.Length; i++) {
+			Collectable tmp = collectablesArray[i].GetComponentInChildren<Collectable>();
+			tmp.activateCollectable();
+		}
+	}
+	
+}

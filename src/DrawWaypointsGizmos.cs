@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Draws a sphere at every alternative waypoint listed by any WaypointPoints in this object or its
+/// children.
+/// </summary>
+public class DrawWaypointsGizmos : MonoBehaviour {
+	
+	public Transform[] waypointsArrays;
+
+	void OnDrawGizmos() {
+		// Re-collected on every gizmo draw, so children added in the editor show up without extra
+		// setup.
+		waypointsArrays = gameObject.GetComponentsInChildren<Transform>();
+		
+		foreach(Transform obj in waypointsArrays)
+		{
+			WaypointPoints waypointPoint = obj.gameObject.GetComponent<WaypointPoints>();
+			if (waypointPoint!=null && waypointPoint.alternativeWaypoints!=null) {
+				foreach (GameObject point in waypointPoint.alternativeWaypoints) {
+					Waypoint w = point.GetComponent<Waypoint>();
+					// Points without a Waypoint component are drawn with a radius of 1.
+					float radius = (w!=null) ? w.radius : 1f;
+					Gizmos.DrawSphere(point.transform.position, radius);
+				}
+			}
+		}
+	}
+}

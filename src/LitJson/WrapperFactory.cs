@@ -1,0 +1,7 @@
+namespace LitJson {
+
+    /// <summary>
+    /// Creates a new empty JSON wrapper on demand.
+    /// </summary>
+    public delegate IJsonWrapper WrapperFactory();
+}

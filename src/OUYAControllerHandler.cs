@@ -1,0 +1,8 @@
+/// <summary>
+/// Receives controller button presses and cursor edge events.
+/// </summary>
+public interface OUYAControllerHandler
+{
+	void handleButtonPressed(int[] pars);
+	void onCursorAchievedSide (CursorAchievedSide side);
+}

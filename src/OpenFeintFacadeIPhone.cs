@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty type, and unlike the Android type it has no base class.
+/// </summary>
+public class OpenFeintFacadeIPhone{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the mission 1 engine as it stands.
+/// </summary>
+public class ShootTargetMissionEngine : EigMision1Engine {
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Player steering input choices.
+/// </summary>
+public enum SteeringMethod
+{
+	ARROWS, STEERING_WHEEL, GSENSOR, TILT, JOYSTICK
+}
