@@ -489,6 +489,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 				optionsRenderer.addRendererAction("BACK", new ActionClickHandler(onHideOptions),true);
 				optionsRenderer.addRendererAction("RETURN TO ROAD", new ActionClickHandler(onReturnToRoad),true);
 				optionsRenderer.addRendererAction("RESTART RACE", new ActionClickHandler(handleResetartRace),true);
+				optionsRenderer.addRendererAction("CONTROLS", new ActionClickHandler(onShowControls),true);
 				optionsRenderer.addRendererAction("END RACE", new ActionClickHandler(onEndRace),true);
 		}
 

@@ -149,7 +149,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
      private string chartboostId = "YOUR_CHARTBOOST_APP_ID";
      private string chartboostSignature = "YOUR_CHARTBOOST_APP_SIGNATURE";
 
-     protected string serverUrl = "http://game-server.example/server/server_req.php";
+     public string serverUrl = "http://game-server.example/server/server_req.php";
 
      private List<OuyaSDK.Product> downloadedProducts = new List<OuyaSDK.Product> ();
 

@@ -38,7 +38,7 @@ public class IntroInfo : GUIRendererObject {
 
 		buttonsRows = getButtonsRowsNumber ();
 
-		currentSkin = du.getGUISkinForScreenWidth(Screen.width);
+		currentSkin = multiResS.getGUISkinForScreenWidth(Screen.width);
 
 		buttonHeight = buttonHeightPerc * Screen.height;
 

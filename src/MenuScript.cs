@@ -284,6 +284,9 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 		optionsRenderer.addRendererAction("NEW GAME", new ActionClickHandler(onNewGame),true);
 		optionsRenderer.addRendererAction("PROFILE", new ActionClickHandler(onProfileShow),true);
 		optionsRenderer.addRendererAction("SOUND/MUSIC", new ActionClickHandler(onShowSoundMenu),true);
+		optionsRenderer.addRendererAction("CONTROLS", new ActionClickHandler(onShowControls),true);
+		optionsRenderer.addRendererAction("EXPORT", new ActionClickHandler(exportData),true);
+		optionsRenderer.addRendererAction("IMPORT", new ActionClickHandler(importData),true);
 		optionsRenderer.addRendererAction("RETURN TO GAME", new ActionClickHandler(onReturnToGame),true);
 
 	}
@@ -390,6 +393,8 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
         mainViewRenderer.addRendererAction("SHOP",new ActionClickHandler(onShopClicked),true);
         mainViewRenderer.addRendererAction("GO",new ActionClickHandler(onGoClicked),true);
         mainViewRenderer.addRendererAction("OPTIONS",new ActionClickHandler(onOptions),true);
+        mainViewRenderer.addRendererAction("I LIKE",new ActionClickHandler(onILike),true);
+        mainViewRenderer.addRendererAction("ADDON",new ActionClickHandler(onAddon),true);
         introInfo.addRendererAction("OK let's start the game!", new ActionClickHandler(onIntroConfirmed),true);
 	}
 
@@ -770,7 +775,7 @@ public class NoButtonMessage:GUIRendererObject {
 	/// </summary>
 	public NoButtonMessage(MultiResSkin multiResS, string mes):base(multiResS){
 		buttonsRows=getButtonsRowsNumber();
-		currentSkin=du.getGUISkinForScreenWidth(Screen.width);
+		currentSkin=multiResS.getGUISkinForScreenWidth(Screen.width);
 		buttonHeight=buttonHeightPerc*Screen.height;
 		boxHeight=(1-topMargin)*Screen.height;
 		labelHeight=boxHeight-buttonsRows*(buttonHeight+defMargin);	
@@ -852,7 +857,7 @@ public class OptionsRenderer:GUIRendererObject{
 	}
 	
 	private void renderTitleCaption(){
-		GUI.skin=dv;
+		GUI.skin=guiSkin;
 		renderLabelWithShadow(currentX,topLabelCapt,Screen.width,labelHeight,titleCaption);
 	}
 	

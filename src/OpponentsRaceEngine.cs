@@ -13,7 +13,7 @@ public class OpponentsRaceEngine : EigRaceEngine
     
     protected AICar[] opponentsCars;
     protected ArrayList opponentsFilterd = null;
-    public RaceMode raceMode = RaceMode.MISTER_RACER;
+    public RaceMode raceMode = RaceMode.HEAD_TO_HEAD;
 	
 	/// <summary>
 	/// Final placing, raised once per opponent who finishes before the player; currentPosition is
@@ -169,7 +169,7 @@ public class OpponentsRaceEngine : EigRaceEngine
         {
             Debug.Log("OPOOOOOOONENT FINISh");
             playerPosition++;
-            if(raceMode == RaceMode.MISTER_RACER)
+            if(raceMode == RaceMode.HEAD_TO_HEAD)
 			    removeCurrentCar("SORRY, YOU WEREN'T FAST ENOUGH...\nYOU LOST YOUR CAR!");	
 		}
 	}
@@ -189,7 +189,7 @@ public class OpponentsRaceEngine : EigRaceEngine
 
 	protected void onPlayerDestroyed()
     {
-        if (raceMode == RaceMode.MISTER_RACER)
+        if (raceMode == RaceMode.HEAD_TO_HEAD)
         {
             removeCurrentCar("UPS, YOUR CAR HAS BEEN DESTOROYED!\nYOU LOST YOUR CAR!");
         } else {
@@ -261,7 +261,7 @@ public class OpponentsRaceEngine : EigRaceEngine
 	public override void endRace()
 	{
         Debug.Log("END RACE CALLED");
-		if(raceMode == RaceMode.MISTER_RACER)
+		if(raceMode == RaceMode.HEAD_TO_HEAD)
 		{
 			// In MISTER_RACER mode a loss was already handled when the opponent finished, so only
 			// a win is processed here.

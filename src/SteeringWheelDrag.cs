@@ -21,6 +21,12 @@ public class SteeringWheelDrag:SteeringWheel
 
 	private float maxTurnAngle = 120f;
 
+	protected override void handleSteeringWheel ()
+	{
+		getCurrentInputAngleDrag ();
+		updateWheelPositionWhenUp ();
+	}
+
 	protected void handleTouchUp ()
 	{
 		if (steeringWheelFingerId != -1) {

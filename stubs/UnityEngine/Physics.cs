@@ -1,0 +1,303 @@
+// Stand-in for the Unity engine: plain physics (rigidbodies, box and sphere colliders, overlaps, raycasts).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		internal bool _enabled = true;
+		public bool isTrigger;
+		public bool enabled { get { return _enabled; } set { _enabled = value; } }
+		public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t._parent) { Rigidbody r = t.go.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
+		// World axis-aligned box around the collider.
+		internal virtual void bounds(out Vector3 min, out Vector3 max) { min = max = transform.position; }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+		internal override void bounds(out Vector3 min, out Vector3 max)
+		{
+			Transform t = transform;
+			Vector3 c = t.TransformPoint(center), h = Vector3.Scale(size * 0.5f, t.lossyScale), e = Vector3.zero;
+			Quaternion r = t.rotation;
+			for (int i = 0; i < 3; i++)
+			{
+				Vector3 ax = Vector3.zero; ax[i] = 1; ax = r * ax * Math.Abs(h[i]);
+				e += new Vector3(Math.Abs(ax.x), Math.Abs(ax.y), Math.Abs(ax.z));
+			}
+			min = c - e; max = c + e;
+		}
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		internal Vector3 worldCenter { get { return transform.TransformPoint(center); } }
+		internal float worldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
+		internal override void bounds(out Vector3 min, out Vector3 max)
+		{
+			Vector3 c = worldCenter, r = Vector3.one * worldRadius; min = c - r; max = c + r;
+		}
+	}
+
+	public class Rigidbody : Component
+	{
+		public float mass = 1, drag, angularDrag = 0.05f;
+		public bool useGravity = true, isKinematic;
+		public Vector3 velocity, angularVelocity, centerOfMass;
+		public RigidbodyConstraints constraints;
+		[NonSerialized] internal Vector3 force;
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
+		public void AddForce(Vector3 f, ForceMode mode)
+		{
+			if (mode == ForceMode.Force) force += f;
+			else if (mode == ForceMode.Acceleration) force += f * mass;
+			else if (mode == ForceMode.Impulse) velocity += f / mass;
+			else velocity += f;
+		}
+		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
+		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
+		public void AddForceAtPosition(Vector3 f, Vector3 position) { AddForce(f); }
+		public void AddForceAtPosition(Vector3 f, Vector3 position, ForceMode mode) { AddForce(f, mode); }
+		public void AddTorque(Vector3 t) { angularVelocity += t / mass * Time.deltaTime; }
+		public void MovePosition(Vector3 p) { transform.position = p; }
+		public void MoveRotation(Quaternion r) { transform.rotation = r; }
+	}
+
+	public struct ContactPoint
+	{
+		internal Vector3 _point, _normal;
+		public Vector3 point { get { return _point; } }
+		public Vector3 normal { get { return _normal; } }
+	}
+
+	public class Collision
+	{
+		internal Collider _collider;
+		internal Vector3 _relativeVelocity;
+		internal ContactPoint[] _contacts;
+		public Collider collider { get { return _collider; } }
+		public Rigidbody rigidbody { get { return _collider.attachedRigidbody; } }
+		public GameObject gameObject { get { Rigidbody r = rigidbody; return r != null ? r.gameObject : _collider.gameObject; } }
+		public Transform transform { get { return gameObject.transform; } }
+		public Vector3 relativeVelocity { get { return _relativeVelocity; } }
+		public ContactPoint[] contacts { get { return _contacts; } }
+	}
+
+	public struct RaycastHit
+	{
+		internal Collider _collider;
+		Vector3 _point;
+		public Vector3 normal;
+		public float distance;
+		public Vector3 point { get { return _point; } set { _point = value; } }
+		public Collider collider { get { return _collider; } }
+		public Rigidbody rigidbody { get { return _collider == null ? null : _collider.attachedRigidbody; } }
+		public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : _collider == null ? null : _collider.transform; } }
+	}
+
+	public static class Physics
+	{
+		public const int DefaultRaycastLayers = ~4;
+		public const int AllLayers = -1;
+		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		// Pairs of colliders touching in the last step: triggers and solid contacts.
+		static HashSet<(Collider, Collider)> triggerPairs = new HashSet<(Collider, Collider)>(), contactPairs = new HashSet<(Collider, Collider)>();
+
+		internal static void reset() { triggerPairs.Clear(); contactPairs.Clear(); gravity = new Vector3(0, -9.81f, 0); }
+
+		internal static List<Collider> liveColliders()
+		{
+			List<Collider> l = new List<Collider>();
+			foreach (GameObject g in World.liveObjects())
+				foreach (Component c in g.comps) if (c is Collider && ((Collider)c)._enabled && !c.dead) l.Add((Collider)c);
+			return l;
+		}
+
+		internal static void step(float dt)
+		{
+			foreach (GameObject g in World.liveObjects())
+			{
+				Rigidbody rb = g.GetComponent<Rigidbody>();
+				if (rb == null || rb.dead) continue;
+				if (!rb.isKinematic)
+				{
+					if (rb.useGravity) rb.velocity += gravity * dt;
+					rb.velocity += rb.force / Math.Max(rb.mass, 1e-4f) * dt;
+					rb.velocity *= Math.Max(0, 1 - rb.drag * dt);
+					rb.angularVelocity *= Math.Max(0, 1 - rb.angularDrag * dt);
+					if ((rb.constraints & RigidbodyConstraints.FreezePositionX) != 0) rb.velocity.x = 0;
+					if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) rb.velocity.y = 0;
+					if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) rb.velocity.z = 0;
+					g.transform.position += rb.velocity * dt;
+					float w = rb.angularVelocity.magnitude;
+					if (w > 1e-6f && (rb.constraints & RigidbodyConstraints.FreezeRotation) == 0)
+						g.transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, rb.angularVelocity) * g.transform.rotation;
+				}
+				rb.force = Vector3.zero;
+			}
+			List<Collider> cols = liveColliders();
+			HashSet<(Collider, Collider)> trig = new HashSet<(Collider, Collider)>(), cont = new HashSet<(Collider, Collider)>();
+			List<Action> msgs = new List<Action>();
+			int nc = cols.Count;
+			Rigidbody[] rbs = new Rigidbody[nc]; Vector3[] mins = new Vector3[nc], maxs = new Vector3[nc];
+			for (int i = 0; i < nc; i++) { rbs[i] = cols[i].attachedRigidbody; cols[i].bounds(out mins[i], out maxs[i]); }
+			// Sweep along x: only pairs whose x ranges meet are tested.
+			int[] order = new int[nc];
+			for (int i = 0; i < nc; i++) order[i] = i;
+			Array.Sort(order, (p, q) => mins[p].x.CompareTo(mins[q].x));
+			for (int oi = 0; oi < nc; oi++)
+				for (int oj = oi + 1; oj < nc && mins[order[oj]].x <= maxs[order[oi]].x; oj++)
+				{
+					int i = Math.Min(order[oi], order[oj]), j = Math.Max(order[oi], order[oj]);
+					Collider a = cols[i], b = cols[j];
+					Rigidbody ra = rbs[i], rb = rbs[j];
+					if ((object)ra == rb) continue;
+					Vector3 a0 = mins[i], a1 = maxs[i], b0 = mins[j], b1 = maxs[j];
+					if (a0.x > b1.x || a0.y > b1.y || a0.z > b1.z || b0.x > a1.x || b0.y > a1.y || b0.z > a1.z) continue;
+					Vector3 n; float depth;
+					if (!overlap(a, b, out n, out depth)) continue;
+					var key = (a, b);
+					if (a.isTrigger || b.isTrigger)
+					{
+						trig.Add(key);
+						string m = triggerPairs.Contains(key) ? "OnTriggerStay" : "OnTriggerEnter";
+						msgs.Add(() => { send(a, m, b); send(b, m, a); });
+						continue;
+					}
+					bool da = ra != null && !ra.isKinematic, db = rb != null && !rb.isKinematic;
+					if (!da && !db) continue;
+					Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
+					// n points from b towards a; push the dynamic bodies apart and stop motion into each other.
+					float sa = da ? (db ? 0.5f : 1f) : 0f, sb = db ? 1f - sa : 0f;
+					if (da) { ra.transform.position += n * depth * sa; if (Vector3.Dot(ra.velocity, n) < 0) ra.velocity -= n * Vector3.Dot(ra.velocity, n); }
+					if (db) { rb.transform.position -= n * depth * sb; if (Vector3.Dot(rb.velocity, n) > 0) rb.velocity -= n * Vector3.Dot(rb.velocity, n); }
+					cont.Add(key);
+					if (!contactPairs.Contains(key))
+					{
+						Vector3 mn, mx; a.bounds(out mn, out mx);
+						ContactPoint cp = new ContactPoint { _point = a.transform.position - n * ((mx - mn).magnitude * 0.5f), _normal = n };
+						msgs.Add(() =>
+						{
+							send(a, "OnCollisionEnter", new Collision { _collider = b, _relativeVelocity = va - vb, _contacts = new[] { cp } });
+							send(b, "OnCollisionEnter", new Collision { _collider = a, _relativeVelocity = vb - va, _contacts = new[] { new ContactPoint { _point = cp._point, _normal = -n } } });
+						});
+					}
+				}
+			foreach (var k in triggerPairs)
+				if (!trig.Contains(k)) { var p = k; msgs.Add(() => { if (alive(p.Item1) && alive(p.Item2)) { send(p.Item1, "OnTriggerExit", p.Item2); send(p.Item2, "OnTriggerExit", p.Item1); } }); }
+			foreach (var k in contactPairs)
+				if (!cont.Contains(k)) { var p = k; msgs.Add(() => { if (alive(p.Item1) && alive(p.Item2)) { send(p.Item1, "OnCollisionExit", new Collision { _collider = p.Item2 }); send(p.Item2, "OnCollisionExit", new Collision { _collider = p.Item1 }); } }); }
+			triggerPairs = trig; contactPairs = cont;
+			foreach (Action m in msgs) m();
+		}
+
+		static bool alive(Collider c) { return !c.dead && c._enabled && World.isLive(c.go); }
+
+		// The message goes to the collider's object and to its rigidbody's object, as Unity does.
+		static void send(Collider c, string msg, object arg)
+		{
+			if (!alive(c)) return;
+			World.message(c.go, msg, arg);
+			Rigidbody r = c.attachedRigidbody;
+			if (r != null && r.go != c.go && World.isLive(r.go)) World.message(r.go, msg, arg);
+		}
+
+		// Overlap of a and b: n is the unit direction to push a out of b, depth how far.
+		static bool overlap(Collider a, Collider b, out Vector3 n, out float depth)
+		{
+			n = Vector3.up; depth = 0;
+			SphereCollider sa = a as SphereCollider, sb = b as SphereCollider;
+			if (sa != null && sb != null)
+			{
+				Vector3 d = sa.worldCenter - sb.worldCenter; float r = sa.worldRadius + sb.worldRadius, m = d.magnitude;
+				if (m > r) return false;
+				n = m > 1e-6f ? d / m : Vector3.up; depth = r - m; return true;
+			}
+			if (sa != null || sb != null)
+			{
+				SphereCollider s = sa ?? sb; Collider box = sa != null ? b : a;
+				Vector3 mn, mx; box.bounds(out mn, out mx);
+				Vector3 c = s.worldCenter; float r = s.worldRadius;
+				Vector3 q = Vector3.Max(mn, Vector3.Min(c, mx));
+				Vector3 d = c - q; float m = d.magnitude;
+				if (m > r) return false;
+				if (m > 1e-6f) { n = d / m; depth = r - m; }
+				else boxPush(c - Vector3.one * r, c + Vector3.one * r, mn, mx, out n, out depth);
+				if (sb != null) n = -n;
+				return true;
+			}
+			Vector3 amn, amx, bmn, bmx; a.bounds(out amn, out amx); b.bounds(out bmn, out bmx);
+			if (amn.x > bmx.x || amn.y > bmx.y || amn.z > bmx.z || bmn.x > amx.x || bmn.y > amx.y || bmn.z > amx.z) return false;
+			boxPush(amn, amx, bmn, bmx, out n, out depth);
+			return true;
+		}
+
+		static void boxPush(Vector3 amn, Vector3 amx, Vector3 bmn, Vector3 bmx, out Vector3 n, out float depth)
+		{
+			n = Vector3.up; depth = float.MaxValue;
+			for (int i = 0; i < 3; i++)
+			{
+				float up = bmx[i] - amn[i], down = amx[i] - bmn[i];
+				Vector3 axis = Vector3.zero; axis[i] = 1;
+				if (up < depth) { depth = up; n = axis; }
+				if (down < depth) { depth = down; n = -axis; }
+			}
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(origin, direction, out h, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			Vector3 d = direction.normalized;
+			float best = distance; bool hit = false;
+			foreach (Collider c in liveColliders())
+			{
+				if ((layerMask & (1 << c.go.layer)) == 0) continue;
+				float t; Vector3 nrm;
+				if (!rayHit(c, origin, d, out t, out nrm) || t > best) continue;
+				best = t; hit = true;
+				hitInfo = new RaycastHit { _collider = c, point = origin + d * t, normal = nrm, distance = t };
+			}
+			return hit;
+		}
+
+		static bool rayHit(Collider c, Vector3 o, Vector3 d, out float t, out Vector3 n)
+		{
+			t = 0; n = -d;
+			SphereCollider s = c as SphereCollider;
+			if (s != null)
+			{
+				Vector3 oc = o - s.worldCenter; float r = s.worldRadius;
+				float bq = Vector3.Dot(oc, d), cq = oc.sqrMagnitude - r * r;
+				if (cq <= 0) return false;
+				float disc = bq * bq - cq;
+				if (bq > 0 || disc < 0) return false;
+				t = -bq - (float)Math.Sqrt(disc); n = (o + d * t - s.worldCenter).normalized; return true;
+			}
+			Vector3 mn, mx; c.bounds(out mn, out mx);
+			float t0 = 0, t1 = float.MaxValue; bool entered = false;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(d[i]) < 1e-9f) { if (o[i] < mn[i] || o[i] > mx[i]) return false; continue; }
+				float a = (mn[i] - o[i]) / d[i], b = (mx[i] - o[i]) / d[i];
+				Vector3 ax = Vector3.zero; ax[i] = d[i] > 0 ? -1 : 1;
+				if (a > b) { float tmp = a; a = b; b = tmp; }
+				if (a >= t0) { t0 = a; n = ax; entered = true; }
+				t1 = Math.Min(t1, b);
+				if (t0 > t1) return false;
+			}
+			t = t0; return entered;
+		}
+	}
+}
