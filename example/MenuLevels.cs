@@ -66,6 +66,8 @@ public static class MenuLevels
 		m.iLikeTXT = Make.tex("I LIKE");
 		m.addonTXT = Make.tex("ADDON");
 		m.titleTXT = Make.tex("TITLE");
+		m.titleTXT.width = 512;
+		m.titleTXT.height = 128;
 		m.carsStatsTXT = Make.tex("cars owned");
 		m.goldPrizeTXT = Make.tex("gold cups");
 		m.silverPrizeTXT = Make.tex("silver cups");

@@ -57,7 +57,7 @@ public static class Missions
 		Track t = Tracks.skeleton(trackId, typeof(EigMision3Engine), typeof(EigRaceGUIMision3), 100);
 		EigMision3Engine m = (EigMision3Engine)t.engine;
 		m.currentCamera = GameObject.Find("Camera");
-		float h = 50, z = -60;
+		float h = 50, z = -100;
 		Make.box("InRun", t.root.transform, new Vector3(-60, h - 1, z), new Vector3(12, 2, 120), false).transform.rotation = Quaternion.Euler(0, 90, 0);
 		t.spawn.position = new Vector3(-115, h + 1.5f, z);
 		t.spawn.rotation = Quaternion.Euler(0, 90, 0);
@@ -111,12 +111,15 @@ public static class Missions
 			b.AddComponent<ShootTargetBoard>();
 			m.collectablesArray[i] = b;
 		}
+		// An empty route instead of the road's "Waypoints": the marked cars stay parked.
+		GameObject route = Make.obj("NoRoute", t.root.transform, Vector3.zero);
 		for (int i = 3; i < m.collectablesArray.Length; i++)
 		{
 			// A marked car parked across the road, facing the player: no route, so it stays and shoots back.
 			GameObject car = (GameObject)Object.Instantiate(Prefabs.aiCars[i % Prefabs.aiCars.Length], new Vector3(0, 0.5f, 100 + 40 * i), Quaternion.Euler(0, 180, 0));
 			car.transform.parent = t.root.transform;
 			car.AddComponent<CollectableEnemy>();
+			car.GetComponent<AICar>().currentWaypoints = route;
 			m.collectablesArray[i] = car;
 		}
 		m.numOfItemsToCollect = m.collectablesArray.Length;

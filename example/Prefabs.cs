@@ -29,14 +29,14 @@ public static class Prefabs
 		gm.AddComponent<AudioSource>();
 		GameManagerScript s = gm.AddComponent<GameManagerScript>();
 		s.carsPrefabs = new GameObject[] {
-			car(0, "PAPER BUGGY", 500, 40, 30, 200, false),
+			car(0, "PAPER BUGGY", 400, 40, 30, 200, false),
 			car(1, "CARDBOARD PICKUP", 1500, 50, 28, 300, false),
 			car(2, "ORIGAMI RACER", 4000, 65, 32, 250, false),
 			car(3, "TISSUE MONSTER", 9000, 55, 25, 500, false) };
 		s.partsPrefabs = new GameObject[] {
 			engine(10, "TURBO ENGINE", 300, 10), engine(11, "ROCKET ENGINE", 1200, 25),
 			wheels(20, "GRIP WHEELS", 200, 5), wheels(21, "RACING WHEELS", 800, 10),
-			weapon(30, "MACHINE GUN", 400, 3, 1000, false), weapon(31, "AUTO AIM TURRET", 1500, 2, 1500, true),
+			weapon(30, "MACHINE GUN", 200, 3, 1000, false), weapon(31, "AUTO AIM TURRET", 1500, 2, 1500, true),
 			mineItem(40, "MINES", 100) };
 		s.explosionEmitter = emitter("Explosion");
 		s.smokeEmitter = emitter("Smoke");
@@ -76,7 +76,7 @@ public static class Prefabs
 
 		GameObject aiGun = gun(EngineHost.makePrefab("AIGun"), true);
 		AutoAimGun ag = aiGun.GetComponent<AutoAimGun>();
-		ag.fireRate = 2; ag.shootForce = 500;
+		ag.fireRate = 1; ag.shootForce = 200;
 		aiCars = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{

@@ -139,8 +139,9 @@ namespace UnityEngine
 		}
 		internal static void load()
 		{
+			if (path == null) return;
 			data.Clear();
-			if (path == null || !File.Exists(path)) return;
+			if (!File.Exists(path)) return;
 			foreach (string line in File.ReadAllLines(path))
 			{
 				string[] p = line.Split('\t');
