@@ -82,7 +82,7 @@ public static class Missions
 		c.collectablesArray = new GameObject[6];
 		for (int i = 0; i < c.collectablesArray.Length; i++)
 		{
-			GameObject z = creature("Zombie" + i, all, new Vector3(i % 2 == 0 ? -1 : 1, 1, 50 + 35 * i), false);
+			GameObject z = creature("Zombie" + i, all, new Vector3(i % 2 == 0 ? -0.3f : 0.3f, 1, 50 + 35 * i), false);
 			EigZombieAI1 ai = z.AddComponent<EigZombieAI1>();
 			ai.zombieSpeed = -0.5f;
 			ai.initialEnergy = 1;
@@ -117,6 +117,7 @@ public static class Missions
 		{
 			// A marked car parked across the road, facing the player: no route, so it stays and shoots back.
 			GameObject car = (GameObject)Object.Instantiate(Prefabs.aiCars[i % Prefabs.aiCars.Length], new Vector3(0, 0.5f, 100 + 40 * i), Quaternion.Euler(0, 180, 0));
+			car.name = "MarkedCar" + i;
 			car.transform.parent = t.root.transform;
 			car.AddComponent<CollectableEnemy>();
 			car.GetComponent<AICar>().currentWaypoints = route;
@@ -126,22 +127,19 @@ public static class Missions
 		m.guiMap = map(t, m);
 	}
 
-	/// <summary>Monsters and ghosts: a time race with monsters and ghosts beside the road that come for the player.</summary>
+	/// <summary>Monsters and ghosts: a time race with monsters on the road and a ghost beside it, all coming for the player.</summary>
 	public static void monsters(int trackId)
 	{
 		Track t = Tracks.skeleton(trackId, typeof(EigRaceEngine), typeof(EIGRaceGUI), 0);
 		for (int i = 0; i < 4; i++)
 		{
-			EigSimpleMonsterAI ai = creature("Monster" + i, t.root.transform, new Vector3(i % 2 == 0 ? -6 : 6, 1, 60 + 60 * i), false).AddComponent<EigSimpleMonsterAI>();
+			EigSimpleMonsterAI ai = creature("Monster" + i, t.root.transform, new Vector3(i % 2 == 0 ? -0.4f : 0.4f, 1, 60 + 60 * i), false).AddComponent<EigSimpleMonsterAI>();
 			ai.zombieSpeed = -0.5f;
 			ai.initialEnergy = 1;
 		}
-		for (int i = 0; i < 2; i++)
-		{
-			GameObject g = creature("Ghost" + i, t.root.transform, new Vector3(i % 2 == 0 ? 8 : -8, 1.5f, 120 + 120 * i), true);
-			g.rigidbody.isKinematic = true;
-			g.AddComponent<EigSimpleGhostAI>().initialEnergy = 1;
-		}
+		GameObject g = creature("Ghost", t.root.transform, new Vector3(8, 1.5f, 200), true);
+		g.rigidbody.isKinematic = true;
+		g.AddComponent<EigSimpleGhostAI>().initialEnergy = 1;
 	}
 
 	/// <summary>A placeholder model: an object with a renderer.</summary>

@@ -29,10 +29,10 @@ public static class Prefabs
 		gm.AddComponent<AudioSource>();
 		GameManagerScript s = gm.AddComponent<GameManagerScript>();
 		s.carsPrefabs = new GameObject[] {
-			car(0, "PAPER BUGGY", 400, 40, 30, 200, false),
-			car(1, "CARDBOARD PICKUP", 1500, 50, 28, 300, false),
-			car(2, "ORIGAMI RACER", 4000, 65, 32, 250, false),
-			car(3, "TISSUE MONSTER", 9000, 55, 25, 500, false) };
+			car(0, "BUGGY", 400, 40, 30, 200, false),
+			car(1, "PICKUP", 1500, 50, 28, 300, false),
+			car(2, "RACER", 4000, 65, 32, 250, false),
+			car(3, "MONSTER TRUCK", 9000, 55, 25, 500, false) };
 		s.partsPrefabs = new GameObject[] {
 			engine(10, "TURBO ENGINE", 300, 10), engine(11, "ROCKET ENGINE", 1200, 25),
 			wheels(20, "GRIP WHEELS", 200, 5), wheels(21, "RACING WHEELS", 800, 10),

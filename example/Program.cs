@@ -45,7 +45,7 @@ public static class Program
 	static float num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 	static string clean(string s) { return s.Replace("\n", " ").Trim(); }
 
-	static void command(string line)
+	public static void command(string line)
 	{
 		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		string cmd = w[0].ToLowerInvariant(), rest = line.Substring(w[0].Length).Trim();

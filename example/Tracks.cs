@@ -118,7 +118,7 @@ public static class Tracks
 	/// point at z=0, "Camera" (SmoothFollow, MainCamera), "__RaceEngine" with the engine, its GUI and a
 	/// SteeringWheel, three checkpoints and the finish at the end (engine/point/trigger, as EigCheckpoint
 	/// and EigFinish look two levels up; all inactive until a race activates them), a death zone under
-	/// the road, and the "Waypoints" route for AI cars. length 0 or less means DEFAULT_LENGTH.</summary>
+	/// the road, and the "Waypoints" route for AI cars in the right lane (x=6), clear of the player's. length 0 or less means DEFAULT_LENGTH.</summary>
 	public static Track skeleton(int trackId, Type engineType, Type guiType, float length)
 	{
 		Track t = new Track();
@@ -175,8 +175,8 @@ public static class Tracks
 		Transform w = Make.obj("Waypoints", r, Vector3.zero).transform;
 		for (int z = 20; z <= length + 40; z += 20)
 		{
-			GameObject p = Make.obj("Waypoint" + z, w, new Vector3(0, 0.5f, z));
-			p.AddComponent<Waypoint>().radius = 3;
+			GameObject p = Make.obj("Waypoint" + z, w, new Vector3(6, 0.5f, z));
+			p.AddComponent<Waypoint>().radius = 2;
 			p.AddComponent<WaypointPoints>().alternativeWaypoints = new GameObject[] { p };
 		}
 		return t;
@@ -188,8 +188,8 @@ public static class Tracks
 		skeleton(trackId, typeof(EigRaceEngine), typeof(EIGRaceGUI), DEFAULT_LENGTH);
 	}
 
-	/// <summary>A race against AI cars from Prefabs.aiCars: three beside and behind the player, or one
-	/// beside in head-to-head; with the map, a CollectableMap of the checkpoints.</summary>
+	/// <summary>A race against AI cars from Prefabs.aiCars in the right lane: three, or one beside the
+	/// player in head-to-head; with the map, a CollectableMap of the checkpoints.</summary>
 	public static void opponents(int trackId, RaceMode mode, bool withMap)
 	{
 		Track t = skeleton(trackId, withMap ? typeof(OpponentsWithMapEngine) : typeof(OpponentsRaceEngine), typeof(EigRaceGUIOpponentsRace), 500);
@@ -197,7 +197,7 @@ public static class Tracks
 		e.raceMode = mode;
 		e.allowedOpponentsCars = Prefabs.aiCars;
 		Vector3[] spots = mode == RaceMode.HEAD_TO_HEAD ? new[] { new Vector3(6, 0.5f, 0) }
-			: new[] { new Vector3(-6, 0.5f, 0), new Vector3(6, 0.5f, 0), new Vector3(-6, 0.5f, -8) };
+			: new[] { new Vector3(6, 0.5f, 8), new Vector3(6, 0.5f, 0), new Vector3(6, 0.5f, -8) };
 		e.opponentsCarSpawnPoints = new GameObject[spots.Length];
 		for (int i = 0; i < spots.Length; i++) e.opponentsCarSpawnPoints[i] = Make.obj("OpponentSpawnPoint" + i, t.root.transform, spots[i]);
 		if (!withMap) return;
@@ -223,7 +223,7 @@ public static class Tracks
 		JumpVehiclesRaceEngine e = (JumpVehiclesRaceEngine)t.engine;
 		t.root.transform.rotation = Quaternion.Euler(0, 90, 0);
 		float h = JUMP_DECK_HEIGHT, edge = 100;
-		Make.box("Ramp", t.root.transform, new Vector3(0, h - 0.5f, edge / 2 - 10), new Vector3(20, 1, edge + 20), false);
+		Make.box("Ramp", t.root.transform, new Vector3(0, h - 0.5f, edge / 2 - 10), new Vector3(20, 1, edge + 20), false).transform.localRotation = Quaternion.identity;
 		t.spawn.localPosition = new Vector3(0, h + 0.5f, 0);
 		// Not turned: the engine reads and sets these in world axes.
 		Transform j = Make.obj("JumpArea", null, Vector3.zero).transform;
