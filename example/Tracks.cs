@@ -100,7 +100,6 @@ public static class Tracks
 			m.requiredSilver = l.requiredSilver;
 			m.requiredBronze = l.requiredBronze;
 			m.singleRaceLocation = l.singleRace;
-			m.activeMaterial = material("active");
 			if (l.levelId < 0) m.okButtonLabel = "GO TO PARKING LOT";
 			GameObject cup = Make.obj("prize_cup", g.transform, new Vector3(0, 2, 0));
 			cup.AddComponent<MeshRenderer>().enabled = false;
@@ -118,7 +117,8 @@ public static class Tracks
 	/// point at z=0, "Camera" (SmoothFollow, MainCamera), "__RaceEngine" with the engine, its GUI and a
 	/// SteeringWheel, three checkpoints and the finish at the end (engine/point/trigger, as EigCheckpoint
 	/// and EigFinish look two levels up; all inactive until a race activates them), a death zone under
-	/// the road, and the "Waypoints" route for AI cars in the right lane (x=6), clear of the player's. length 0 or less means DEFAULT_LENGTH.</summary>
+	/// the road, and the "Waypoints" route for AI cars in the right lane (x=6), clear of the player's.
+	/// length 0 or less means DEFAULT_LENGTH.</summary>
 	public static Track skeleton(int trackId, Type engineType, Type guiType, float length)
 	{
 		Track t = new Track();
