@@ -15,36 +15,41 @@ public static class Missions
 		{
 			GameObject item = Make.obj("Item" + i, all, Vector3.zero);
 			item.transform.position = new Vector3(0, 1, 30 + 30 * i);
-			Make.box("Collider", model("Bag", item.transform, Vector3.zero).transform, Vector3.zero, new Vector3(4, 3, 4), true).AddComponent<EigMision1Collectable>();
+			Make.box("Collider", model("Bag", item.transform, Vector3.zero).transform, Vector3.zero, new Vector3(4, 3, 4), true).AddComponent<EigMision1Collectable>().gameObject.layer = 2;
 			m.collectablesArray[i] = item;
 		}
 		m.numOfItemsToCollect = m.collectablesArray.Length;
 		m.guiMap = map(t, m);
 	}
 
-	/// <summary>Taxi (EigMision2Engine): four passengers on the road, each with its destination further on.</summary>
+	/// <summary>Taxi (EigMision2Engine): four passengers on the road and two destinations, each shared by the
+	/// passenger before it and the one after it (that ride goes back, in reverse).</summary>
 	public static void taxi(int trackId)
 	{
 		Track t = Tracks.skeleton(trackId, typeof(EigRaceEngine), typeof(EigRaceGUIMision2), 360);
 		EigMision2Engine m = t.engine.gameObject.AddComponent<EigMision2Engine>();
+		GameObject[] places = new GameObject[2];
+		for (int k = 0; k < places.Length; k++)
+		{
+			places[k] = Make.obj("Destination" + k, t.root.transform, new Vector3(0, 0, 70 + 120 * k));
+			DestinationColliderScript dc = Make.box("Collider", places[k].transform, new Vector3(0, 1, 0), new Vector3(10, 4, 20), true).AddComponent<DestinationColliderScript>();
+			dc.gameObject.layer = 2;
+			dc.deliveringPrize = 100 + 50 * k;
+			dc.deliveringPenlaty = 20 + 10 * k;
+			dc.deliveringTime = 30;
+			model("tablica1", places[k].transform, new Vector3(5, 2, 0));
+			model("redArrowPointer", places[k].transform, new Vector3(0, 5, 0));
+		}
 		m.taxiDeliveringItems = new GameObject[4];
 		for (int i = 0; i < m.taxiDeliveringItems.Length; i++)
 		{
-			GameObject p = Make.obj("Passenger" + i, t.root.transform, new Vector3(0, 0, 40 + 80 * i));
+			GameObject p = Make.obj("Passenger" + i, t.root.transform, new Vector3(0, 0, 40 + 60 * i));
 			TaxiDeliveredItem person = p.AddComponent<TaxiDeliveredItem>();
 			person.woman = i % 2 == 0;
 			model("ItemToDeliver", p.transform, new Vector3(4, 1, 0)).AddComponent<PersonWatchScript>();
 			// The stop place lies on the road; DeliverableItemColliderScript finds the passenger two levels up.
-			Make.box("Collider", Make.obj("Stop", p.transform, Vector3.zero).transform, new Vector3(0, 1, 0), new Vector3(10, 4, 20), true).AddComponent<DeliverableItemColliderScript>();
-			// One destination per passenger: a destination accepts one delivery only.
-			GameObject d = Make.obj("Destination" + i, t.root.transform, new Vector3(0, 0, 80 + 80 * i));
-			DestinationColliderScript dc = Make.box("Collider", d.transform, new Vector3(0, 1, 0), new Vector3(10, 4, 20), true).AddComponent<DestinationColliderScript>();
-			dc.deliveringPrize = 100 + 50 * i;
-			dc.deliveringPenlaty = 20 + 10 * i;
-			dc.deliveringTime = 30;
-			model("tablica1", d.transform, new Vector3(5, 2, 0));
-			model("redArrowPointer", d.transform, new Vector3(0, 5, 0));
-			person.possibleDeliveringPlaces = new GameObject[] { d };
+			Make.box("Collider", Make.obj("Stop", p.transform, Vector3.zero).transform, new Vector3(0, 1, 0), new Vector3(10, 4, 20), true).AddComponent<DeliverableItemColliderScript>().gameObject.layer = 2;
+			person.possibleDeliveringPlaces = new GameObject[] { places[i / 2] };
 			m.taxiDeliveringItems[i] = p;
 		}
 		m.guiMap = map(t, m);
@@ -139,7 +144,10 @@ public static class Missions
 		}
 		GameObject g = creature("Ghost", t.root.transform, new Vector3(8, 1.5f, 200), true);
 		g.rigidbody.isKinematic = true;
-		g.AddComponent<EigSimpleGhostAI>().initialEnergy = 1;
+		// Seen from the start line, so it glides (a small lerp step) instead of landing on the car at once.
+		EigSimpleGhostAI ghost = g.AddComponent<EigSimpleGhostAI>();
+		ghost.initialEnergy = 1;
+		ghost.zombieSpeed = 0.002f;
 	}
 
 	/// <summary>A placeholder model: an object with a renderer.</summary>

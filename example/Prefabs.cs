@@ -120,7 +120,7 @@ public static class Prefabs
 		GenericCar g = ai ? (GenericCar)c.AddComponent<AICar>() : c.AddComponent<EigCar>();
 		g.topSpeed = speed;
 		g.maximumTurn = turn;
-		c.AddComponent<Rigidbody>().mass = 100;
+		c.AddComponent<Rigidbody>().mass = 1000;
 		c.AddComponent<AudioSource>().clip = Make.clip("engine");
 		model(c, "car body");
 		GameObject body = Make.box("Body", c.transform, new Vector3(0, 0.75f, 0), new Vector3(2, 1.5f, 4), false);

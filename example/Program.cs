@@ -9,7 +9,7 @@ public static class Program
 {
 	static List<DrawnControl> shown = new List<DrawnControl>();
 	static int urlsSeen, errorsSeen;
-	static string[] touchArgs;
+	static Vector2[] fingersAt = new Vector2[0];
 
 	public static int Main(string[] args)
 	{
@@ -17,6 +17,8 @@ public static class Program
 		string server = setting(args, "--server", "GAME_SERVER", "http://127.0.0.1:8765/");
 		EngineHost.playerPrefsPath = prefs;
 		Prefabs.build(server);
+		// --touch: a touch device (GameManagerScript.touchSupportEnabled, multitouch): on-screen driving controls.
+		if (Array.IndexOf(args, "--touch") >= 0) { Prefabs.gameManager.GetComponent<GameManagerScript>().touchSupportEnabled = true; Input.multiTouchEnabled = true; }
 		MenuLevels.registerAll();
 		EngineHost.loadLevel(0);
 		frames(5);
@@ -67,6 +69,7 @@ public static class Program
 			case "accel": EngineHost.setAcceleration(new Vector3(num(w[1]), num(w[2]), num(w[3]))); frames(1); break;
 			case "touch": touch(w); break;
 			case "type": EngineHost.typeText(rest); frames(1); break;
+			case "slider": { DrawnControl s = EngineHost.drawn.Find(d => d.kind == "Slider"); if (s != null) EngineHost.setSlider(s.rect.center.x, s.rect.center.y, num(w[1])); frames(1); break; }
 			case "wait": EngineHost.runSeconds(num(w[1])); break;
 			case "urls": foreach (string u in EngineHost.openedUrls) Console.WriteLine(u); return;
 			default: Console.WriteLine("unknown command: " + cmd); return;
@@ -80,27 +83,23 @@ public static class Program
 		return (OuyaSDK.KeyEnum)Enum.Parse(typeof(OuyaSDK.KeyEnum), n.StartsWith(prefix) ? n : prefix + n);
 	}
 
-	/// <summary>touch X Y (GUI coordinates): a finger goes down there and stays; touch up lifts it.</summary>
+	/// <summary>touch X Y [X2 Y2] (GUI coordinates): fingers go down there, or move there when already
+	/// down, and stay; touch up lifts them.</summary>
 	static void touch(string[] w)
 	{
-		if (w.Length > 1 && w[1] == "up")
-		{
-			if (touchArgs != null) EngineHost.setTouches(finger(TouchPhase.Ended));
-			frames(1);
-			EngineHost.setTouches();
-			touchArgs = null;
-			return;
-		}
-		touchArgs = w;
-		EngineHost.setTouches(finger(TouchPhase.Began));
+		Vector2[] at = new Vector2[w.Length > 1 && w[1] == "up" ? 0 : (w.Length - 1) / 2];
+		for (int i = 0; i < at.Length; i++) at[i] = new Vector2(num(w[2 * i + 1]), Screen.height - num(w[2 * i + 2]));
+		Touch[] now = new Touch[Math.Max(at.Length, fingersAt.Length)];
+		for (int i = 0; i < now.Length; i++)
+			now[i] = i >= at.Length ? new Touch(i, fingersAt[i], TouchPhase.Ended)
+				: new Touch(i, at[i], i >= fingersAt.Length ? TouchPhase.Began : at[i] == fingersAt[i] ? TouchPhase.Stationary : TouchPhase.Moved);
+		EngineHost.setTouches(now);
 		frames(1);
-		EngineHost.setTouches(finger(TouchPhase.Stationary));
+		fingersAt = at;
+		now = new Touch[at.Length];
+		for (int i = 0; i < at.Length; i++) now[i] = new Touch(i, at[i], TouchPhase.Stationary);
+		EngineHost.setTouches(now);
 		frames(1);
-	}
-
-	static Touch finger(TouchPhase phase)
-	{
-		return new Touch(0, new Vector2(num(touchArgs[1]), Screen.height - num(touchArgs[2])), phase);
 	}
 
 	static bool clickable(DrawnControl d)
@@ -156,7 +155,9 @@ public static class Program
 			Vector3 p = cam.WorldToScreenPoint(g.transform.position);
 			if (p.z <= 0) continue;
 			EigMapLocation loc = g.GetComponent<EigMapLocation>();
+			Transform cup = g.transform.Find("prize_cup");
 			string title = loc != null ? clean(loc.levelTitle ?? "") + (loc.isLocked() ? " (locked)" : "") : g.name;
+			if (cup != null && cup.renderer != null && cup.renderer.enabled) title += " (" + cup.renderer.material.name + " cup)";
 			Console.WriteLine("location \"" + title + "\" at (" + (int)p.x + "," + (int)(Screen.height - p.y) + ")");
 		}
 	}

@@ -21,7 +21,7 @@ public static class Tracks
 		public int levelId;
 		public string title, description;
 		public int requiredGold, requiredSilver, requiredBronze;
-		public bool singleRace;
+		public bool singleRace, dragWheel;
 		public Action<int> build;
 		public Location(int id, string title, string description, Action<int> build)
 		{
@@ -48,7 +48,7 @@ public static class Tracks
 		new Location(8, "SHOOTING RANGE", "Knock down the boards and destroy the marked cars.", Missions.shootTargets),
 		new Location(9, "HAUNTED ROAD", "Reach the finish while monsters and ghosts hunt you.", Missions.monsters),
 		new Location(10, "HEAD TO HEAD", "One fast driver, one race: the winner takes the loser's car.", id => opponents(id, RaceMode.HEAD_TO_HEAD, false)),
-		new Location(11, "CHAMPIONS' ROAD", "A time race for drivers with a few cups.", timeRace) { requiredGold = 2, requiredSilver = 1, requiredBronze = 1 },
+		new Location(11, "CHAMPIONS' ROAD", "A time race for drivers with a few cups.", timeRace) { requiredGold = 2, requiredSilver = 1, requiredBronze = 1, dragWheel = true },
 		new Location(12, "ONE SHOT RACE", "A time race you can win only once.", timeRace) { singleRace = true },
 		new Location(-1, "PARKING LOT", "Back to your garage.", null) };
 
@@ -115,10 +115,10 @@ public static class Tracks
 
 	/// <summary>The common track: a solid road along +z (tagged "Ground" for the AI cars), the spawn
 	/// point at z=0, "Camera" (SmoothFollow, MainCamera), "__RaceEngine" with the engine, its GUI and a
-	/// SteeringWheel, three checkpoints and the finish at the end (engine/point/trigger, as EigCheckpoint
-	/// and EigFinish look two levels up; all inactive until a race activates them), a death zone under
-	/// the road, and the "Waypoints" route for AI cars in the right lane (x=6), clear of the player's.
-	/// length 0 or less means DEFAULT_LENGTH.</summary>
+	/// SteeringWheel (a SteeringWheelDrag where the location says dragWheel), three checkpoints and the
+	/// finish at the end (engine/point/trigger, as EigCheckpoint and EigFinish look two levels up; all
+	/// inactive until a race activates them), a death zone under the road, and the "Waypoints" route for
+	/// AI cars in the right lane (x=6), clear of the player's. length 0 or less means DEFAULT_LENGTH.</summary>
 	public static Track skeleton(int trackId, Type engineType, Type guiType, float length)
 	{
 		Track t = new Track();
@@ -137,7 +137,7 @@ public static class Tracks
 		GameObject e = Make.obj("__RaceEngine", r, Vector3.zero);
 		t.engine = (EigRaceEngine)e.AddComponent(engineType);
 		t.gui = (EIGRaceGUI)e.AddComponent(guiType);
-		SteeringWheel sw = e.AddComponent<SteeringWheel>();
+		SteeringWheel sw = (SteeringWheel)e.AddComponent(find(trackId)?.dragWheel == true ? typeof(SteeringWheelDrag) : typeof(SteeringWheel));
 		sw.steeringWheelTexture = Make.tex("STEERING WHEEL");
 		sw.pedalFrontTxt = Make.tex("GAS");
 		sw.pedalBackTxt = Make.tex("BRAKE");
@@ -161,6 +161,7 @@ public static class Tracks
 		{
 			GameObject p = Make.obj("Checkpoint" + (i + 1), e.transform, new Vector3(0, 0, length * (i + 1) / 4));
 			EigCheckpoint c = Make.box("Trigger", p.transform, new Vector3(0, 3, 0), new Vector3(20, 6, 4), true).AddComponent<EigCheckpoint>();
+			c.gameObject.layer = 2;
 			c.activeStateMaterial = on;
 			c.notActiveStateMaterial = off;
 			c.topSign = Make.obj("Sign", p.transform, new Vector3(0, 7, 0));
@@ -169,8 +170,10 @@ public static class Tracks
 			t.engine.checkpointsArray[i] = p;
 		}
 		t.engine.finish = Make.obj("Finish", e.transform, new Vector3(0, 0, length));
+		// Trigger zones sit on layer 2 (Ignore Raycast), so shots pass them.
 		Make.box("Trigger", t.engine.finish.transform, new Vector3(0, 3, 0), new Vector3(20, 6, 4), true).AddComponent<EigFinish>().deactivateFinish();
-		Make.box("DeathZone", e.transform, new Vector3(0, -40, length / 2), new Vector3(1000, 10, length + 1000), true).AddComponent<EigDeathZone>();
+		t.engine.finish.transform.Find("Trigger").gameObject.layer = 2;
+		Make.box("DeathZone", e.transform, new Vector3(0, -40, length / 2), new Vector3(1000, 10, length + 1000), true).AddComponent<EigDeathZone>().gameObject.layer = 2;
 
 		Transform w = Make.obj("Waypoints", r, Vector3.zero).transform;
 		for (int z = 20; z <= length + 40; z += 20)
@@ -237,8 +240,10 @@ public static class Tracks
 		e.allowedOpponentsCars = new GameObject[] { parkedCar() };
 		MisionJumpCarsCollider land = Make.box("LandingZone", e.movedJumper.transform, new Vector3(75, 2, 0), new Vector3(150, 4, 20), true).AddComponent<MisionJumpCarsCollider>();
 		land.raceEngineGameobject = e.gameObject;
+		land.gameObject.layer = 2;
 		land.startPoint = e.firstJumper;
 		GameObject fail = Make.box("FailJumpCollider", j, first, new Vector3(1, 3, 8), true);
+		fail.layer = 2;
 		fail.GetComponent<BoxCollider>().center = new Vector3(0, 1.5f, 0);
 		MisionJumpFailedCarsCollider f = fail.AddComponent<MisionJumpFailedCarsCollider>();
 		f.raceEngineGameobject = e.gameObject;

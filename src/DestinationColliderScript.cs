@@ -41,18 +41,17 @@ public class DestinationColliderScript : Collectable {
 	// Update is called once per frame
 	void Update () {
 		if(active && currentDeliveringItem != null) {
-			// The timer is not reset here, so a destination reused after a run starts from
-			// whatever time is left.
-			deliveringTime -= Time.deltaTime;
-			if(deliveringTime <= 0.0f) {
+			// Counts down the engine's remaining time, set to deliveringTime when the ride is accepted.
+			float left = mision2Engine.getRemainingTime() - Time.deltaTime;
+			if(left <= 0.0f) {
 				// Clamped so the displayed time never goes negative.
-				deliveringTime = 0.0f;
+				left = 0.0f;
 				mision2Engine.onDeliveringFailed(deliveringPenlaty);
 				// Deactivating first stops the failure from firing again on the next frame.
 				active = false;
 				Destroy(currentDeliveringItem);
 			}
-			mision2Engine.setRemainingTime(deliveringTime);
+			mision2Engine.setRemainingTime(left);
 		}
 	}
 	
@@ -81,7 +80,7 @@ public class DestinationColliderScript : Collectable {
 	}
 	
 	void OnTriggerExit(Collider collidingCollider) {
-		if(needGoOut && active && collidingCollider.transform.parent != null && collidingCollider.transform.parent.tag == "Player") {
+		if(needGoOut && collidingCollider.transform.parent != null && collidingCollider.transform.parent.tag == "Player") {
 			needGoOut = false;
 		}
 	}

@@ -250,7 +250,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 						}
 				}
 						
-				if (OuyaExampleCommon.GetButton( OuyaSDK.KeyEnum.BUTTON_U,OuyaExampleCommon.Player) || (Input.GetKeyDown(KeyCode.U) && optionsRenderer!=activeRenderer)) {
+				if (OuyaExampleCommon.GetButton( OuyaSDK.KeyEnum.BUTTON_U,OuyaExampleCommon.Player) || (Input.GetKeyDown(KeyCode.U) && (optionsRenderer!=activeRenderer || optionsRenderer.isHidden()))) {
 						onShowOptions();				
 				}
 

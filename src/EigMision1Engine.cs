@@ -32,13 +32,13 @@ public class EigMision1Engine : CollectableContainer {
 				i++;
 			}
 		}
-		// -1 means collect every item that exists.
-		if(numOfItemsToCollect == -1) {
-			numOfItemsToCollect = collectablesArray.Length;
-		}
 		// -1 keeps all items; any other value keeps that many at random.
 		if(initialItemsNumber != -1) {
 			takeOnlyFewRandom(initialItemsNumber);
+		}
+		// -1 means collect every item that is kept.
+		if(numOfItemsToCollect == -1) {
+			numOfItemsToCollect = collectablesArray.Length;
 		}
 		for(int i = 0; i < collectablesArray.Length; i++) {
 			collectablesArray[i].GetComponentInChildren<Collectable>().activateCollectable();

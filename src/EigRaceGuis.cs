@@ -172,6 +172,9 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 				int indexForPrize = toPrizeNumber[0] - alreadyCollected;
 				gameManager.storeRacePrize(raceEngineScript.trackId, indexForPrize+1);
 				raceEngineScript.initPrize(indexForPrize, new TimeoutHappenHandler(scheduleRaceEnded));
+			}else
+			{
+				qs.show();
 			}
 		}
 		raceEngineScript.playEndRaceApplause();
@@ -212,8 +215,7 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 				gameManager.storeRacePrize(raceEngineScript.trackId, indexForPrize + 1);
 				raceEngineScript.playEndRaceApplause();
 				raceEngineScript.initPrize(indexForPrize, new TimeoutHappenHandler(scheduleRaceEnded));
-				// Unlike the success path, which only shows the dialog when another job is
-				// offered, a failure with no prize shows it here straight away.
+				// With a prize the dialog is shown by scheduleRaceEnded, after the cup.
 				return;
 			}
 		}

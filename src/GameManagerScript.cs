@@ -400,7 +400,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     }
 
     public bool removePlayerCarById(int idCar) {
-        //if we are deleting last car, move to the first one
+        //the first remaining car becomes current; none (-1) once the last car is gone
         GameObject temp = getPlayerCarById(idCar);
         if(temp != null) {
             playerCars.Remove(temp);
@@ -417,6 +417,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
             }
         }
 
+        setCurrentCarId(-1);
         return false;
     }
 
@@ -1482,6 +1483,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
                 storeRacePrize(i, val);
             }
 
+            PlayerPrefs.SetInt(SAVED_KEY, 5);
             loadState();
             updatePrizesCounter();
             currentFameValue = getFameValue();

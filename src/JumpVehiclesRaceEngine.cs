@@ -97,6 +97,7 @@ public class JumpVehiclesRaceEngine : EigRaceEngine
 	{
 		gameManager = GameObject.Find("GameManager").GetComponent<GameManagerScript>();
 		loadBestTime();
+		bestJumpResult = bestPlayerTime;
 		createOpponents(currentObstaclesNumber);
         loadCameraSettings();
 	}

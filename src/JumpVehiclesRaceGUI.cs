@@ -69,7 +69,7 @@ public class JumpVehiclesRaceGUI : EIGRaceGUI
 		}
 		else if (raceJumpEngine.prevJumpSuccess()) 
 		{
-			message += "Let's start with " + prevJumpLength + " cars to jump over.\n"
+			message += "Let's start with " + currentCars + " cars to jump over.\n"
 				+"Are you ready to do it?";
             message += "\n\nGold Prize for " + raceJumpEngine.goldPrizeNumber +
                         " cars\nSilver Prize for " + raceJumpEngine.silverPrizeNumber +

@@ -586,6 +586,7 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 	}
 	
 	private void onReturnToShop(){
+		initItemsToBuy();
 		replaceActiveRenderer(shopRenderer);
 	}
 	

@@ -444,10 +444,10 @@ public class SteeringWheel : MonoBehaviour {
   }
   
   public void render(){
-     // Both branches draw the same corner rects, so buttons are always drawn in the tilt layout.
+     // Outside TILT the buttons sit above the front pedal, where getThrottleVal hit-tests them.
      if(showShotButton){
      	if(gameManager.getSteeringMethod() != SteeringMethod.TILT){
-     		 GUI.DrawTexture(shootingTiltRect, handBreakTxt, ScaleMode.ScaleToFit);
+     		 GUI.DrawTexture(shootingRect, handBreakTxt, ScaleMode.ScaleToFit);
      	} else {
      		 GUI.DrawTexture(shootingTiltRect, handBreakTxt, ScaleMode.ScaleToFit);
      	}
@@ -455,13 +455,13 @@ public class SteeringWheel : MonoBehaviour {
      if(showMineButton){
      	if(showShotButton){
   	       if(gameManager.getSteeringMethod() != SteeringMethod.TILT){
-		 	  GUI.DrawTexture(minesTiltRect, minesTxt, ScaleMode.ScaleToFit);
+		 	  GUI.DrawTexture(minesRect, minesTxt, ScaleMode.ScaleToFit);
 		   	} else {
 		 	  GUI.DrawTexture(minesTiltRect, minesTxt, ScaleMode.ScaleToFit);
 		    }
 	    } else {
 	       if(gameManager.getSteeringMethod() != SteeringMethod.TILT){
-		 	  GUI.DrawTexture(shootingTiltRect, minesTxt, ScaleMode.ScaleToFit);
+		 	  GUI.DrawTexture(shootingRect, minesTxt, ScaleMode.ScaleToFit);
 		   	} else {
 		 	  GUI.DrawTexture(shootingTiltRect, minesTxt, ScaleMode.ScaleToFit);
 		    }

@@ -10,12 +10,16 @@ using System.Text;
 using System.Text.Json;
 using System.Web;
 
-class Program
+public static class DataServer
 {
 	static void Main(string[] args)
 	{
-		string prefix = args.Length > 0 ? args[0] : "http://127.0.0.1:8765/";
-		string file = args.Length > 1 ? args[1] : null;
+		run(args.Length > 0 ? args[0] : "http://127.0.0.1:8765/", args.Length > 1 ? args[1] : null);
+	}
+
+	/// <summary>Listens on the prefix and answers until the process ends; a file, if given, keeps the data.</summary>
+	public static void run(string prefix, string file)
+	{
 		Dictionary<string, string> store = file != null && File.Exists(file)
 			? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file))
 			: new Dictionary<string, string>();

@@ -78,7 +78,7 @@ public class OuyaSDK
 
 	public static bool isIAPInitComplete() { return true; }
 
-	// Answers come at once, within the call: the game's callers cope with that.
+	// The gamer id and the product list answer at once, within the call: the game's callers cope with that.
 	public static void fetchGamerUUID()
 	{
 		foreach (IFetchGamerUUIDListener l in uuidListeners.ToArray()) l.OuyaFetchGamerUUIDOnSuccess("stand-in-gamer");
@@ -91,12 +91,17 @@ public class OuyaSDK
 		foreach (IGetProductsListener l in productsListeners.ToArray()) l.OuyaGetProductsOnSuccess(products);
 	}
 
+	// A purchase is answered a second later on the game's frame loop (the listener is the game's
+	// MonoBehaviour), as the service's answer comes, so the game's PLEASE WAIT shows meanwhile.
 	public static void requestPurchase(string productId)
 	{
-		foreach (IPurchaseListener l in purchaseListeners.ToArray())
-		{
-			if (testPurchasesPay) l.OuyaPurchaseOnSuccess(new Product(productId));
-			else l.OuyaPurchaseOnFailure(1, "unpaid");
-		}
+		foreach (IPurchaseListener l in purchaseListeners.ToArray()) ((UnityEngine.MonoBehaviour)l).StartCoroutine(answer(l, productId));
+	}
+
+	static System.Collections.IEnumerator answer(IPurchaseListener l, string productId)
+	{
+		yield return new UnityEngine.WaitForSeconds(1);
+		if (testPurchasesPay) l.OuyaPurchaseOnSuccess(new Product(productId));
+		else l.OuyaPurchaseOnFailure(1, "unpaid");
 	}
 }

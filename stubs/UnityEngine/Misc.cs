@@ -36,7 +36,17 @@ namespace UnityEngine
 		internal bool _enabled = true;
 		public Material material, sharedMaterial;
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
-		public bool isVisible { get { return _enabled && World.isLive(go); } }
+		// Seen by the main camera: its object's position lies within the view, between the clip planes.
+		public bool isVisible
+		{
+			get
+			{
+				Camera c = Camera.main;
+				if (!_enabled || !World.isLive(go) || c == null) return false;
+				Vector3 p = c.WorldToScreenPoint(transform.position);
+				return p.z > c.nearClipPlane && p.z < c.farClipPlane && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+			}
+		}
 		public Material[] materials { get { return material == null ? new Material[0] : new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
 	}
 	public class MeshRenderer : Renderer { }

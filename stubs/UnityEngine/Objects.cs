@@ -38,8 +38,9 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) { World.destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { World.destroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { World.dontDestroy(target); }
-		public static Object[] FindSceneObjectsOfType(Type type) { return World.findObjects(type).ToArray(); }
-		public static Object[] FindObjectsOfType(Type type) { return World.findObjects(type).ToArray(); }
+		public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
+		// An array of the type asked for, as Unity's, so that callers may cast it (e.g. to GameObject[]).
+		public static Object[] FindObjectsOfType(Type type) { List<Object> l = World.findObjects(type); Array a = Array.CreateInstance(type, l.Count); ((ICollection)l).CopyTo(a, 0); return (Object[])a; }
 		public static Object FindObjectOfType(Type type) { List<Object> l = World.findObjects(type); return l.Count > 0 ? l[0] : null; }
 	}
 

@@ -63,9 +63,42 @@ namespace UnityEngine
 		}
 		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
 		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
-		public void AddForceAtPosition(Vector3 f, Vector3 position) { AddForce(f); }
-		public void AddForceAtPosition(Vector3 f, Vector3 position, ForceMode mode) { AddForce(f, mode); }
-		public void AddTorque(Vector3 t) { angularVelocity += t / mass * Time.deltaTime; }
+		public void AddForceAtPosition(Vector3 f, Vector3 position) { AddForceAtPosition(f, position, ForceMode.Force); }
+		public void AddForceAtPosition(Vector3 f, Vector3 position, ForceMode mode) { AddForce(f, mode); AddTorque(Vector3.Cross(position - transform.position, f), mode); }
+		public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
+		public void AddTorque(Vector3 t, ForceMode mode)
+		{
+			if (mode != ForceMode.Acceleration && mode != ForceMode.VelocityChange) t /= inertia();
+			angularVelocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? t * Time.deltaTime : t;
+		}
+		// Body-local size of its colliders (each taken as aligned with the body), and a plain inertia from it.
+		internal Vector3 extents()
+		{
+			Vector3 e = Vector3.zero;
+			foreach (Collider c in GetComponentsInChildren<Collider>())
+			{
+				SphereCollider s = c as SphereCollider; BoxCollider b = c as BoxCollider;
+				Vector3 z = s != null ? Vector3.one * s.worldRadius * 2 : b != null ? Vector3.Scale(b.size, c.transform.lossyScale) : Vector3.zero;
+				e = Vector3.Max(e, new Vector3(Math.Abs(z.x), Math.Abs(z.y), Math.Abs(z.z)));
+			}
+			return e;
+		}
+		internal float inertia() { return Math.Max(mass, 1e-4f) * Math.Max(extents().sqrMagnitude / 12, 0.01f); }
+		// A contact's impulse j at point p: moves and turns the body.
+		internal void impulse(Vector3 j, Vector3 p)
+		{
+			if (j.sqrMagnitude == 0) return;
+			velocity += j / Math.Max(mass, 1e-4f);
+			if ((constraints & RigidbodyConstraints.FreezeRotation) == 0) angularVelocity += Vector3.Cross(p - transform.position, j) / inertia();
+		}
+		// Resting on something: no spin about the vertical, and lying on one of its thinnest faces it stops turning.
+		internal void settle()
+		{
+			angularVelocity.y = 0;
+			Vector3 e = extents(); int k = 0; float best = -1;
+			for (int i = 0; i < 3; i++) { Vector3 ax = Vector3.zero; ax[i] = 1; float d = Math.Abs((transform.rotation * ax).y); if (d > best) { best = d; k = i; } }
+			if (best > 0.985f && e[k] <= Math.Min(e[(k + 1) % 3], e[(k + 2) % 3])) angularVelocity = Vector3.zero;
+		}
 		public void MovePosition(Vector3 p) { transform.position = p; }
 		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 	}
@@ -145,6 +178,7 @@ namespace UnityEngine
 			List<Collider> cols = liveColliders();
 			HashSet<(Collider, Collider)> trig = new HashSet<(Collider, Collider)>(), cont = new HashSet<(Collider, Collider)>();
 			List<Action> msgs = new List<Action>();
+			List<Rigidbody> rest = new List<Rigidbody>();
 			int nc = cols.Count;
 			Rigidbody[] rbs = new Rigidbody[nc]; Vector3[] mins = new Vector3[nc], maxs = new Vector3[nc];
 			for (int i = 0; i < nc; i++) { rbs[i] = cols[i].attachedRigidbody; cols[i].bounds(out mins[i], out maxs[i]); }
@@ -174,22 +208,29 @@ namespace UnityEngine
 					bool da = ra != null && !ra.isKinematic, db = rb != null && !rb.isKinematic;
 					if (!da && !db) continue;
 					Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
-					// n points from b towards a; push the dynamic bodies apart and stop motion into each other.
-					float sa = da ? (db ? 0.5f : 1f) : 0f, sb = db ? 1f - sa : 0f;
-					if (da) { ra.transform.position += n * depth * sa; if (Vector3.Dot(ra.velocity, n) < 0) ra.velocity -= n * Vector3.Dot(ra.velocity, n); }
-					if (db) { rb.transform.position -= n * depth * sb; if (Vector3.Dot(rb.velocity, n) > 0) rb.velocity -= n * Vector3.Dot(rb.velocity, n); }
+					// The contact point: the point of the slower one's box nearest the faster (moving) one's centre.
+					bool am = !db || da && va.sqrMagnitude >= vb.sqrMagnitude;
+					Vector3 mn, mx, on, ox; (am ? b : a).bounds(out on, out ox); (am ? a : b).bounds(out mn, out mx);
+					Vector3 p = Vector3.Max(on, Vector3.Min((mn + mx) * 0.5f, ox));
+					// n points from b towards a; push the dynamic bodies apart and stop their approach, split by
+					// mass (a static or kinematic side counts as infinitely heavy), as an impulse at the contact point.
+					float ia = da ? 1 / Math.Max(ra.mass, 1e-4f) : 0, ib = db ? 1 / Math.Max(rb.mass, 1e-4f) : 0, sa = ia / (ia + ib);
+					float vn = Vector3.Dot((da ? va : Vector3.zero) - (db ? vb : Vector3.zero), n);
+					Vector3 imp = vn < 0 ? n * (-vn / (ia + ib)) : Vector3.zero;
+					if (da) { ra.transform.position += n * depth * sa; ra.impulse(imp, p); if (n.y > 0.5f) rest.Add(ra); }
+					if (db) { rb.transform.position -= n * depth * (1 - sa); rb.impulse(-imp, p); if (n.y < -0.5f) rest.Add(rb); }
 					cont.Add(key);
 					if (!contactPairs.Contains(key))
 					{
-						Vector3 mn, mx; a.bounds(out mn, out mx);
-						ContactPoint cp = new ContactPoint { _point = a.transform.position - n * ((mx - mn).magnitude * 0.5f), _normal = n };
+						// relativeVelocity: the other body's velocity relative to the receiver.
 						msgs.Add(() =>
 						{
-							send(a, "OnCollisionEnter", new Collision { _collider = b, _relativeVelocity = va - vb, _contacts = new[] { cp } });
-							send(b, "OnCollisionEnter", new Collision { _collider = a, _relativeVelocity = vb - va, _contacts = new[] { new ContactPoint { _point = cp._point, _normal = -n } } });
+							send(a, "OnCollisionEnter", new Collision { _collider = b, _relativeVelocity = vb - va, _contacts = new[] { new ContactPoint { _point = p, _normal = n } } });
+							send(b, "OnCollisionEnter", new Collision { _collider = a, _relativeVelocity = va - vb, _contacts = new[] { new ContactPoint { _point = p, _normal = -n } } });
 						});
 					}
 				}
+			foreach (Rigidbody r in rest) r.settle();
 			foreach (var k in triggerPairs)
 				if (!trig.Contains(k)) { var p = k; msgs.Add(() => { if (alive(p.Item1) && alive(p.Item2)) { send(p.Item1, "OnTriggerExit", p.Item2); send(p.Item2, "OnTriggerExit", p.Item1); } }); }
 			foreach (var k in contactPairs)

@@ -1,0 +1,189 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+public class MissionTests
+{
+	static GameObject engine { get { return GameObject.Find("__RaceEngine"); } }
+	static GameObject car { get { return GameObject.FindWithTag("Player"); } }
+
+	/// <summary>A new game: buys the cheapest car (and the machine gun, mounted in TUNING), GO, taps the
+	/// map location and confirms: the track's start info.</summary>
+	static void open(int levelId, bool gun = false, Action saved = null)
+	{
+		Play.start(1);
+		Play.run("click OK let's start the game!", "click SHOP", "click BUY");
+		if (gun) Play.run("click WEAPONS", "click BUY", "click RETURN TO GAME", "click TUNING", "tap 1061 427", "click MACHINE GUN", "click RETURN");
+		else Play.run("click RETURN TO GAME");
+		if (saved != null) saved();
+		Play.run("click GO", "wait 1");
+		GameObject g = Array.Find(GameObject.FindGameObjectsWithTag("MapObject"), o => o.GetComponent<EigMapLocation>().levelId == levelId);
+		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
+		Play.run("tap " + (int)p.x + " " + (int)(Screen.height - p.y), "click START THIS RACE!", "wait 1");
+	}
+
+	/// <summary>Throttle for gas seconds, then brake (or throttle, when reversing) for brake seconds, then let go.</summary>
+	static void drive(float gas, float brake, int dir = 1)
+	{
+		Play.run("axis Vertical " + dir, "wait " + gas, "axis Vertical " + -dir, "wait " + brake, "axis Vertical 0", "wait 1");
+	}
+
+	[Fact]
+	public void job16_jumpOverCarsGrowsTheRowAfterALandingAndAFailKeepsIt()
+	{
+		open(3);
+		Assert.True(Play.shows("Let's start with 5 cars to jump over."));
+		Play.run("click START RACE!", "wait 3.5", "axis Vertical 1", "wait 12");
+		Assert.True(Play.shows("You already jumped over 5 cars.\nNow you need to jump over 6 cars."));
+		Assert.Equal(5, PlayerPrefs.GetFloat("TRACK_BESTTIME3"));
+		// Too slow off the deck: the car comes down on the row.
+		Play.run("axis Vertical 0", "click START RACE!", "wait 3.5", "axis Vertical 1", "wait 3.7", "axis Vertical 0", "wait 12");
+		Assert.True(Play.shows("That wasn't a good jump actually"));
+		Assert.Equal(6, GameObject.FindGameObjectsWithTag("Opponent").Length);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void jumpCountsGivePrizesOnlyAtTheirCountAndTheRecordKeepsTheBest()
+	{
+		// A record of 8 cars saved by an earlier session.
+		open(3, false, () => PlayerPrefs.SetFloat("TRACK_BESTTIME3", 8));
+		JumpVehiclesRaceEngine e = engine.GetComponent<JumpVehiclesRaceEngine>();
+		int[] prizes = new int[11];
+		for (int cars = 5; cars <= 10; cars++)
+		{
+			Play.run("click START RACE!", "wait 3.5");
+			if (cars == 6)
+			{
+				e.setJumpFailed();
+				Play.run("wait 1", "click START RACE!", "wait 3.5");
+			}
+			Assert.Equal(cars, e.getCurrentCarsNumber());
+			e.setJumpSuccess();
+			Play.run("wait 3.5");
+			prizes[cars] = PlayerPrefs.GetInt("TRACK_PRIZE3");
+			Assert.Equal(Math.Max(8, cars), PlayerPrefs.GetFloat("TRACK_BESTTIME3"));
+		}
+		Assert.Equal(new[] { 0, 0, 0, 0, 0, 0, 0, 3, 3, 3, 2 }, prizes);
+		Assert.Equal(300 + 50 + 100, Play.gm.getCurrentMoney());
+		Assert.True(Play.shows("Silver Prize! You get 100 S"));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void job17_collectingAllBagsEndsTheMissionAndTheTimeGivesTheCup()
+	{
+		open(4);
+		Play.run("click START RACE!", "wait 3.5", "axis Vertical 1", "wait 6");
+		Assert.True(Play.shows("Trash bags 2 of 5"));
+		Play.run("wait 8");
+		Assert.True(Play.shows("Gold Prize! You get 200 S"));
+		Assert.Equal(1, PlayerPrefs.GetInt("TRACK_PRIZE4"));
+		Assert.Equal(500, Play.gm.getCurrentMoney());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void collectAllCountsOnlyTheItemsKept()
+	{
+		open(4);
+		EigMision1Engine m = engine.GetComponent<EigMision1Engine>();
+		m.numOfItemsToCollect = -1;
+		m.initialItemsNumber = 3;
+		Play.run("click START RACE!", "wait 3.5");
+		Assert.Equal(3, m.numOfItemsToCollect);
+		m.collectItem();
+		m.collectItem();
+		Assert.False(engine.GetComponent<EigRaceEngine>().isRaceFinished() || Play.shows("Prize"));
+		m.collectItem();
+		Play.run("wait 3");
+		Assert.True(Play.shows("Gold Prize! You get 200 S"));
+	}
+
+	[Fact]
+	public void job18_taxiPaysEachRideInTimeAndCostsALateOneAndDeliveriesGiveTheCup()
+	{
+		open(5);
+		Play.run("click START RACE!", "wait 3.5");
+		// Passengers at 40, 100, 160, 220; the first two go to 70, the last two to 190.
+		drive(3, 1);
+		Assert.True(Play.shows("She is asking you to take her to some near place within 30 seconds."));
+		Play.run("click GO!");
+		drive(3, 1.3f);
+		Assert.True(Play.shows("GREAT JOB, YOU HAVE EARNED 100 DOLLARS!"));
+		Play.run("click DO NEXT JOB");
+		drive(3, 1.3f);
+		Assert.True(Play.shows("He is asking you to take him to some near place within 30 seconds."));
+		Play.run("click GO!");
+		drive(5.4f, 0.55f, -1);
+		Assert.True(Play.shows("GREAT JOB, YOU HAVE EARNED 100 DOLLARS!"));
+		Play.run("click DO NEXT JOB");
+		drive(6.2f, 1.7f);
+		Play.run("click GO!", "wait 31");
+		Assert.True(Play.shows("YOU WILL PAY 30 DOLLARS FOR THAT!"));
+		Play.run("click TRY NEXT JOB");
+		drive(4.7f, 1.7f);
+		Play.run("click GO!");
+		drive(5.4f, 0.55f, -1);
+		Play.run("wait 2");
+		Assert.True(Play.shows("GREAT JOB, YOU HAVE EARNED 150 DOLLARS!\n\nThere are no more people in this area"));
+		Assert.Equal(300 + 100 + 100 - 30 + 150, Play.gm.getCurrentMoney());
+		Assert.Equal(2, PlayerPrefs.GetInt("TRACK_PRIZE5"));
+		Play.run("click END RACE", "wait 1");
+		Assert.Equal(2, Application.loadedLevel);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void taxiDeliveriesGiveBronzeSilverGoldAndTheLastDialogAlwaysShows()
+	{
+		open(5);
+		Play.run("click START RACE!", "wait 3.5");
+		EigMision2Engine m = engine.GetComponent<EigMision2Engine>();
+		EigRaceGUIMision2 gui = engine.GetComponent<EigRaceGUIMision2>();
+		for (int i = 1; i < 4; i++) UnityEngine.Object.Destroy(m.taxiDeliveringItems[i]);
+		Play.run("wait 0.1");
+		int[] prizes = new int[6];
+		for (int n = 1; n <= 5; n++)
+		{
+			gui.handleObjectDelivered(m.taxiDeliveringItems[0], 10);
+			Play.run("wait 3");
+			Assert.True(Play.shows("There are no more people in this area"));
+			prizes[n] = PlayerPrefs.GetInt("TRACK_PRIZE5");
+		}
+		Assert.Equal(new[] { 0, 0, 3, 2, 1, 1 }, prizes);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void job19_longJumpMeasuresFromTheStartPointAndKeepsTheRecord()
+	{
+		open(6);
+		Play.run("click START!", "wait 3.5", "axis Vertical 1", "wait 12");
+		float d = PlayerPrefs.GetFloat("TRACK_BESTTIME6");
+		Assert.True(d > 20, "jump " + d);
+		Assert.True(Play.shows("Last Jump: " + d.ToString("0.0000") + " meters!"));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void jumpDistancesGiveGoldSilverBronzeAndTheBestStays()
+	{
+		open(6);
+		EigMision3Engine e = engine.GetComponent<EigMision3Engine>();
+		float[] jumps = { 70, 85, 95, 100, 90 };
+		int[] prizes = new int[jumps.Length];
+		for (int i = 0; i < jumps.Length; i++)
+		{
+			Play.run("click START!", "wait 3.5");
+			e.setJumpResult(jumps[i]);
+			Play.run("wait 4");
+			prizes[i] = PlayerPrefs.GetInt("TRACK_PRIZE6");
+		}
+		Assert.Equal(new[] { 0, 3, 2, 1, 1 }, prizes);
+		Assert.Equal(100, PlayerPrefs.GetFloat("TRACK_BESTTIME6"));
+		Assert.Equal(300 + 50 + 100 + 200 + 100, Play.gm.getCurrentMoney());
+		Assert.Empty(EngineHost.errors);
+	}
+}
