@@ -169,7 +169,7 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 			//knock the prizes init here, because stunt challenge can still have finish where prizes are checked
 			if(alreadyCollected >= toPrizeNumber[2])
 			{
-				int indexForPrize = toPrizeNumber[0] - alreadyCollected;
+				int indexForPrize = Mathf.Max(0, toPrizeNumber[0] - alreadyCollected);
 				gameManager.storeRacePrize(raceEngineScript.trackId, indexForPrize+1);
 				raceEngineScript.initPrize(indexForPrize, new TimeoutHappenHandler(scheduleRaceEnded));
 			}else
@@ -211,7 +211,7 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 			//knock the prizes init here, because stunt challenge can still have finish where prizes are checked
 			if(alreadyCollected >= toPrizeNumber[2])
 			{
-				int indexForPrize = toPrizeNumber[0] - alreadyCollected;
+				int indexForPrize = Mathf.Max(0, toPrizeNumber[0] - alreadyCollected);
 				gameManager.storeRacePrize(raceEngineScript.trackId, indexForPrize + 1);
 				raceEngineScript.playEndRaceApplause();
 				raceEngineScript.initPrize(indexForPrize, new TimeoutHappenHandler(scheduleRaceEnded));

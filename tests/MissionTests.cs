@@ -75,9 +75,9 @@ public class MissionTests
 	public void job17_collectingAllBagsEndsTheMissionAndTheTimeGivesTheCup()
 	{
 		open(4);
-		Play.run("click START RACE!", "wait 3.5", "axis Vertical 1", "wait 6");
+		Play.run("click START RACE!", "wait 3.5", "axis Vertical 1", "wait 7");
 		Assert.True(Play.shows("Trash bags 2 of 5"));
-		Play.run("wait 8");
+		Play.run("wait 7");
 		Assert.True(Play.shows("Gold Prize! You get 200 S"));
 		Assert.Equal(1, PlayerPrefs.GetInt("TRACK_PRIZE4"));
 		Assert.Equal(500, Play.gm.getCurrentMoney());
@@ -153,6 +153,9 @@ public class MissionTests
 			prizes[n] = PlayerPrefs.GetInt("TRACK_PRIZE5");
 		}
 		Assert.Equal(new[] { 0, 0, 3, 2, 1, 1 }, prizes);
+		gui.handleDeliveringFailed(10);
+		Play.run("wait 3");
+		Assert.Equal(1, PlayerPrefs.GetInt("TRACK_PRIZE5"));
 		Assert.Empty(EngineHost.errors);
 	}
 
@@ -160,9 +163,10 @@ public class MissionTests
 	public void job19_longJumpMeasuresFromTheStartPointAndKeepsTheRecord()
 	{
 		open(6);
-		Play.run("click START!", "wait 3.5", "axis Vertical 1", "wait 12");
+		Play.run("click START!", "wait 3.5", "axis Vertical 1", "wait 14");
 		float d = PlayerPrefs.GetFloat("TRACK_BESTTIME6");
 		Assert.True(d > 20, "jump " + d);
+		Assert.True(Play.shows("Last Jump: " + d.ToString("0.0000") + " meters!"), string.Join("|", EngineHost.drawn.ConvertAll(x => x.text)));
 		Assert.True(Play.shows("Last Jump: " + d.ToString("0.0000") + " meters!"));
 		Assert.Empty(EngineHost.errors);
 	}

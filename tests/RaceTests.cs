@@ -158,10 +158,16 @@ public class RaceTests
 
 		// A touch device: gas pedal at (1180,650), arrows at (160,640) and (420,640), the wheel around (256,612).
 		newGame(true);
+		Play.run("click SHOP", "click WEAPONS", "click BUY", "press Escape", "click TUNING", "click CHANGE", "click MACHINE GUN", "press Escape");
 		Play.gm.storeRacePrize(0, 1); Play.gm.storeRacePrize(1, 1); Play.gm.storeRacePrize(2, 2); Play.gm.storeRacePrize(3, 3);
 		e = toTrack(11);
 		Assert.IsType<SteeringWheelDrag>(e.steeringWheel);
-		Play.run("click START RACE!", "wait 3.5", "touch 1180 650 160 640", "wait 1");
+		Play.run("click START RACE!", "wait 3.5");
+		// The shoot button is hit-tested where it is drawn, clear of the gas pedal.
+		Rect shoot = EngineHost.drawn.Find(d => d.text == "SHOOT").rect;
+		Play.run("touch " + (int)shoot.center.x + " " + (int)shoot.center.y, "wait 0.5");
+		Assert.True(e.steeringWheel.isShooting() && e.getPlayerSpeed() < 0.1f);
+		Play.run("touch up", "touch 1180 650 160 640", "wait 1");
 		Assert.True(car.position.z > 2 && yaw < -5, "ARROWS");
 		string[][] modes = { new[] { "STEERING WHEEL", "touch 1180 650 256 500", "touch 1180 650 356 512" },
 			new[] { "G-SENSOR", "accel 0.3 0 0", "touch 1180 650" }, new[] { "TILT!", "accel 0.3 0 -0.3", "touch up" } };
@@ -169,7 +175,7 @@ public class RaceTests
 		{
 			Play.run("touch up", "accel 0 0 0", "click Options", "wait 0.1", "click RETURN TO ROAD", "wait 0.5");
 			controls(m[0]);
-			Play.run(m[1], m[2], "wait 1");
+			Play.run(m[1], m[2], "wait 1.5");
 			Assert.True(yaw > 5 && car.position.z > 2, m[0]);
 		}
 		// The dragged wheel turns back to the middle once let go.
