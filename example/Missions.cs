@@ -79,7 +79,7 @@ public static class Missions
 	/// <summary>Zombies (EigMision4Engine): zombies on the road that come at the player; ram or shoot them.</summary>
 	public static void zombies(int trackId)
 	{
-		Track t = Tracks.skeleton(trackId, typeof(EigMision4Engine), typeof(EigRaceGUIMision4), 300);
+		Track t = Tracks.skeleton(trackId, typeof(EigMision4Engine), typeof(EigRaceGUIMision4), 500);
 		EigMision4Engine m = (EigMision4Engine)t.engine;
 		CollectableContainer c = t.engine.gameObject.AddComponent<CollectableContainer>();
 		// EigZombieAI1 finds the engine two levels up: engine/Zombies/zombie.
@@ -88,9 +88,7 @@ public static class Missions
 		for (int i = 0; i < c.collectablesArray.Length; i++)
 		{
 			GameObject z = creature("Zombie" + i, all, new Vector3(i % 2 == 0 ? -0.3f : 0.3f, 1, 50 + 35 * i), false);
-			EigZombieAI1 ai = z.AddComponent<EigZombieAI1>();
-			ai.zombieSpeed = -0.5f;
-			ai.initialEnergy = 1;
+			z.AddComponent<EigZombieAI1>().initialEnergy = 1;
 			z.AddComponent<Animation>();
 			z.AddComponent<ZombieAnimationController>();
 			c.collectablesArray[i] = z;
@@ -110,7 +108,9 @@ public static class Missions
 		{
 			GameObject b = Make.box("Board" + i, t.root.transform, new Vector3(0, 1.5f, 60 + 40 * i), new Vector3(3, 3, 0.2f), false);
 			b.AddComponent<MeshRenderer>();
-			b.AddComponent<Rigidbody>().mass = 10;
+			Rigidbody rb = b.AddComponent<Rigidbody>();
+			rb.mass = 10;
+			rb.drag = 1;
 			b.AddComponent<AudioSource>();
 			b.AddComponent<HitedObject>().shootAudio = Make.clip("boardHit");
 			b.AddComponent<ShootTargetBoard>();
@@ -120,8 +120,9 @@ public static class Missions
 		GameObject route = Make.obj("NoRoute", t.root.transform, Vector3.zero);
 		for (int i = 3; i < m.collectablesArray.Length; i++)
 		{
-			// A marked car parked across the road, facing the player: no route, so it stays and shoots back.
-			GameObject car = (GameObject)Object.Instantiate(Prefabs.aiCars[i % Prefabs.aiCars.Length], new Vector3(0, 0.5f, 100 + 40 * i), Quaternion.Euler(0, 180, 0));
+			// A marked car parked facing the player, the next one in the right lane (the first one's wreck would
+			// shield it): no route, so it stays and shoots back.
+			GameObject car = (GameObject)Object.Instantiate(Prefabs.aiCars[i % Prefabs.aiCars.Length], new Vector3(5 * (i - 3), 0.5f, 100 + 40 * i), Quaternion.Euler(0, 180, 0));
 			car.name = "MarkedCar" + i;
 			car.transform.parent = t.root.transform;
 			car.AddComponent<CollectableEnemy>();
@@ -138,11 +139,9 @@ public static class Missions
 		Track t = Tracks.skeleton(trackId, typeof(EigRaceEngine), typeof(EIGRaceGUI), 0);
 		for (int i = 0; i < 4; i++)
 		{
-			EigSimpleMonsterAI ai = creature("Monster" + i, t.root.transform, new Vector3(i % 2 == 0 ? -0.4f : 0.4f, 1, 60 + 60 * i), false).AddComponent<EigSimpleMonsterAI>();
-			ai.zombieSpeed = -0.5f;
-			ai.initialEnergy = 1;
+			creature("Monster" + i, t.root.transform, new Vector3(i % 2 == 0 ? -0.4f : 0.4f, 1, 60 + 60 * i), false).AddComponent<EigSimpleMonsterAI>().initialEnergy = 1;
 		}
-		GameObject g = creature("Ghost", t.root.transform, new Vector3(8, 1.5f, 200), true);
+		GameObject g = creature("Ghost", t.root.transform, new Vector3(3, 1.5f, 260), true);
 		g.rigidbody.isKinematic = true;
 		// Seen from the start line, so it glides (a small lerp step) instead of landing on the car at once.
 		EigSimpleGhostAI ghost = g.AddComponent<EigSimpleGhostAI>();
@@ -159,14 +158,13 @@ public static class Missions
 	}
 
 	/// <summary>A zombie, monster or ghost body: rigidbody, collider, model, death sound, and the Collectable child
-	/// its map mark and its death need. LookAt turns +z to the camera and the AI pushes along -z times its speed,
-	/// so a negative speed brings it on; the drag caps the pace.</summary>
+	/// its map mark and its death need. The AI pushes it toward the camera (its default speed 5 on 1 kg); the drag caps the pace.</summary>
 	static GameObject creature(string name, Transform parent, Vector3 pos, bool trigger)
 	{
 		GameObject g = Make.box(name, parent, Vector3.zero, new Vector3(1, 2, 1), trigger);
 		g.transform.position = pos;
 		Rigidbody r = g.AddComponent<Rigidbody>();
-		r.mass = 0.1f;
+		r.mass = 1;
 		r.drag = 2;
 		r.constraints = RigidbodyConstraints.FreezeRotation;
 		model("Model", g.transform, Vector3.zero);

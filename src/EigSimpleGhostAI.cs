@@ -56,6 +56,7 @@ public class EigSimpleGhostAI : EnergyObject {
 	public void restartZombie () {
 		transform.position = startPosition;
 		transform.rotation = startRotation;
+		initEnergyChangeHandlers();
 		active = true;
 		gameObject.tag = "Opponent";
 		currentEnergy = initialEnergy;

@@ -32,9 +32,9 @@ public class EigSimpleMonsterAI : EnergyObject {
 	void FixedUpdate () {
 		if (zombieModelRenderer != null && zombieModelRenderer.isVisible == true && active == true && playersCamera != null) {
 			// Turns around the vertical axis only; the force below moves the body along its
-			// negative local z.
+			// local z, toward the camera.
 			transform.LookAt(new Vector3(playersCamera.transform.position.x, startPosition.y, playersCamera.transform.position.z));
-			rigidbody.AddRelativeForce(new Vector3(0f, 0f, -zombieSpeed));
+			rigidbody.AddRelativeForce(new Vector3(0f, 0f, zombieSpeed));
 		}
 	}
 	

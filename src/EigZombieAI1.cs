@@ -32,7 +32,7 @@ public class EigZombieAI1 : EnergyObject {
 	void FixedUpdate () {
 		if (zombieModelRenderer.isVisible == true && active == true && mision4Engine.currentCamera != null) {
 			transform.LookAt(new Vector3(mision4Engine.currentCamera.transform.position.x, startPosition.y, mision4Engine.currentCamera.transform.position.z));
-			rigidbody.AddRelativeForce(new Vector3(0f, 0f, -zombieSpeed));
+			rigidbody.AddRelativeForce(new Vector3(0f, 0f, zombieSpeed));
 		}
 	}
 	
@@ -45,6 +45,7 @@ public class EigZombieAI1 : EnergyObject {
 		active = true;
 		gameObject.tag = "Opponent";
 		currentEnergy = initialEnergy;
+		currentEnergyLevel = 0;
 		destroyed = false;
 		initEnergyChangeHandlers();
 	}

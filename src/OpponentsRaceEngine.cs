@@ -130,6 +130,9 @@ public class OpponentsRaceEngine : EigRaceEngine
 	}
 	
 	private void clearOpponents(){
+		// A wrecked car is retagged "Untagged", so the last race's cars are cleared through opponentsCars too.
+		if (opponentsCars != null)
+			foreach (AICar old in opponentsCars) if (old != null) Destroy(old.gameObject);
         GameObject[] oldOpponents = GameObject.FindGameObjectsWithTag("Opponent");
     	
     	if (oldOpponents != null){

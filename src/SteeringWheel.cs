@@ -444,6 +444,15 @@ public class SteeringWheel : MonoBehaviour {
   }
   
   public void render(){
+     if(gameManager.getSteeringMethod() != SteeringMethod.TILT){
+     	GUI.DrawTexture(forwarArrowRect, pedalFrontTxt, ScaleMode.ScaleToFit);
+     	GUI.DrawTexture(backwardArrowRect, pedalBackTxt, ScaleMode.ScaleToFit);
+     }
+     if(gameManager.getSteeringMethod() == SteeringMethod.ARROWS){
+     	drawSteeringArrows();
+     } else if(gameManager.getSteeringMethod() == SteeringMethod.STEERING_WHEEL){
+     	drawRotatedSteeringWheel(wheelLocation, currentAngle, steeringWheelTexture);
+     }
      // Outside TILT the buttons sit above the front pedal, where getThrottleVal hit-tests them.
      if(showShotButton){
      	if(gameManager.getSteeringMethod() != SteeringMethod.TILT){

@@ -11,6 +11,16 @@ public class RaceTests
 		public void finishIn(float seconds) { currentRaceTime = seconds; endRace(); }
 	}
 
+	/// <summary>A new game on track 0's level, with a TimedRace (track 0) beside the level's own engine.</summary>
+	static TimedRace timedRace()
+	{
+		Play.start(1);
+		EngineHost.loadLevel(3);
+		TimedRace r = new GameObject("TimedRace").AddComponent<TimedRace>();
+		Play.run("wait 0.1");
+		return r;
+	}
+
 	static EigRaceEngine engine { get { return GameObject.Find("__RaceEngine").GetComponent<EigRaceEngine>(); } }
 	static Transform car { get { return GameObject.FindWithTag("Player").transform; } }
 	static float yaw { get { return Mathf.DeltaAngle(0, car.eulerAngles.y); } }
@@ -105,7 +115,7 @@ public class RaceTests
 		Assert.True(Play.shows("RETURN TO ROAD") && Time.timeScale == 0 && e.getRaceTime() == t);
 		Play.run("click BACK", "wait 1");
 		Assert.True(!Play.shows("RETURN TO ROAD") && e.getRaceTime() > t);
-		// A crash: the car lies on its side off the road.
+		// A crash: the car lies on its side further on.
 		car.position = new Vector3(5, 0.5f, car.position.z + 20);
 		car.rotation = Quaternion.Euler(0, 40, 90);
 		Play.run("press U", "click RETURN TO ROAD");
@@ -206,11 +216,7 @@ public class RaceTests
 	[Fact]
 	public void prizeTiersEndAtTheirLimitsInclusive()
 	{
-		Play.start(1);
-		EngineHost.loadLevel(3);
-		Play.run("wait 0.2");
-		TimedRace r = new GameObject("TimedRace").AddComponent<TimedRace>();
-		Play.run("wait 0.1");
+		TimedRace r = timedRace();
 		float[] times = { 80, 80.01f, 90, 90.01f, 100, 100.01f };
 		float[] pay = { 200, 100, 100, 50, 50, 0 };
 		string[] info = { "Gold Prize! You get 200 S", "Silver Prize! You get 100 S", "Silver Prize! You get 100 S", "Bronze Prize! You get 50 S", "Bronze Prize! You get 50 S", "" };
@@ -230,11 +236,7 @@ public class RaceTests
 	[Fact]
 	public void aWorseTimeKeepsTheBestTimeAndALowerCupKeepsTheBetterOne()
 	{
-		Play.start(1);
-		EngineHost.loadLevel(3);
-		Play.run("wait 0.2");
-		TimedRace r = new GameObject("TimedRace").AddComponent<TimedRace>();
-		Play.run("wait 0.1");
+		TimedRace r = timedRace();
 		r.finishIn(95);
 		Assert.Equal(3, PlayerPrefs.GetInt("TRACK_PRIZE0"));
 		r.finishIn(75);
