@@ -56,24 +56,20 @@ public static class Missions
 	}
 
 	/// <summary>Long jump (EigMision3Engine): a high in-run along +x ending at the take-off (the start point of the distance),
-	/// the car tilted at its top; below lies the landing, marked in 2 m strips.</summary>
+	/// the car tilted at its top; below lies the landing. From 140 m a car at full throttle flies about 100 m.</summary>
 	public static void longJump(int trackId)
 	{
 		Track t = Tracks.skeleton(trackId, typeof(EigMision3Engine), typeof(EigRaceGUIMision3), 100);
 		EigMision3Engine m = (EigMision3Engine)t.engine;
 		m.currentCamera = GameObject.Find("Camera");
-		float h = 50, z = -100;
+		float h = 140, z = -100;
 		Make.box("InRun", t.root.transform, new Vector3(-60, h - 1, z), new Vector3(12, 2, 120), false).transform.rotation = Quaternion.Euler(0, 90, 0);
 		t.spawn.position = new Vector3(-115, h + 1.5f, z);
 		t.spawn.rotation = Quaternion.Euler(0, 90, 0);
 		m.distanceStartPoint = Make.obj("DistanceStart", t.root.transform, new Vector3(0, h, z));
-		Transform landing = Make.obj("Landing", t.root.transform, Vector3.zero).transform;
-		for (int x = 0; x < 200; x += 2)
-		{
-			Mision3JumpCollider c = Make.box("Strip" + x, landing, new Vector3(x + 1, -1, z), new Vector3(2, 2, 30), false).AddComponent<Mision3JumpCollider>();
-			c.raceEngineGameobject = t.engine.gameObject;
-			c.startPoint = m.distanceStartPoint;
-		}
+		Mision3JumpCollider c = Make.box("Landing", t.root.transform, new Vector3(150, -1, z), new Vector3(300, 2, 30), false).AddComponent<Mision3JumpCollider>();
+		c.raceEngineGameobject = t.engine.gameObject;
+		c.startPoint = m.distanceStartPoint;
 	}
 
 	/// <summary>Zombies (EigMision4Engine): zombies on the road that come at the player; ram or shoot them.</summary>
@@ -122,7 +118,7 @@ public static class Missions
 		{
 			// A marked car parked facing the player, the next one in the right lane (the first one's wreck would
 			// shield it): no route, so it stays and shoots back.
-			GameObject car = (GameObject)Object.Instantiate(Prefabs.aiCars[i % Prefabs.aiCars.Length], new Vector3(5 * (i - 3), 0.5f, 100 + 40 * i), Quaternion.Euler(0, 180, 0));
+			GameObject car = (GameObject)Object.Instantiate(Prefabs.aiCars[i % Prefabs.aiCars.Length], new Vector3(4 * (i - 3), 0.5f, 100 + 40 * i), Quaternion.Euler(0, 180, 0));
 			car.name = "MarkedCar" + i;
 			car.transform.parent = t.root.transform;
 			car.AddComponent<CollectableEnemy>();

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Race against AI cars placed on spawn points; in MISTER_RACER mode losing or wrecking costs the
+/// Race against AI cars placed on spawn points; in HEAD_TO_HEAD mode losing or wrecking costs the
 /// player's car.
 /// </summary>
 public class OpponentsRaceEngine : EigRaceEngine
@@ -266,7 +266,7 @@ public class OpponentsRaceEngine : EigRaceEngine
         Debug.Log("END RACE CALLED");
 		if(raceMode == RaceMode.HEAD_TO_HEAD)
 		{
-			// In MISTER_RACER mode a loss was already handled when the opponent finished, so only
+			// In HEAD_TO_HEAD mode a loss was already handled when the opponent finished, so only
 			// a win is processed here.
 			if(playerPosition == 1)
 			{

@@ -18,6 +18,13 @@ public class MissionTests
 		else Play.run("click RETURN TO GAME");
 		if (saved != null) saved();
 		Play.run("click GO", "wait 1");
+		toLocation(levelId);
+	}
+
+	/// <summary>On the map: taps the location and confirms.</summary>
+	static void toLocation(int levelId)
+	{
+		if (Play.shows("Now you will be called")) Play.run("click BACK", "wait 1");
 		GameObject g = Array.Find(GameObject.FindGameObjectsWithTag("MapObject"), o => o.GetComponent<EigMapLocation>().levelId == levelId);
 		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
 		Play.run("tap " + (int)p.x + " " + (int)(Screen.height - p.y), "click START THIS RACE!", "wait 1");
@@ -160,14 +167,15 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void job19_longJumpMeasuresFromTheStartPointAndKeepsTheRecord()
+	public void job19_longJumpMeasuresFromTheStartPointAndTheDistanceGivesTheCup()
 	{
 		open(6);
-		Play.run("click START!", "wait 3.5", "axis Vertical 1", "wait 14");
+		Play.run("click START!", "wait 3.5", "axis Vertical 1", "wait 19");
 		float d = PlayerPrefs.GetFloat("TRACK_BESTTIME6");
-		Assert.True(d > 20, "jump " + d);
-		Assert.True(Play.shows("Last Jump: " + d.ToString("0.0000") + " meters!"), string.Join("|", EngineHost.drawn.ConvertAll(x => x.text)));
-		Assert.True(Play.shows("Last Jump: " + d.ToString("0.0000") + " meters!"));
+		Assert.InRange(d, 100, 120);
+		Assert.True(Play.shows("Last Jump: " + d.ToString("0.0000") + " meters!") && Play.shows("Gold Prize! You get 200 S"));
+		Assert.Equal(1, PlayerPrefs.GetInt("TRACK_PRIZE6"));
+		Assert.Equal(500, Play.gm.getCurrentMoney());
 		Assert.Empty(EngineHost.errors);
 	}
 
@@ -188,6 +196,111 @@ public class MissionTests
 		Assert.Equal(new[] { 0, 3, 2, 1, 1 }, prizes);
 		Assert.Equal(100, PlayerPrefs.GetFloat("TRACK_BESTTIME6"));
 		Assert.Equal(300 + 50 + 100 + 200 + 100, Play.gm.getCurrentMoney());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	/// <summary>The points the mission map draws: each active item is a 2x2 white block of its texture.</summary>
+	static int mapPoints()
+	{
+		CollectableMap m = (CollectableMap)UnityEngine.Object.FindObjectOfType(typeof(CollectableMap));
+		Texture2D t = (Texture2D)typeof(CollectableMap).GetField("tempTexture", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(m);
+		return Array.FindAll(t.GetPixels32(), c => c.a > 0).Length / 4;
+	}
+
+	[Fact]
+	public void job20_zombiesComeAndDieRammedOrShotTheMapShowsTheRestAndAllEndTheHunt()
+	{
+		open(7, true);
+		EigZombieAI1[] zombies = engine.GetComponentsInChildren<EigZombieAI1>();
+		Play.run("click START!", "wait 3.5");
+		Assert.Equal(6, mapPoints());
+		float z0 = zombies[0].transform.position.z;
+		Play.run("wait 1");
+		Assert.True(zombies[0].transform.position.z < z0 - 1);
+		// The first one rammed, then the gun.
+		Play.run("axis Vertical 1");
+		for (int i = 0; i < 50 && !Play.shows("Killed zombies: 1/6"); i++) Play.run("wait 0.1");
+		Assert.Equal(1, zombies[0].getCurrentEnergy());
+		Assert.Equal(5, mapPoints());
+		Play.run("button Jump down");
+		for (int i = 0; i < 100 && !Play.shows("Prize!"); i++) Play.run("wait 0.2");
+		Play.run("button Jump up", "axis Vertical 0");
+		Assert.True(Play.shows("Gold Prize! You get 200 S"));
+		Assert.Equal(1, PlayerPrefs.GetInt("TRACK_PRIZE7"));
+		Assert.Contains(zombies, z => z != zombies[0] && z.getCurrentEnergy() <= 0);
+		Assert.All(zombies, z => Assert.True(z.isDestroyed()));
+		Assert.Equal(0, mapPoints());
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void eachKillCountsOnceAndZombiesDieAgainAfterARestart()
+	{
+		open(7, true);
+		EigMision4Engine e = engine.GetComponent<EigMision4Engine>();
+		EigZombieAI1 z = engine.GetComponentInChildren<EigZombieAI1>();
+		ArrayList shot = new ArrayList { new RaycastHit(), Vector3.forward, 100f };
+		Play.run("click START!", "wait 3.5");
+		z.SendMessage("Hit", shot);
+		z.SendMessage("Hit", shot);
+		Assert.True(z.isDestroyed());
+		Assert.Equal(1, e.numOfCollectedItems);
+		Play.run("wait 0.5");
+		e.initMission();
+		Assert.False(z.isDestroyed());
+		Assert.Equal(0, e.numOfCollectedItems);
+		z.SendMessage("Hit", shot);
+		Assert.True(z.isDestroyed());
+		Assert.Equal(1, e.numOfCollectedItems);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void job21_shootingRangeCountsKnockedBoardsAndDestroyedMarkedCars()
+	{
+		open(8, true);
+		Play.run("click START RACE!", "wait 3.5", "button Jump down");
+		drive(9, 1.7f);
+		Play.run("wait 10");
+		Assert.True(Play.shows("Targets 4 of 5"));
+		for (int i = 0; i < 3; i++) Assert.InRange(Mathf.DeltaAngle(0, GameObject.Find("Board" + i).transform.eulerAngles.x), -105, -75);
+		// Into the right lane, past the first car's wreck, facing the second one.
+		Play.run("axis Vertical 1", "wait 1.5", "axis Horizontal 1", "wait 0.6", "axis Horizontal -1", "wait 0.6", "axis Horizontal 0");
+		drive(1, 1.5f);
+		Play.run("wait 4");
+		Assert.True(Play.shows("Gold Prize! You get 200 S"));
+		Assert.Equal(1, PlayerPrefs.GetInt("TRACK_PRIZE8"));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void job25_monstersAndAGhostChaseTheCarTheGhostThrowsItAndBothDieRammedOrShot()
+	{
+		open(9, true);
+		GameObject monster = GameObject.Find("Monster0"), ghost = GameObject.Find("Ghost");
+		Play.run("click START RACE!", "wait 3.5");
+		Vector3 m0 = monster.transform.position, g0 = ghost.transform.position;
+		Play.run("axis Vertical 1");
+		float top = 0;
+		for (int i = 0; i < 60 && !engine.GetComponent<EigRaceEngine>().isRaceFinished(); i++)
+		{
+			Play.run("wait 0.5");
+			top = Math.Max(top, car.transform.position.y);
+		}
+		Assert.True(m0.z > 50 && g0.z < 250 && g0.x < 3);
+		Assert.True(top > 10, "thrown up to " + top);
+		Assert.True(monster.GetComponent<EigSimpleMonsterAI>().isDestroyed() && monster.tag == "Untagged");
+		Assert.True(Play.shows("Gold Prize! You get 200 S"));
+		// Again from the map, stopping short and shooting: the first monster and then the ghost die by the gun.
+		Play.run("axis Vertical 0", "click END RACE", "wait 1");
+		toLocation(9);
+		EigSimpleMonsterAI shotMonster = GameObject.Find("Monster0").GetComponent<EigSimpleMonsterAI>();
+		ghost = GameObject.Find("Ghost");
+		Play.run("click START RACE!", "wait 3.5", "button Jump down");
+		drive(2, 0.8f);
+		Play.run("wait 15");
+		Assert.True(shotMonster.isDestroyed() && shotMonster.getCurrentEnergy() <= 0);
+		Assert.True(ghost.GetComponent<EigSimpleGhostAI>().isDestroyed() && ghost.tag == "Untagged");
 		Assert.Empty(EngineHost.errors);
 	}
 }
