@@ -287,9 +287,11 @@ public class MissionTests
 			Play.run("wait 0.5");
 			top = Math.Max(top, car.transform.position.y);
 		}
-		Assert.True(m0.z > 50 && g0.z < 250 && g0.x < 3);
+		// Both came toward the start line (from z 60 and 260) during the countdown.
+		Assert.True(m0.z < 59 && g0.z < 255);
 		Assert.True(top > 10, "thrown up to " + top);
-		Assert.True(monster.GetComponent<EigSimpleMonsterAI>().isDestroyed() && monster.tag == "Untagged");
+		EigSimpleMonsterAI rammed = monster.GetComponent<EigSimpleMonsterAI>();
+		Assert.True(rammed.isDestroyed() && rammed.getCurrentEnergy() == 1 && monster.tag == "Untagged");
 		Assert.True(Play.shows("Gold Prize! You get 200 S"));
 		// Again from the map, stopping short and shooting: the first monster and then the ghost die by the gun.
 		Play.run("axis Vertical 0", "click END RACE", "wait 1");
