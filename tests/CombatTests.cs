@@ -9,24 +9,19 @@ public class CombatTests
 	/// <summary>A new game with the buggy bought and, if asked, the machine gun mounted in tuning and one mine.</summary>
 	static void newGame(bool gun, bool mine = false)
 	{
-		Play.start(1);
-		Play.run("click OK let's start the game!", "click SHOP", "click BUY");
-		if (gun) Play.run("click WEAPONS", "click BUY");
+		Play.newGame(gun);
+		if (!mine) return;
 		// The second BUY of the weapons list: the mines.
-		if (mine) { Rect r = EngineHost.drawn.FindAll(d => d.text == "BUY")[1].rect; Play.run("tap " + (int)r.center.x + " " + (int)r.center.y); }
-		Play.run("press Escape");
-		if (gun) Play.run("click TUNING", "click CHANGE", "click MACHINE GUN", "press Escape");
+		Play.run("click SHOP", "click WEAPONS");
+		Rect r = EngineHost.drawn.FindAll(d => d.text == "BUY")[1].rect;
+		Play.run("tap " + (int)r.center.x + " " + (int)r.center.y, "press Escape");
 	}
 
-	/// <summary>GO, tap the map location, START THIS RACE!, START RACE! and the countdown to GO.</summary>
+	/// <summary>The map location's race, started: START RACE! and the countdown to GO.</summary>
 	static OpponentsRaceEngine race(int levelId)
 	{
-		Play.run("axis Vertical 0");
-		if (Application.loadedLevel == 1) Play.run("click GO", "wait 1");
-		if (Play.shows("Now you will be called")) Play.run("click BACK", "wait 1");
-		GameObject g = Array.Find(GameObject.FindGameObjectsWithTag("MapObject"), o => o.GetComponent<EigMapLocation>().levelId == levelId);
-		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
-		Play.run("tap " + (int)p.x + " " + (int)(Screen.height - p.y), "click START THIS RACE!", "wait 1", "click START RACE!", "wait 3");
+		Play.toLocation(levelId);
+		Play.run("click START RACE!", "wait 3");
 		return GameObject.Find("__RaceEngine").GetComponent<OpponentsRaceEngine>();
 	}
 

@@ -8,26 +8,12 @@ public class MissionTests
 	static GameObject engine { get { return GameObject.Find("__RaceEngine"); } }
 	static GameObject car { get { return GameObject.FindWithTag("Player"); } }
 
-	/// <summary>A new game: buys the cheapest car (and the machine gun, mounted in TUNING), GO, taps the
-	/// map location and confirms: the track's start info.</summary>
+	/// <summary>A new game with the cheapest car (and the machine gun), on the map location's start info.</summary>
 	static void open(int levelId, bool gun = false, Action saved = null)
 	{
-		Play.start(1);
-		Play.run("click OK let's start the game!", "click SHOP", "click BUY");
-		if (gun) Play.run("click WEAPONS", "click BUY", "click RETURN TO GAME", "click TUNING", "tap 1061 427", "click MACHINE GUN", "click RETURN");
-		else Play.run("click RETURN TO GAME");
+		Play.newGame(gun);
 		if (saved != null) saved();
-		Play.run("click GO", "wait 1");
-		toLocation(levelId);
-	}
-
-	/// <summary>On the map: taps the location and confirms.</summary>
-	static void toLocation(int levelId)
-	{
-		if (Play.shows("Now you will be called")) Play.run("click BACK", "wait 1");
-		GameObject g = Array.Find(GameObject.FindGameObjectsWithTag("MapObject"), o => o.GetComponent<EigMapLocation>().levelId == levelId);
-		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
-		Play.run("tap " + (int)p.x + " " + (int)(Screen.height - p.y), "click START THIS RACE!", "wait 1");
+		Play.toLocation(levelId);
 	}
 
 	/// <summary>Throttle for gas seconds, then brake (or throttle, when reversing) for brake seconds, then let go.</summary>
@@ -295,7 +281,7 @@ public class MissionTests
 		Assert.True(Play.shows("Gold Prize! You get 200 S"));
 		// Again from the map, stopping short and shooting: the first monster and then the ghost die by the gun.
 		Play.run("axis Vertical 0", "click END RACE", "wait 1");
-		toLocation(9);
+		Play.toLocation(9);
 		EigSimpleMonsterAI shotMonster = GameObject.Find("Monster0").GetComponent<EigSimpleMonsterAI>();
 		ghost = GameObject.Find("Ghost");
 		Play.run("click START RACE!", "wait 3.5", "button Jump down");

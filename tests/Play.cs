@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -33,5 +34,27 @@ static class Play
 	public static bool shows(string text)
 	{
 		return EngineHost.drawn.Exists(d => d.text != null && d.text.Contains(text));
+	}
+
+	/// <summary>A new game with the cheapest car bought and, if asked, the machine gun mounted in tuning;
+	/// back on the main view.</summary>
+	public static void newGame(bool gun = false)
+	{
+		start(1);
+		run("click OK let's start the game!", "click SHOP", "click BUY");
+		if (gun) run("click WEAPONS", "click BUY", "click RETURN TO GAME", "click TUNING", "tap 1061 427", "click MACHINE GUN", "click RETURN");
+		else run("click RETURN TO GAME");
+	}
+
+	/// <summary>From the menu or the map: GO, past a congratulation, taps the location and confirms:
+	/// the track's start info.</summary>
+	public static void toLocation(int levelId)
+	{
+		run("axis Vertical 0");
+		if (Application.loadedLevel == 1) run("click GO", "wait 1");
+		if (shows("Now you will be called")) run("click BACK", "wait 1");
+		GameObject g = Array.Find(GameObject.FindGameObjectsWithTag("MapObject"), o => o.GetComponent<EigMapLocation>().levelId == levelId);
+		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
+		run("tap " + (int)p.x + " " + (int)(Screen.height - p.y), "click START THIS RACE!", "wait 1");
 	}
 }

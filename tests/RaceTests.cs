@@ -29,20 +29,15 @@ public class RaceTests
 	/// <summary>A new game with a bought car, back in the main view; touch: a touch device.</summary>
 	static void newGame(bool touch = false)
 	{
-		Play.start(1);
+		Play.newGame();
 		Play.gm.touchSupportEnabled = touch;
 		Input.multiTouchEnabled = touch;
-		Play.run("click OK let's start the game!", "click SHOP", "click BUY", "press Escape");
 	}
 
-	/// <summary>GO, tap the map location, confirm: the track's start info.</summary>
+	/// <summary>The map location's start info.</summary>
 	static EigRaceEngine toTrack(int levelId)
 	{
-		Play.run("click GO", "wait 1");
-		if (Play.shows("Now you will be called")) Play.run("click BACK", "wait 1");
-		GameObject g = Array.Find(GameObject.FindGameObjectsWithTag("MapObject"), o => o.GetComponent<EigMapLocation>().levelId == levelId);
-		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
-		Play.run("tap " + (int)p.x + " " + (int)(Screen.height - p.y), "click START THIS RACE!", "wait 1");
+		Play.toLocation(levelId);
 		return engine;
 	}
 
