@@ -6,23 +6,20 @@ namespace UnityEngine
 {
 	public class GUIContent
 	{
-		public string text = "", tooltip = "";
-		public Texture image;
-		public GUIContent() { }
+		internal string text = "";
+		internal Texture image;
 		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
 		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
 	}
-	public sealed class GUILayoutOption { internal float width = -1, height = -1; }
+	public sealed class GUILayoutOption { }
 	public static class GUIUtility
 	{
 		public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
-		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { }
 	}
 
 	public static class GUI
 	{
-		// An area (BeginArea, BeginGroup, scroll view): its screen rect, the layout cursor and the scroll offset.
+		// An area (BeginArea, scroll view): its screen rect, the layout cursor and the scroll offset.
 		internal class Area { public Rect r; public float cursor, scroll; }
 		internal static List<DrawnControl> drawn = new List<DrawnControl>();
 		internal static Stack<Area> areas = new Stack<Area>();
@@ -33,11 +30,8 @@ namespace UnityEngine
 
 		public static GUISkin skin { get; set; }
 		public static Color contentColor { get; set; }
-		public static Color color { get; set; }
-		public static Color backgroundColor { get; set; }
 		public static int depth { get; set; }
 		public static bool enabled { get; set; }
-		public static bool changed { get; set; }
 
 		internal static void reset() { drawn.Clear(); areas.Clear(); typed = typedNow = null; sliderAt = sliderNow = null; clickUsed = false; begin(0); }
 		internal static void beginFrame()
@@ -45,7 +39,7 @@ namespace UnityEngine
 			typedNow = typed; typed = null; sliderNow = sliderAt; sliderValueNow = sliderValue; sliderAt = null; clickUsed = false;
 		}
 		// Unity resets the GUI state for each OnGUI call.
-		internal static void begin(int d) { skin = null; contentColor = color = backgroundColor = Color.white; depth = d; enabled = true; changed = false; areas.Clear(); }
+		internal static void begin(int d) { skin = null; contentColor = Color.white; depth = d; enabled = true; areas.Clear(); }
 
 		internal static Rect abs(Rect r)
 		{
@@ -62,44 +56,34 @@ namespace UnityEngine
 		internal static bool clicked(Rect a)
 		{
 			if (!Input.clickNow.HasValue || clickUsed || !enabled || !a.Contains(Input.clickNow.Value)) return false;
-			clickUsed = true; changed = true;
+			clickUsed = true;
 			return true;
 		}
 		static string nameOf(Texture t) { return t == null ? "" : t.name; }
-		static string textOf(GUIContent c) { return c == null ? "" : !string.IsNullOrEmpty(c.text) ? c.text : nameOf(c.image); }
+		static string textOf(GUIContent c) { return c == null ? "" : c.image == null ? (c.text ?? "") : string.IsNullOrEmpty(c.text) ? nameOf(c.image) : nameOf(c.image) + " " + c.text; }
 
 		public static bool Button(Rect position, string text) { return clicked(record("Button", position, text)); }
 		public static bool Button(Rect position, Texture image) { return clicked(record("Button", position, nameOf(image))); }
-		public static bool Button(Rect position, GUIContent content) { return clicked(record("Button", position, textOf(content))); }
 		public static void Label(Rect position, string text) { record("Label", position, text); }
 		public static void Label(Rect position, GUIContent content) { record("Label", position, textOf(content)); }
-		public static void Label(Rect position, Texture image) { record("Label", position, nameOf(image)); }
 		public static void Box(Rect position, string text) { record("Box", position, text); }
-		public static void Box(Rect position, GUIContent content) { record("Box", position, textOf(content)); }
 		public static void DrawTexture(Rect position, Texture image) { record("Texture", position, nameOf(image)); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { record("Texture", position, nameOf(image)); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { record("Texture", position, nameOf(image)); }
-		public static string TextField(Rect position, string text) { return TextField(position, text, -1); }
 		public static string TextField(Rect position, string text, int maxLength)
 		{
 			record("TextField", position, text);
 			if (typedNow == null || !enabled) return text;
-			string t = typedNow; typedNow = null; changed = true;
+			string t = typedNow; typedNow = null;
 			return maxLength >= 0 && t.Length > maxLength ? t.Substring(0, maxLength) : t;
 		}
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
 			Rect a = record("Slider", position, value.ToString("0.##"));
 			if (!sliderNow.HasValue || !enabled || !a.Contains(sliderNow.Value)) return value;
-			sliderNow = null; changed = true;
+			sliderNow = null;
 			return Mathf.Clamp(sliderValueNow, Math.Min(leftValue, rightValue), Math.Max(leftValue, rightValue));
 		}
 		public static int Toolbar(Rect position, int selected, string[] texts) { return grid("Toolbar", abs(position), selected, texts, texts.Length, position.height); }
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount)
-		{
-			int rows = Math.Max(1, (texts.Length + xCount - 1) / xCount);
-			return grid("SelectionGrid", abs(position), selected, texts, xCount, position.height / rows);
-		}
 		// Cells laid in rows of xCount across the rect's width; each cell is recorded and may take the click.
 		internal static int grid(string kind, Rect a, int selected, string[] texts, int xCount, float rowH)
 		{
@@ -113,15 +97,12 @@ namespace UnityEngine
 			}
 			return result;
 		}
-		public static void BeginGroup(Rect position) { areas.Push(new Area { r = abs(position) }); }
-		public static void EndGroup() { if (areas.Count > 0) areas.Pop(); }
+		internal static void EndGroup() { if (areas.Count > 0) areas.Pop(); }
 	}
 
 	public static class GUILayout
 	{
 		const float rowHeight = 50;
-		public static GUILayoutOption Width(float w) { return new GUILayoutOption { width = w }; }
-		public static GUILayoutOption Height(float h) { return new GUILayoutOption { height = h }; }
 		public static void BeginArea(Rect screenRect) { GUI.areas.Push(new GUI.Area { r = GUI.abs(screenRect) }); }
 		public static void EndArea() { GUI.EndGroup(); }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
@@ -134,7 +115,6 @@ namespace UnityEngine
 		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
 		{
 			float h = rowHeight;
-			foreach (GUILayoutOption o in options) if (o.height > 0) h = o.height / Math.Max(1, (texts.Length + xCount - 1) / Math.Max(1, xCount));
 			GUI.Area a = GUI.areas.Count > 0 ? GUI.areas.Peek() : new GUI.Area { r = new Rect(0, 0, Screen.width, Screen.height) };
 			Rect r = new Rect(a.r.x, a.r.y + a.cursor - a.scroll, a.r.width, 0);
 			int result = GUI.grid("SelectionGrid", r, selected, texts, xCount, h);

@@ -73,20 +73,13 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains("k:" + keyName(key)); }
 		public static bool GetKey(string name) { return held.Contains("k:" + norm(name)); }
 		public static bool GetKeyDown(KeyCode key) { return downNow.Contains("k:" + keyName(key)); }
-		public static bool GetKeyDown(string name) { return downNow.Contains("k:" + norm(name)); }
-		public static bool GetKeyUp(KeyCode key) { return upNow.Contains("k:" + keyName(key)); }
-		public static bool GetKeyUp(string name) { return upNow.Contains("k:" + norm(name)); }
 		public static bool GetButton(string buttonName) { return held.Contains("b:" + buttonName); }
-		public static bool GetButtonDown(string buttonName) { return downNow.Contains("b:" + buttonName); }
-		public static bool GetButtonUp(string buttonName) { return upNow.Contains("b:" + buttonName); }
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0; }
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool GetMouseButton(int button) { return held.Contains("m:" + button); }
 		public static bool GetMouseButtonDown(int button) { return downNow.Contains("m:" + button); }
 		public static bool GetMouseButtonUp(int button) { return upNow.Contains("m:" + button); }
 		public static Vector3 mousePosition { get { return new Vector3(mouseGui.x, Screen.height - mouseGui.y, 0); } }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return downNow.Count > 0; } }
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static Vector3 acceleration { get { return accel; } }

@@ -11,8 +11,8 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		internal float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
+		internal float aspect { get { return (float)Screen.width / Screen.height; } }
 		public static Camera main { get { foreach (GameObject g in World.liveObjects()) { Camera c = g.GetComponent<Camera>(); if (c != null && c._enabled && g.tag == "MainCamera") return c; } return null; } }
 		public static Camera mainCamera { get { return main; } }
 		// Screen points have their origin at the bottom left, like Input.mousePosition.
@@ -34,7 +34,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		internal bool _enabled = true;
-		public Material material, sharedMaterial;
+		public Material material;
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 		// Seen by the main camera: its object's position lies within the view, between the clip planes.
 		public bool isVisible
@@ -47,36 +47,29 @@ namespace UnityEngine
 				return p.z > c.nearClipPlane && p.z < c.farClipPlane && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
 			}
 		}
-		public Material[] materials { get { return material == null ? new Material[0] : new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
 	}
 	public class MeshRenderer : Renderer { }
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool mute, loop, playOnAwake = true;
-		public float volume = 1, pitch = 1;
+		public bool mute;
 		[NonSerialized] internal bool playing;
 		public bool isPlaying { get { return playing && clip != null; } }
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public class Animation : Behaviour
 	{
 		public bool playAutomatically = true, animateOnlyIfVisible = true;
-		[NonSerialized] internal bool playing;
-		public bool isPlaying { get { return playing; } }
-		public bool Play() { playing = true; return true; }
-		public bool Play(string animation) { playing = true; return true; }
-		public void Stop() { playing = false; }
+		public bool Play() { return true; }
+		public void Stop() { }
 	}
 
-	public class ParticleEmitter : Component { public bool emit = true; public float minSize, maxSize, minEnergy, maxEnergy, minEmission, maxEmission; }
-	public class GUITexture : Behaviour { public Texture texture; public Color color = Color.gray; public Rect pixelInset; }
+	public class ParticleEmitter : Component { public bool emit = true; }
+	public class GUITexture : Behaviour { }
 
 	public static class Screen
 	{
@@ -95,8 +88,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return _delta; } }
 		public static float fixedDeltaTime { get { return EngineHost.fixedDeltaTime; } }
 		public static float timeSinceLevelLoad { get { return _time - _levelStart; } }
-		public static float realtimeSinceStartup { get { return _real; } }
-		public static int frameCount { get { return _frame; } }
 		public static float timeScale { get { return _scale; } set { _scale = Math.Max(0, value); } }
 		internal static void reset() { _time = _levelStart = _real = 0; _frame = 0; _scale = 1; _delta = EngineHost.fixedDeltaTime; }
 	}
@@ -110,17 +101,13 @@ namespace UnityEngine
 		public static void LoadLevel(int index) { pending = index; }
 		public static void OpenURL(string url) { urls.Add(url); }
 		public static void Quit() { quit = true; }
-		public static bool isPlaying { get { return true; } }
 	}
 
 	public static class Debug
 	{
 		static bool on { get { return Environment.GetEnvironmentVariable("UNITY_STUB_LOG") == "1"; } }
 		public static void Log(object message) { if (on) Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { if (on) Console.Error.WriteLine("Warning: " + message); }
-		public static void LogError(object message) { if (on) Console.Error.WriteLine("Error: " + message); }
-		public static void DrawRay(Vector3 from, Vector3 dir) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
+		internal static void LogError(object message) { if (on) Console.Error.WriteLine("Error: " + message); }
 	}
 
 	public static class Gizmos
@@ -128,7 +115,6 @@ namespace UnityEngine
 		public static Color color { get; set; }
 		public static void DrawRay(Vector3 from, Vector3 direction) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 
 	// Kept in memory and, when EngineHost.playerPrefsPath is set, in that file: one line per key, "type<TAB>key<TAB>value".
@@ -158,7 +144,7 @@ namespace UnityEngine
 				if (p.Length == 3 && p[0].Length == 1) data[unesc(p[1])] = new KeyValuePair<char, string>(p[0][0], unesc(p[2]));
 			}
 		}
-		public static void Save()
+		internal static void Save()
 		{
 			if (path == null) return;
 			List<string> lines = new List<string>();
@@ -173,19 +159,15 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string s = get(key, 'i'); return s == null ? defaultValue : int.Parse(s, CultureInfo.InvariantCulture); }
 		public static float GetFloat(string key) { return GetFloat(key, 0); }
-		public static float GetFloat(string key, float defaultValue) { string s = get(key, 'f'); return s == null ? defaultValue : float.Parse(s, CultureInfo.InvariantCulture); }
+		internal static float GetFloat(string key, float defaultValue) { string s = get(key, 'f'); return s == null ? defaultValue : float.Parse(s, CultureInfo.InvariantCulture); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return get(key, 's') ?? defaultValue; }
-		public static bool HasKey(string key) { return data.ContainsKey(key); }
-		public static void DeleteKey(string key) { data.Remove(key); Save(); }
-		public static void DeleteAll() { data.Clear(); Save(); }
 	}
 
 	public sealed class WWWForm
 	{
 		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(CultureInfo.InvariantCulture)); }
 	}
 
 	// Posts the form (or gets the url) over HTTP in the background.
@@ -195,11 +177,8 @@ namespace UnityEngine
 		readonly Task task;
 		volatile bool done;
 		string _text = "", _error;
-		public string url { get; private set; }
-		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			task = Task.Run(async () =>
 			{
 				try
@@ -213,7 +192,7 @@ namespace UnityEngine
 				done = true;
 			});
 		}
-		public bool isDone { get { return done; } }
+		internal bool isDone { get { return done; } }
 		public string text { get { return done ? _text : ""; } }
 		public string error { get { return done ? _error : null; } }
 		internal void waitDone() { try { task.Wait(TimeSpan.FromSeconds(20)); } catch (Exception) { } }

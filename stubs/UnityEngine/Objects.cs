@@ -14,7 +14,6 @@ namespace UnityEngine
 		public string name { get { return getName(); } set { setName(value); } }
 		internal virtual string getName() { return _name; }
 		internal virtual void setName(string v) { _name = v; }
-		public int GetInstanceID() { return id; }
 
 		internal static bool alive(Object o) { return (object)o != null && !o.dead; }
 		public static bool operator ==(Object a, Object b)
@@ -26,7 +25,6 @@ namespace UnityEngine
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return alive(o); }
 		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && dead); }
 		public override int GetHashCode() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -36,7 +34,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object { return (T)World.instantiate(original, null, null); }
 		public static void Destroy(Object obj) { World.destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { World.destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { World.destroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { World.dontDestroy(target); }
 		public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
 		// An array of the type asked for, as Unity's, so that callers may cast it (e.g. to GameObject[]).
@@ -52,7 +49,6 @@ namespace UnityEngine
 		string _tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			_name = name;
@@ -63,19 +59,14 @@ namespace UnityEngine
 			foreach (Type t in components) AddComponent(t);
 		}
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public string tag { get { return _tag; } set { _tag = value ?? "Untagged"; } }
-		public bool CompareTag(string t) { return _tag == t; }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public bool activeSelf { get { return activeSelfFlag; } }
-		public bool activeInHierarchy { get { return activeSelfFlag && (_transform._parent == null || _transform._parent.go.activeInHierarchy); } }
-		public void SetActive(bool value) { World.setActive(this, value); }
-		public void SetActiveRecursively(bool value) { SetActive(value); foreach (Transform c in _transform.children.ToArray()) c.go.SetActiveRecursively(value); }
+		public bool active { get { return activeInHierarchy; } set { World.setActive(this, value); } }
+		internal bool activeInHierarchy { get { return activeSelfFlag && (_transform._parent == null || _transform._parent.go.activeInHierarchy); } }
 		internal bool isPrefabPart { get { return _transform.root.go.isPrefab; } }
 
 		public T AddComponent<T>() where T : Component { return (T)World.addComponent(this, typeof(T)); }
 		public Component AddComponent(Type type) { return World.addComponent(this, type); }
-		public Component GetComponent(Type type) { foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
+		internal Component GetComponent(Type type) { foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
 		public T GetComponent<T>() { foreach (Component c in comps) if (c is T) return (T)(object)c; return default(T); }
 		public T[] GetComponents<T>() { List<T> l = new List<T>(); foreach (Component c in comps) if (c is T) l.Add((T)(object)c); return l.ToArray(); }
 		public T GetComponentInChildren<T>()
@@ -87,7 +78,7 @@ namespace UnityEngine
 			return default(T);
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); collect(l, includeInactive); return l.ToArray(); }
+		internal T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); collect(l, includeInactive); return l.ToArray(); }
 		void collect<T>(List<T> l, bool inactive)
 		{
 			if (!inactive && !activeInHierarchy) return;
@@ -97,17 +88,11 @@ namespace UnityEngine
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
+		internal AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		internal Animation animation { get { return GetComponent<Animation>(); } }
 
-		public void SendMessage(string methodName) { World.sendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { World.sendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { World.sendMessage(this, methodName, value, true, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { World.sendMessage(this, methodName, null, false, options); }
 
 		public static GameObject Find(string name) { return World.find(name); }
 		public static GameObject FindWithTag(string tag) { foreach (GameObject g in World.liveObjects()) if (g.tag == tag) return g; return null; }
@@ -123,24 +108,14 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go._transform; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Renderer renderer { get { return go.renderer; } }
-		public Collider collider { get { return go.collider; } }
-		public Camera camera { get { return go.camera; } }
 		public AudioSource audio { get { return go.audio; } }
 		public Animation animation { get { return go.animation; } }
-		public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
-		public GUITexture guiTexture { get { return go.guiTexture; } }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
+		internal T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -153,15 +128,9 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool awoken, started;
 		[NonSerialized] internal int guiDepth;
-		public bool useGUILayout = true;
 		public Coroutine StartCoroutine(IEnumerator routine) { return World.startCoroutine(this, routine); }
-		public void StopAllCoroutines() { World.stopCoroutines(this); }
-		public void Invoke(string methodName, float time) { World.invoke(this, methodName, time, -1); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { World.invoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { World.cancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { World.cancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return World.isInvoking(this, methodName); }
-		public static void print(object message) { Debug.Log(message); }
+		public void CancelInvoke() { World.cancelInvoke(this); }
 	}
 
 	public class YieldInstruction { }
@@ -179,19 +148,13 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
+		internal Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 	}
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
 
 	// Assets: plain holders with a name.
 	public class Texture : Object
@@ -209,13 +172,7 @@ namespace UnityEngine
 		public Color32[] GetPixels32() { return pixels ?? new Color32[_w * _h]; }
 		public void Apply() { }
 	}
-	public class Material : Object
-	{
-		public Color color = Color.white;
-		public Texture mainTexture;
-		public Material() { }
-		public Material(Material source) { _name = source.name; color = source.color; mainTexture = source.mainTexture; }
-	}
-	public class AudioClip : Object { public float length; }
+	public class Material : Object { }
+	public class AudioClip : Object { }
 	public class GUISkin : Object { }
 }

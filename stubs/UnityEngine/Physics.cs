@@ -6,10 +6,8 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		internal bool _enabled = true;
 		public bool isTrigger;
-		public bool enabled { get { return _enabled; } set { _enabled = value; } }
-		public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t._parent) { Rigidbody r = t.go.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
+		internal Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t._parent) { Rigidbody r = t.go.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
 		// World axis-aligned box around the collider.
 		internal virtual void bounds(out Vector3 min, out Vector3 max) { min = max = transform.position; }
 	}
@@ -46,31 +44,17 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public float mass = 1, drag, angularDrag = 0.05f;
-		public bool useGravity = true, isKinematic;
-		public Vector3 velocity, angularVelocity, centerOfMass;
+		public float mass = 1, drag;
+		internal float angularDrag = 0.05f;
+		public bool isKinematic;
+		internal bool useGravity = true;
+		public Vector3 velocity;
+		internal Vector3 angularVelocity;
 		public RigidbodyConstraints constraints;
 		[NonSerialized] internal Vector3 force;
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode)
-		{
-			if (mode == ForceMode.Force) force += f;
-			else if (mode == ForceMode.Acceleration) force += f * mass;
-			else if (mode == ForceMode.Impulse) velocity += f / mass;
-			else velocity += f;
-		}
+		public void AddForce(Vector3 f) { force += f; }
 		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
-		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
-		public void AddForceAtPosition(Vector3 f, Vector3 position) { AddForceAtPosition(f, position, ForceMode.Force); }
-		public void AddForceAtPosition(Vector3 f, Vector3 position, ForceMode mode) { AddForce(f, mode); AddTorque(Vector3.Cross(position - transform.position, f), mode); }
-		public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
-		public void AddTorque(Vector3 t, ForceMode mode)
-		{
-			if (mode != ForceMode.Acceleration && mode != ForceMode.VelocityChange) t /= inertia();
-			angularVelocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? t * Time.deltaTime : t;
-		}
+		public void AddForceAtPosition(Vector3 f, Vector3 position) { AddForce(f); angularVelocity += Vector3.Cross(position - transform.position, f) / inertia() * Time.deltaTime; }
 		// Body-local size of its colliders (each taken as aligned with the body), and a plain inertia from it.
 		internal Vector3 extents()
 		{
@@ -99,15 +83,12 @@ namespace UnityEngine
 			for (int i = 0; i < 3; i++) { Vector3 ax = Vector3.zero; ax[i] = 1; float d = Math.Abs((transform.rotation * ax).y); if (d > best) { best = d; k = i; } }
 			if (best > 0.985f && e[k] <= Math.Min(e[(k + 1) % 3], e[(k + 2) % 3])) angularVelocity = Vector3.zero;
 		}
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 	}
 
 	public struct ContactPoint
 	{
-		internal Vector3 _point, _normal;
+		internal Vector3 _point;
 		public Vector3 point { get { return _point; } }
-		public Vector3 normal { get { return _normal; } }
 	}
 
 	public class Collision
@@ -116,7 +97,7 @@ namespace UnityEngine
 		internal Vector3 _relativeVelocity;
 		internal ContactPoint[] _contacts;
 		public Collider collider { get { return _collider; } }
-		public Rigidbody rigidbody { get { return _collider.attachedRigidbody; } }
+		internal Rigidbody rigidbody { get { return _collider.attachedRigidbody; } }
 		public GameObject gameObject { get { Rigidbody r = rigidbody; return r != null ? r.gameObject : _collider.gameObject; } }
 		public Transform transform { get { return gameObject.transform; } }
 		public Vector3 relativeVelocity { get { return _relativeVelocity; } }
@@ -127,19 +108,16 @@ namespace UnityEngine
 	{
 		internal Collider _collider;
 		Vector3 _point;
-		public Vector3 normal;
-		public float distance;
 		public Vector3 point { get { return _point; } set { _point = value; } }
 		public Collider collider { get { return _collider; } }
-		public Rigidbody rigidbody { get { return _collider == null ? null : _collider.attachedRigidbody; } }
+		internal Rigidbody rigidbody { get { return _collider == null ? null : _collider.attachedRigidbody; } }
 		public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : _collider == null ? null : _collider.transform; } }
 	}
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~4;
-		public const int AllLayers = -1;
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		internal const int DefaultRaycastLayers = ~4;
+		internal static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		// Pairs of colliders touching in the last step: triggers and solid contacts.
 		static HashSet<(Collider, Collider)> triggerPairs = new HashSet<(Collider, Collider)>(), contactPairs = new HashSet<(Collider, Collider)>();
 
@@ -149,7 +127,7 @@ namespace UnityEngine
 		{
 			List<Collider> l = new List<Collider>();
 			foreach (GameObject g in World.liveObjects())
-				foreach (Component c in g.comps) if (c is Collider && ((Collider)c)._enabled && !c.dead) l.Add((Collider)c);
+				foreach (Component c in g.comps) if (c is Collider && !c.dead) l.Add((Collider)c);
 			return l;
 		}
 
@@ -225,21 +203,19 @@ namespace UnityEngine
 						// relativeVelocity: the other body's velocity relative to the receiver.
 						msgs.Add(() =>
 						{
-							send(a, "OnCollisionEnter", new Collision { _collider = b, _relativeVelocity = vb - va, _contacts = new[] { new ContactPoint { _point = p, _normal = n } } });
-							send(b, "OnCollisionEnter", new Collision { _collider = a, _relativeVelocity = va - vb, _contacts = new[] { new ContactPoint { _point = p, _normal = -n } } });
+							send(a, "OnCollisionEnter", new Collision { _collider = b, _relativeVelocity = vb - va, _contacts = new[] { new ContactPoint { _point = p } } });
+							send(b, "OnCollisionEnter", new Collision { _collider = a, _relativeVelocity = va - vb, _contacts = new[] { new ContactPoint { _point = p } } });
 						});
 					}
 				}
 			foreach (Rigidbody r in rest) r.settle();
 			foreach (var k in triggerPairs)
 				if (!trig.Contains(k)) { var p = k; msgs.Add(() => { if (alive(p.Item1) && alive(p.Item2)) { send(p.Item1, "OnTriggerExit", p.Item2); send(p.Item2, "OnTriggerExit", p.Item1); } }); }
-			foreach (var k in contactPairs)
-				if (!cont.Contains(k)) { var p = k; msgs.Add(() => { if (alive(p.Item1) && alive(p.Item2)) { send(p.Item1, "OnCollisionExit", new Collision { _collider = p.Item2 }); send(p.Item2, "OnCollisionExit", new Collision { _collider = p.Item1 }); } }); }
 			triggerPairs = trig; contactPairs = cont;
 			foreach (Action m in msgs) m();
 		}
 
-		static bool alive(Collider c) { return !c.dead && c._enabled && World.isLive(c.go); }
+		static bool alive(Collider c) { return !c.dead && World.isLive(c.go); }
 
 		// The message goes to the collider's object and to its rigidbody's object, as Unity does.
 		static void send(Collider c, string msg, object arg)
@@ -293,10 +269,6 @@ namespace UnityEngine
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(origin, direction, out h, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
@@ -305,17 +277,17 @@ namespace UnityEngine
 			foreach (Collider c in liveColliders())
 			{
 				if ((layerMask & (1 << c.go.layer)) == 0) continue;
-				float t; Vector3 nrm;
-				if (!rayHit(c, origin, d, out t, out nrm) || t > best) continue;
+				float t;
+				if (!rayHit(c, origin, d, out t) || t > best) continue;
 				best = t; hit = true;
-				hitInfo = new RaycastHit { _collider = c, point = origin + d * t, normal = nrm, distance = t };
+				hitInfo = new RaycastHit { _collider = c, point = origin + d * t };
 			}
 			return hit;
 		}
 
-		static bool rayHit(Collider c, Vector3 o, Vector3 d, out float t, out Vector3 n)
+		static bool rayHit(Collider c, Vector3 o, Vector3 d, out float t)
 		{
-			t = 0; n = -d;
+			t = 0;
 			SphereCollider s = c as SphereCollider;
 			if (s != null)
 			{
@@ -324,7 +296,7 @@ namespace UnityEngine
 				if (cq <= 0) return false;
 				float disc = bq * bq - cq;
 				if (bq > 0 || disc < 0) return false;
-				t = -bq - (float)Math.Sqrt(disc); n = (o + d * t - s.worldCenter).normalized; return true;
+				t = -bq - (float)Math.Sqrt(disc); return true;
 			}
 			Vector3 mn, mx; c.bounds(out mn, out mx);
 			float t0 = 0, t1 = float.MaxValue; bool entered = false;
@@ -332,9 +304,8 @@ namespace UnityEngine
 			{
 				if (Math.Abs(d[i]) < 1e-9f) { if (o[i] < mn[i] || o[i] > mx[i]) return false; continue; }
 				float a = (mn[i] - o[i]) / d[i], b = (mx[i] - o[i]) / d[i];
-				Vector3 ax = Vector3.zero; ax[i] = d[i] > 0 ? -1 : 1;
 				if (a > b) { float tmp = a; a = b; b = tmp; }
-				if (a >= t0) { t0 = a; n = ax; entered = true; }
+				if (a >= t0) { t0 = a; entered = true; }
 				t1 = Math.Min(t1, b);
 				if (t0 > t1) return false;
 			}

@@ -206,8 +206,7 @@ namespace UnityEngine
 
 		// Invoke / InvokeRepeating, on scaled time
 		internal static void invoke(MonoBehaviour b, string m, float time, float rate) { invokes.Add(new Inv { b = b, m = m, next = Time._time + time, rate = rate }); }
-		internal static void cancelInvoke(MonoBehaviour b, string m) { invokes.RemoveAll(i => i.b == (object)b && (m == null || i.m == m)); }
-		internal static bool isInvoking(MonoBehaviour b, string m) { return invokes.Exists(i => i.b == (object)b && i.m == m); }
+		internal static void cancelInvoke(MonoBehaviour b) { invokes.RemoveAll(i => i.b == (object)b); }
 		static void stepInvokes()
 		{
 			foreach (Inv i in invokes.ToArray())
@@ -309,7 +308,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
 					if (skip(f)) continue;
-					if (!builtin && (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !serializable(f.FieldType))) continue;
+					if (!builtin && (!f.IsPublic || !serializable(f.FieldType))) continue;
 					f.SetValue(dst, copyValue(f.GetValue(src), map, 0));
 				}
 			}
@@ -348,7 +347,7 @@ namespace UnityEngine
 			object c = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!skip(f) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && serializable(f.FieldType))
+				if (!skip(f) && f.IsPublic && serializable(f.FieldType))
 					f.SetValue(c, copyValue(f.GetValue(v), map, depth + 1));
 			return c;
 		}
@@ -399,7 +398,6 @@ namespace UnityEngine
 			each("Update");
 			stepCoroutines();
 			stepInvokes();
-			each("LateUpdate");
 			GUI.drawn.Clear();
 			foreach (MonoBehaviour b in behaviours.Where(x => canRun(x) && has(x, "OnGUI")).OrderBy(x => x.guiDepth).ToArray())
 			{
