@@ -404,6 +404,14 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         GameObject temp = getPlayerCarById(idCar);
         if(temp != null) {
             playerCars.Remove(temp);
+            //its parts are free for the other cars, and the car comes without them when bought again
+            EigCar removed = temp.GetComponent<EigCar>();
+            foreach(PartItem part in new PartItem[] { removed.getEngineItem(), removed.getWheelItem(), removed.getWeaponItem() }) {
+                if(part != null) {
+                    part.setMountedToCar(-1);
+                }
+            }
+            removed.clearItems();
         }
 
         if(playerCars.Count > 0) {
@@ -699,6 +707,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         currentCarId = -1;
         playerCars = new ArrayList();
         playerParts = new ArrayList();
+        minesNumbers = new int[5];
         clearPrefabsData();
         clearPrizes();
 
@@ -1484,6 +1493,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
             }
 
             PlayerPrefs.SetInt(SAVED_KEY, 5);
+            clearPrefabsData();
             loadState();
             updatePrizesCounter();
             currentFameValue = getFameValue();

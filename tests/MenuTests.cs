@@ -199,6 +199,33 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void aSoldCarAnImportAndANewGameLeaveNoPartsOrMinesBehind()
+	{
+		Play.start(1);
+		Play.gm.serverUrl = dataServer();
+		toMainView();
+		Play.run("click SHOP", "wait 1", "click BUY", "click RETURN TO GAME", "wait 1", "click OPTIONS", "wait 1", "click EXPORT", "wait 1");
+		string text = shown("Data export successful!"), code = text.Substring(text.LastIndexOf('\n') + 1);
+		Play.gm.increaseMoney(2000);
+		Play.run("click BACK TO GAME", "wait 1", "click SHOP", "wait 1", "click BUY", "click PARTS", "click BUY", "click RETURN TO GAME", "wait 1",
+			"click TUNING", "wait 1", "tap 1100 290", "click TURBO ENGINE", "wait 1", "click RETURN", "wait 1", "click CARS", "wait 1", "click SELL CAR", "wait 1", "click YES", "wait 1");
+		EigCar buggy = Play.gm.getCarPrefabById(0).GetComponent<EigCar>();
+		Assert.Null(Play.gm.getCarPrefabById(1).GetComponent<EigCar>().getEngineItem());
+		Play.run("click RETURN", "wait 1", "click TUNING", "wait 1", "tap 1100 290", "click TURBO ENGINE", "wait 1");
+		Assert.Equal(10, buggy.getEngineItem().id);
+		Play.run("click RETURN", "wait 1", "click OPTIONS", "wait 1", "click IMPORT", "wait 1", "type " + code, "click YES", "wait 1");
+		Assert.True(Play.shows("Game state imported successfully!"));
+		Assert.Null(buggy.getEngineItem());
+		Assert.Equal("0/-1/-1/-1", PlayerPrefs.GetString("OWNED_CARS"));
+		Play.run("click BACK TO GAME", "wait 1", "click SHOP", "wait 1", "click WEAPONS", "click >", "click BUY", "click RETURN TO GAME", "wait 1");
+		Assert.Equal(1, Play.gm.getMinesNumberForMine(0));
+		Play.run("click OPTIONS", "wait 1", "click NEW GAME", "click YES", "wait 1");
+		Assert.Equal(0, Play.gm.getMinesNumberForMine(0));
+		Assert.Equal("0;0;0;0;0", PlayerPrefs.GetString("C_AND_G_MINES"));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
 	public void goOpensTheMapOnlyWithACar()
 	{
 		Play.start(1);
