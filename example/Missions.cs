@@ -138,7 +138,8 @@ public static class Missions
 			creature("Monster" + i, t.root.transform, new Vector3(i % 2 == 0 ? -0.4f : 0.4f, 1, 60 + 60 * i), false).AddComponent<EigSimpleMonsterAI>().initialEnergy = 1;
 		}
 		GameObject g = creature("Ghost", t.root.transform, new Vector3(3, 1.5f, 260), true);
-		g.rigidbody.isKinematic = true;
+		// It floats: its height is held while it lives; its death frees the body, which then sinks through the road.
+		g.rigidbody.constraints |= RigidbodyConstraints.FreezePositionY;
 		// Seen from the start line, so it glides (a small lerp step) instead of landing on the car at once.
 		EigSimpleGhostAI ghost = g.AddComponent<EigSimpleGhostAI>();
 		ghost.initialEnergy = 1;

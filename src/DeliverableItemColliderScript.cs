@@ -23,7 +23,7 @@ public class DeliverableItemColliderScript : Collectable {
 	/// sit one level under the tagged root.
 	/// </summary>
 	void OnTriggerStay(Collider collidingCollider) {
-		if(!needGoOut && active && collidingCollider.transform.parent != null && collidingCollider.transform.parent.tag == "Player") {
+		if(!needGoOut && transform.parent.parent.GetComponent<TaxiDeliveredItem>().isObjectActive() && collidingCollider.transform.parent != null && collidingCollider.transform.parent.tag == "Player") {
 			// Only a car moving slower than 3 units per second counts as having stopped for the
 			// passenger.
 			if(collidingCollider.transform.parent.rigidbody.velocity.magnitude < maxStayVelocity) {

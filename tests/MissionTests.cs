@@ -129,6 +129,22 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void aPassengerOnBoardIsNotOfferedAgainAtTheStop()
+	{
+		open(5);
+		Play.run("click START RACE!", "wait 3.5");
+		drive(3, 1);
+		Play.run("click GO!");
+		// Out of the stop backwards, then slowly back in to a stop.
+		drive(1.5f, 1, -1);
+		drive(2, 1);
+		Assert.False(Play.shows("asking you"));
+		drive(2.5f, 1.3f);
+		Assert.True(Play.shows("GREAT JOB, YOU HAVE EARNED 100 DOLLARS!"));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
 	public void taxiDeliveriesGiveBronzeSilverGoldAndTheLastDialogAlwaysShows()
 	{
 		open(5);
@@ -266,13 +282,19 @@ public class MissionTests
 		GameObject monster = GameObject.Find("Monster0"), ghost = GameObject.Find("Ghost");
 		Play.run("click START RACE!", "wait 3.5");
 		Vector3 m0 = monster.transform.position, g0 = ghost.transform.position;
-		Play.run("axis Vertical 1");
-		float top = 0;
-		for (int i = 0; i < 60 && !engine.GetComponent<EigRaceEngine>().isRaceFinished(); i++)
+		// Full throttle to the finish (at most 30 s); the car's greatest height on the way.
+		Func<float> driveToFinish = () =>
 		{
-			Play.run("wait 0.5");
-			top = Math.Max(top, car.transform.position.y);
-		}
+			float y = 0;
+			Play.run("axis Vertical 1");
+			for (int i = 0; i < 60 && !engine.GetComponent<EigRaceEngine>().isRaceFinished(); i++)
+			{
+				Play.run("wait 0.5");
+				y = Math.Max(y, car.transform.position.y);
+			}
+			return y;
+		};
+		float top = driveToFinish();
 		// Both came toward the start line (from z 60 and 260) during the countdown.
 		Assert.True(m0.z < 59 && g0.z < 255);
 		Assert.True(top > 10, "thrown up to " + top);
@@ -289,6 +311,11 @@ public class MissionTests
 		Play.run("wait 15");
 		Assert.True(shotMonster.isDestroyed() && shotMonster.getCurrentEnergy() <= 0);
 		Assert.True(ghost.GetComponent<EigSimpleGhostAI>().isDestroyed() && ghost.tag == "Untagged");
+		// The shot ghost has left the road: driving on, nothing throws the car and the race ends.
+		Play.run("button Jump up");
+		top = driveToFinish();
+		Assert.True(top < 5, "thrown up to " + top);
+		Assert.True(Play.shows("Prize! You get"));
 		Assert.Empty(EngineHost.errors);
 	}
 }
