@@ -120,7 +120,10 @@ public static class Program
 		else
 		{
 			string t = text.ToLowerInvariant();
-			List<DrawnControl> all = EngineHost.drawn;
+			// Controls whose centre lies on the screen come first: one still sliding in or out is taken only when none on it matches.
+			Predicate<DrawnControl> onScreen = d => d.rect.center.x >= 0 && d.rect.center.x <= Screen.width && d.rect.center.y >= 0 && d.rect.center.y <= Screen.height;
+			List<DrawnControl> all = EngineHost.drawn.FindAll(onScreen);
+			all.AddRange(EngineHost.drawn.FindAll(d => !onScreen(d)));
 			hit = all.Find(d => clickable(d) && clean(d.text).ToLowerInvariant() == t)
 				?? all.Find(d => clickable(d) && clean(d.text).ToLowerInvariant().Contains(t))
 				?? all.Find(d => d.text.Length > 0 && clean(d.text).ToLowerInvariant().Contains(t));
@@ -150,6 +153,7 @@ public static class Program
 		for (int i = 0; i < shown.Count; i++) Console.WriteLine("#" + (i + 1) + " " + shown[i].ToString().Replace("\n", "\\n"));
 		Camera cam = Camera.main;
 		if (cam == null) return;
+		Console.WriteLine("camera at " + cam.transform.position);
 		foreach (GameObject g in GameObject.FindGameObjectsWithTag("MapObject"))
 		{
 			Vector3 p = cam.WorldToScreenPoint(g.transform.position);

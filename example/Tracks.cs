@@ -50,6 +50,10 @@ public static class Tracks
 		new Location(10, "HEAD TO HEAD", "One fast driver, one race: the winner takes the loser's car.", id => opponents(id, RaceMode.HEAD_TO_HEAD, false)),
 		new Location(11, "CHAMPIONS' ROAD", "A time race for drivers with a few cups.", timeRace) { requiredGold = 2, requiredSilver = 1, requiredBronze = 1, dragWheel = true },
 		new Location(12, "ONE SHOT RACE", "A time race you can win only once.", timeRace) { singleRace = true },
+		// Three more time races make the 16 gold cups that GameManagerScript.hasAllGolden wants.
+		new Location(13, "HARBOUR RUN", "A time race along the docks.", timeRace),
+		new Location(14, "DESERT RUN", "A time race across the dunes.", timeRace),
+		new Location(15, "NIGHT RUN", "A time race through the sleeping town.", timeRace),
 		new Location(-1, "PARKING LOT", "Back to your garage.", null) };
 
 	public static Location find(int levelId)
@@ -89,7 +93,7 @@ public static class Tracks
 		for (int i = 0; i < locations.Length; i++)
 		{
 			Location l = locations[i];
-			GameObject g = Make.box("Location " + l.title, null, new Vector3(10 + 14 * (i % 5), 0, -1 - 12 * (i / 5)), new Vector3(6, 2, 6), false);
+			GameObject g = Make.box("Location " + l.title, null, new Vector3(10 + 14 * (i % 5), 0, -1 - 8 * (i / 5)), new Vector3(6, 2, 6), false);
 			g.tag = "MapObject";
 			g.AddComponent<MeshRenderer>().material = material(l.title);
 			EigMapLocation m = g.AddComponent<EigMapLocation>();
