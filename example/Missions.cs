@@ -140,10 +140,10 @@ public static class Missions
 		GameObject g = creature("Ghost", t.root.transform, new Vector3(3, 1.5f, 260), true);
 		// It floats: its height is held while it lives; its death frees the body, which then sinks through the road.
 		g.rigidbody.constraints |= RigidbodyConstraints.FreezePositionY;
-		// Seen from the start line, so it glides (a small lerp step) instead of landing on the car at once.
+		// Seen from the start line, so it glides (a tenth of the way a second) instead of reaching the car at once.
 		EigSimpleGhostAI ghost = g.AddComponent<EigSimpleGhostAI>();
 		ghost.initialEnergy = 1;
-		ghost.zombieSpeed = 0.002f;
+		ghost.zombieSpeed = 0.1f;
 	}
 
 	/// <summary>A placeholder model: an object with a renderer.</summary>

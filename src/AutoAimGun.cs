@@ -27,10 +27,10 @@ public class AutoAimGun : Gun
 		shootDelay = 1/fireRate;
 		toAimArray = GameObject.FindGameObjectsWithTag(tagToAim);
 		newQuat = towerHorizontalRotation.transform.rotation;
-		newVertQuat = barrelVerticalMove.transform.rotation;
+		if(barrelVerticalMove != null) newVertQuat = barrelVerticalMove.transform.rotation;
 		
 		defRot = towerHorizontalRotation.transform.localRotation;
-		defVertRot = barrelVerticalMove.transform.localRotation;
+		if(barrelVerticalMove != null) defVertRot = barrelVerticalMove.transform.localRotation;
 	}
 	
 	public void setTagToAim(string ttag)
@@ -101,9 +101,8 @@ public class AutoAimGun : Gun
 		}
 		
 		towerHorizontalRotation.transform.localRotation = Quaternion.Slerp(towerHorizontalRotation.transform.localRotation, newQuat, Time.deltaTime*aimSpeed);
-        if (hasVerticalAiming)
+        if (barrelVerticalMove != null && hasVerticalAiming)
         {
-            // Unlike the aiming above, this step does not check barrelVerticalMove for null.
             barrelVerticalMove.transform.localRotation = Quaternion.Slerp(barrelVerticalMove.transform.localRotation, newVertQuat, Time.deltaTime * aimSpeed);
         }
 	}

@@ -75,6 +75,7 @@ public class CollectableMap : MonoBehaviour
 				for (int i = 0; i < collectableEngine.collectablesArray.Length; i++) {
 					Collectable coll = collectableEngine.collectablesArray [i].GetComponentInChildren<Collectable> ();
 					collectableObjects.Add (coll);
+					if (coll == null) continue;
 					Vector2 colPosition = scaleToGUI (((Collectable)collectableObjects [i]).transform.position);
 					// Positions are made relative to the map's top-left corner so they can index
 					// pixels of the map texture in prepareTexture.

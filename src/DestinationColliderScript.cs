@@ -49,6 +49,7 @@ public class DestinationColliderScript : Collectable {
 				mision2Engine.onDeliveringFailed(deliveringPenlaty);
 				// Deactivating first stops the failure from firing again on the next frame.
 				active = false;
+				updateRendererState();
 				Destroy(currentDeliveringItem);
 			}
 			mision2Engine.setRemainingTime(left);
@@ -73,6 +74,7 @@ public class DestinationColliderScript : Collectable {
 			if(collidingCollider.transform.parent.rigidbody.velocity.magnitude < maxStayVelocity) {
 				mision2Engine.objectDelivered(currentDeliveringItem, deliveringPrize);
 				active = false;
+				updateRendererState();
 				needGoOut = true;
 				Destroy(currentDeliveringItem);
 			}

@@ -48,7 +48,10 @@ public class EigMision1Collectable : Collectable {
 	public override void activateCollectable() {
 		base.activateCollectable();
 		transform.parent.gameObject.renderer.enabled = true;
-		// Resets the height so a reused item can float away again.
-		transform.parent.parent.position = startPos;
+		// Resets the height so a reused item can float away again; an item whose Start has not run
+		// yet is still where it was placed.
+		if(mision1Engine != null) {
+			transform.parent.parent.position = startPos;
+		}
 	}
 }

@@ -56,8 +56,7 @@ public class EigMision1Engine : CollectableContainer {
 		}
 		collectablesArray = new GameObject[few];
 		for(int i = 0; i < collectablesArray.Length; i++) {
-		 	// Random.value can return 1, which would index one past the end of the list.
-		 	int removeIndex = (int)(Random.value * tmpList.Count);
+		 	int removeIndex = Random.Range(0, tmpList.Count);
 			collectablesArray[i] = (GameObject)tmpList[removeIndex];
 			tmpList.Remove(tmpList[removeIndex]);
 		}

@@ -38,9 +38,8 @@ public class EigSimpleGhostAI : EnergyObject {
 			transform.LookAt(new Vector3(playersCamera.transform.position.x, startPosition.y, playersCamera.transform.position.z));
 			findPlayer();
 			if (playerGameObject != null) {
-				// A lerp factor of 1 or more puts the enemy on the player's x and z at once; the
-				// default of 5 does this every physics step.
-				transform.position = Vector3.Lerp(transform.position, new Vector3(playerGameObject.transform.position.x, startPosition.y, playerGameObject.transform.position.z), zombieSpeed);
+				// Each physics step closes zombieSpeed * deltaTime of the remaining distance.
+				transform.position = Vector3.Lerp(transform.position, new Vector3(playerGameObject.transform.position.x, startPosition.y, playerGameObject.transform.position.z), zombieSpeed * Time.deltaTime);
 			}
 		}
 	}
@@ -60,12 +59,13 @@ public class EigSimpleGhostAI : EnergyObject {
 		active = true;
 		gameObject.tag = "Opponent";
 		currentEnergy = initialEnergy;
+		currentEnergyLevel = 0;
+		destroyed = false;
 	}
 	
 	void OnTriggerEnter(Collider other) {
-		// Expects the colliding collider to have a parent; the player is found through the
-		// parent's tag.
-		if (other.gameObject.transform.parent.tag == "Player") {
+		// The player is found through the colliding collider's parent's tag.
+		if (other.gameObject.transform.parent != null && other.gameObject.transform.parent.tag == "Player") {
 			// Throws the player's car mostly upward, with a smaller push along z.
 			other.gameObject.transform.parent.rigidbody.AddForce(new Vector3(0f, 1000000f, 100000f));
 			Debug.Log("KOLIZJA z " + other.gameObject.transform.parent.tag);

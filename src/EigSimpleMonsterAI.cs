@@ -45,6 +45,8 @@ public class EigSimpleMonsterAI : EnergyObject {
 		active = true;
 		gameObject.tag = "Opponent";
 		currentEnergy = initialEnergy;
+		currentEnergyLevel = 0;
+		destroyed = false;
 	}
 	
 	/// <summary>

@@ -51,9 +51,7 @@ public class JumpVehiclesRaceEngine : EigRaceEngine
         int i;
 		for (i=0; i<number; i++){
             
-            // Random.value can reach 1, which would index one past the end of
-            // allowedOpponentsCars.
-            int randomCarIndex = (int)(UnityEngine.Random.value*allowedOpponentsCars.Length);            
+            int randomCarIndex = UnityEngine.Random.Range(0, allowedOpponentsCars.Length);            
 		    GameObject opp = allowedOpponentsCars[randomCarIndex];
 			
             Vector3 inst = obstacleSpawnPoint.transform.position + ((float)(i)*dist);

@@ -108,9 +108,7 @@ public class OpponentsRaceEngine : EigRaceEngine
         
 		for (int i=0; i<opponentsCarSpawnPoints.Length; i++){
             
-            // Same boundary case as in the jump engine: Random.value of 1 would index past the
-            // list.
-            int randomCarIndex = (int)(UnityEngine.Random.value*opponentsFilterd.Count);            
+            int randomCarIndex = UnityEngine.Random.Range(0, opponentsFilterd.Count);            
 		    GameObject opp = (GameObject)opponentsFilterd[randomCarIndex];
             // Once too few cars remain for the remaining spawn points, the picked car stays in the
             // list and may repeat.
@@ -227,19 +225,20 @@ public class OpponentsRaceEngine : EigRaceEngine
     	if (opponents != null){
     		foreach (GameObject opp in opponents)
     		{
-    			opp.GetComponent<AICar>().isCarReady = false;
+    			if (opp.GetComponent<AICar>() != null)
+    				opp.GetComponent<AICar>().isCarReady = false;
     		}
 	    }
     }
 
 	/// <summary>
-	/// The winning prize is the model of the first "Opponent" found; a duplicate pays its price in
-	/// money.
+	/// The winning prize is the model of the first "Opponent" found that is a car; a duplicate pays
+	/// its price in money.
 	/// </summary>
 	protected virtual string getWonCarString()
 	{
 		string message = "Congratulations!";
-		GameObject opp = GameObject.FindGameObjectWithTag("Opponent");
+		GameObject opp = System.Array.Find(GameObject.FindGameObjectsWithTag("Opponent"), o => o.GetComponent<CarItem>() != null);
 		
 		if(opp != null)
 		{

@@ -9,7 +9,8 @@ public class OpponentsWithMapEngine : OpponentsRaceEngine {
 	/// </summary>
 	public override void activateNextCheckpoint(){
 		base.activateNextCheckpoint();
-		checkpointMap.refreshPoints();
+		if(checkpointMap != null)
+			checkpointMap.refreshPoints();
 	}
 
 	protected override void prepareRaceCheckpoints()
@@ -20,8 +21,8 @@ public class OpponentsWithMapEngine : OpponentsRaceEngine {
 			checkpointMap.initMapPoints();
 		}
 		base.prepareRaceCheckpoints();
-		// Called outside the null check, so checkpointMap must be assigned.
-		checkpointMap.refreshPoints();
+		if(checkpointMap != null)
+			checkpointMap.refreshPoints();
 	}
 
 }

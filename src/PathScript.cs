@@ -137,6 +137,8 @@ public class PathScript : MonoBehaviour {
 
                 // For safety
                 startCurrentPartLength = currentDistance;
+                // The last step ends on the last waypoint.
+                currentPosition = calculatedPos = currentEndWaypoint.position;
 
                 return false;
             }

@@ -21,9 +21,8 @@ public class TaxiDeliveredItem : Collectable {
 	}
 	
 	public GameObject getRandomDestination() {
-		// Needs at least one destination; Random.value can reach 1, which would index past the
-		// end.
-		int rnd = (int)(Random.value * possibleDeliveringPlaces.Length);
+		// Needs at least one destination.
+		int rnd = Random.Range(0, possibleDeliveringPlaces.Length);
 		return possibleDeliveringPlaces[rnd];
 	}
 	

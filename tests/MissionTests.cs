@@ -103,8 +103,11 @@ public class MissionTests
 		drive(3, 1);
 		Assert.True(Play.shows("She is asking you to take her to some near place within 30 seconds."));
 		Play.run("click GO!");
+		Func<bool> signShown = () => GameObject.Find("Destination0").transform.Find("tablica1").renderer.enabled;
+		Assert.True(signShown());
 		drive(3, 1.3f);
 		Assert.True(Play.shows("GREAT JOB, YOU HAVE EARNED 100 DOLLARS!"));
+		Assert.False(signShown());
 		Play.run("click DO NEXT JOB");
 		drive(3, 1.3f);
 		Assert.True(Play.shows("He is asking you to take him to some near place within 30 seconds."));
@@ -115,6 +118,7 @@ public class MissionTests
 		drive(6.2f, 1.7f);
 		Play.run("click GO!", "wait 31");
 		Assert.True(Play.shows("YOU WILL PAY 30 DOLLARS FOR THAT!"));
+		Assert.False(GameObject.Find("Destination1").transform.Find("tablica1").renderer.enabled);
 		Play.run("click TRY NEXT JOB");
 		drive(4.7f, 1.7f);
 		Play.run("click GO!");
@@ -295,8 +299,8 @@ public class MissionTests
 			return y;
 		};
 		float top = driveToFinish();
-		// Both came toward the start line (from z 60 and 260) during the countdown.
-		Assert.True(m0.z < 59 && g0.z < 255);
+		// Both came toward the start line (from z 60 and 260) during the countdown; the ghost glides.
+		Assert.True(m0.z < 59 && g0.z < 255 && g0.z > 100);
 		Assert.True(top > 10, "thrown up to " + top);
 		EigSimpleMonsterAI rammed = monster.GetComponent<EigSimpleMonsterAI>();
 		Assert.True(rammed.isDestroyed() && rammed.getCurrentEnergy() == 1 && monster.tag == "Untagged");
