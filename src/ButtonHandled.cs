@@ -73,11 +73,11 @@ public class ButtonHandled {
 	
 	/// <summary>
 	/// Uses the rectangle from the last render; before the first render it is zero size at the
-	/// origin. The right edge is exclusive but the bottom edge inclusive.
+	/// origin. The right and bottom edges are exclusive.
 	/// </summary>
 	public void checkClickedExternally(int x, int y)
 	{
-		if(enabled && x>=posx && x<posx+width && y>=posy && y<=posy+height)
+		if(enabled && x>=posx && x<posx+width && y>=posy && y<posy+height)
 		{
 			invokeHandleR();
 		}

@@ -250,7 +250,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 						}
 				}
 						
-				if (OuyaExampleCommon.GetButton( OuyaSDK.KeyEnum.BUTTON_U,OuyaExampleCommon.Player) || (Input.GetKeyDown(KeyCode.U) && (optionsRenderer!=activeRenderer || optionsRenderer.isHidden()))) {
+				if ((OuyaExampleCommon.GetButton( OuyaSDK.KeyEnum.BUTTON_U,OuyaExampleCommon.Player) || Input.GetKeyDown(KeyCode.U)) && (optionsRenderer!=activeRenderer || optionsRenderer.isHidden())) {
 						onShowOptions();				
 				}
 
@@ -499,11 +499,12 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		}			
 		
 		/// <summary>
-		/// The race state is reset before the countdown starts again, and the options are closed
-		/// last so the game is unpaused.
+		/// The race state is reset and a running countdown stopped before the countdown starts
+		/// again, and the options are closed last so the game is unpaused.
 		/// </summary>
 		private void handleResetartRace() {
 				raceEngineScript.setBeforeStart();
+				StopAllCoroutines();
 				handleRaceStarted ();
 				onHideOptions ();
 		}

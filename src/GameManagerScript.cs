@@ -1475,21 +1475,23 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         //do not write directly into database, but set prefs
         string[] data = str.Split('|');
         try {
+            //every field is read before the first one is stored, so bad data leaves the save as it was
+            int carId = int.Parse(data[2]);
+            float money = float.Parse(data[3]);
+            int mines = int.Parse(data[4]);
+            int[] prizes = Array.ConvertAll(data[5].Split(';'), s => int.Parse(s));
             string carsVal = data[0];
             PlayerPrefs.SetString(OWNED_CARS_KEY, carsVal);
             carsVal = data[1];
             PlayerPrefs.SetString(OWNED_PARTS_KEY, carsVal);
-            currentCarId = int.Parse(data[2]);
+            currentCarId = carId;
             persistCurrentCarId();
-            currentMoney = int.Parse(data[3]);
+            currentMoney = money;
             persistMoney();
-            minesNumbers[0] = int.Parse(data[4]);
+            minesNumbers[0] = mines;
             persistMines();
-            string racePrizes = data[5];
-            string[] splt = racePrizes.Split(';');
-            for(int i = 0; i < splt.Length; i++) {
-                int val = int.Parse(splt[i]);
-                storeRacePrize(i, val);
+            for(int i = 0; i < prizes.Length; i++) {
+                storeRacePrize(i, prizes[i]);
             }
 
             PlayerPrefs.SetInt(SAVED_KEY, 5);

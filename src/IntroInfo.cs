@@ -43,9 +43,7 @@ public class IntroInfo : GUIRendererObject {
 		buttonHeight = buttonHeightPerc * Screen.height;
 
 		boxHeight = (1 - topMargin) * Screen.height;
-		// Only one unit is subtracted here, not a button height in pixels, so the label is almost
-		// as tall as the box.
-		labelHeight =  boxHeight - buttonsRows;
+		labelHeight =  boxHeight - buttonsRows*(buttonHeight+defMargin);
 
 
 		message = mes;

@@ -44,7 +44,7 @@ public class MainViewMenuRenderer : GUIRendererObject {
 		currHeight +=  buttonHeight;
 		
 		buttons[2] = new ClickableImage(shopTXT,coef,widthOffset,currHeight,null,false);
-		widthOffset = (int)((Screen.width - coef * shopTXT.width) / 2) - heightOffset;
+		widthOffset = (int)((Screen.width - coef * goTXT.width) / 2) - heightOffset;
 		buttons[3] = new ClickableImage(goTXT,coef,widthOffset,currHeight,null,false);
 		
 		widthOffset = (int)(Screen.width - coef * optionsTXT.width) - heightOffset;

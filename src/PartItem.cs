@@ -24,11 +24,10 @@ public abstract class PartItem : ShopItem {
 	
 	void Start () {
 		Debug.Log("Overriding start");
-		mountedCarId = -1;
 	}
 	
 	/// <summary>
-	/// Reset in both Awake and Start, so any mount set before Start is cleared again.
+	/// Reset in Awake only, so a mount set before Start is kept.
 	/// </summary>
 	void Awake () {
 		Debug.Log("Awake of part");

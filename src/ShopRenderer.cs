@@ -358,8 +358,8 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 		float tM=2*defMargin+buttonWidth;
 		categoryToolbarInt=GUI.Toolbar(new Rect(currentX+tM,topIntMargin,3*buttonWidth,buttonHeight), categoryToolbarInt, ShopItem.stuffCategoriesNames);
 
-		// Switching category resets the page and item indices and resizes the pager. currentItems
-		// is not refilled here, so the previous category's items stay until the next page change.
+		// Switching category resets the page and item indices and resizes the pager, whose turn to
+		// page 0 refills currentItems through onPageChanged.
 		if(lastCategoryToolbarInt!=categoryToolbarInt){
 			lastCategoryToolbarInt=categoryToolbarInt;
 			currentStuff=(ShopStuffCategory)categoryToolbarInt;

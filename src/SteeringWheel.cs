@@ -293,6 +293,9 @@ public class SteeringWheel : MonoBehaviour {
       }
     } else {
       if(Input.GetMouseButton(0)){
+        // As with touches, the flags hold only while the mouse is on a button.
+        this.shooting = false;
+        this.mines = false;
         this.posInverted = Input.mousePosition;
         posInverted.y = Screen.height - posInverted.y;
            if(showShotButton){

@@ -109,7 +109,7 @@ public class SteeringWheelDrag:SteeringWheel
 						}
 					}
 					//handle restart if not initialized
-					if (isOnTheSteeringWheel (posInverted)) {
+					if (steeringWheelFingerId == -1 && isOnTheSteeringWheel (posInverted)) {
 						handleSteeringWheelDragStart (posInverted, Input.GetTouch (t).fingerId);
 						break;
 					}
@@ -132,6 +132,10 @@ public class SteeringWheelDrag:SteeringWheel
 			} else if (Input.GetMouseButton (0)) {
 				posInverted = Input.mousePosition;
 				if (isOnTheSteeringWheel (posInverted)) {
+					// A press that started off the wheel, or came back onto it, takes the wheel first.
+					if (steeringWheelFingerId == -1) {
+						handleSteeringWheelDragStart (posInverted, 1);
+					}
 					handleTouchMoved (posInverted);
 				} else {
 					if (steeringWheelFingerId != -1) {

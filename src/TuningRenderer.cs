@@ -375,7 +375,7 @@ public class TuningRenderer : GUIRendererObject
 	{
 		float maxX = topIntMargin;
 		float yLoc = nameH;
-		maxX = topIntMargin + labelHeight + defMargin;
+		maxX = topIntMargin + labelHeight;
 		float startX = 0.75f * Screen.width;
 		float nameW = startX - 2 * defMargin;
 		float priceW = Screen.width - startX - defMargin;

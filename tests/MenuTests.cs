@@ -343,6 +343,11 @@ public class MenuTests
 		EngineHost.runSeconds(0.5f);
 		Assert.Equal("error!", answer);
 		Assert.False(Play.gm.loadStateFromString("NOT A SAVED STATE"));
+		Assert.False(Play.gm.loadStateFromString("0/-1/-1/-1||0|900|1|0;x"));
 		Assert.Equal(700, Play.gm.getCurrentMoney());
+		Assert.Equal("", PlayerPrefs.GetString("OWNED_CARS"));
+		// Money is kept as a float, so a save with cents comes back whole.
+		Assert.True(Play.gm.loadStateFromString("0/-1/-1/-1||0|712.5|1|0"));
+		Assert.Equal(712.5f, Play.gm.getCurrentMoney());
 	}
 }

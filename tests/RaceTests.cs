@@ -110,6 +110,10 @@ public class RaceTests
 		Assert.True(Play.shows("RETURN TO ROAD") && Time.timeScale == 0 && e.getRaceTime() == t);
 		Play.run("click BACK", "wait 1");
 		Assert.True(!Play.shows("RETURN TO ROAD") && e.getRaceTime() > t);
+		// OUYA U held: the options come in once and stay.
+		Play.run("ouya hold U", "wait 1", "ouya release U");
+		Assert.True(EngineHost.drawn.Exists(d => d.text == "BACK" && d.rect.x >= 0));
+		Play.run("click BACK", "wait 1");
 		// A crash: the car lies on its side further on.
 		car.position = new Vector3(5, 0.5f, car.position.z + 20);
 		car.rotation = Quaternion.Euler(0, 40, 90);

@@ -129,6 +129,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, started;
 		[NonSerialized] internal int guiDepth;
 		public Coroutine StartCoroutine(IEnumerator routine) { return World.startCoroutine(this, routine); }
+		public void StopAllCoroutines() { World.stopCoroutines(this); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { World.invoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { World.cancelInvoke(this); }
 	}
