@@ -440,7 +440,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     }
 
     public GameObject getRandomPlayerCarPrefab() {
-        float rnd = UnityEngine.Random.value * playerCars.Count;
+        float rnd = UnityEngine.Random.Range(0, playerCars.Count);
         return (GameObject)playerCars[(int)rnd];
     }
 
