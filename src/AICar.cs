@@ -282,8 +282,8 @@ public class AICar : GenericCar
     /// Scales per-second deltaTime back to per-frame steps at 60 fps, so acceleration matches at
     /// any frame rate.
     /// </summary>
-    private float timeMultiplayer=60f;
-    private float timeMultiplayerRotate=48f;
+    private float timeMultiplier=60f;
+    private float timeMultiplierRotate=48f;
     private bool NitroOn;
     private float NitroTime;
     private float NitroSpeed;
@@ -370,9 +370,9 @@ public class AICar : GenericCar
 
         // -2 marks "no limit" because the waypoint stores -1 for that.
         float maxThrottle = -2;
-        if (t.maxAlowedThrottle != -1)
+        if (t.maxAllowedThrottle != -1)
         {
-            maxThrottle = t.maxAlowedThrottle;
+            maxThrottle = t.maxAllowedThrottle;
         }
 
 
@@ -437,14 +437,14 @@ public class AICar : GenericCar
             if (Speed < MaxSpeed + NitroSpeed)
             {
                 // With SpeedAcceleration 0.2 and no nitro, speed grows 12 per second.
-                Speed += Time.deltaTime * timeMultiplayer * (SpeedAcceleration + NitroAcceleration);
+                Speed += Time.deltaTime * timeMultiplier * (SpeedAcceleration + NitroAcceleration);
             }
         }
         else if (EnemyAccelerate == -1)
         {
             if (Speed > MaxReverse)
             {
-                Speed -= Time.deltaTime * timeMultiplayer * SpeedAcceleration * 2;
+                Speed -= Time.deltaTime * timeMultiplier * SpeedAcceleration * 2;
             }
         }
         else
@@ -459,11 +459,11 @@ public class AICar : GenericCar
         {
             // Eases RotateSpeed toward MaxRotateSpeed by about 48% of the gap per second rather
             // than jumping to it.
-            RotateSpeed -= Time.deltaTime * timeMultiplayerRotate * (RotateSpeed - MaxRotateSpeed) * 0.1f;
+            RotateSpeed -= Time.deltaTime * timeMultiplierRotate * (RotateSpeed - MaxRotateSpeed) * 0.1f;
         }
         else if (EnemyRotate == -1)
         {
-            RotateSpeed -= Time.deltaTime * timeMultiplayerRotate * (RotateSpeed + MaxRotateSpeed) * 0.1f;
+            RotateSpeed -= Time.deltaTime * timeMultiplierRotate * (RotateSpeed + MaxRotateSpeed) * 0.1f;
         }
         else
         {
@@ -576,11 +576,11 @@ public class AICar : GenericCar
 public class PositionAndSpeed
 {
     public Vector3 position;
-    public float maxAlowedThrottle;
+    public float maxAllowedThrottle;
 
     public PositionAndSpeed(Vector3 pos, float max)
     {
         position = pos;
-        maxAlowedThrottle = max;
+        maxAllowedThrottle = max;
     }
 }

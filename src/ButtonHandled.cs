@@ -42,7 +42,7 @@ public class ButtonHandled {
 		caption=capt;
 	}
 	
-	public void invokeHandleR()
+	public void invokeHandler()
 	{
         if (clickHandler != null)
         {
@@ -66,7 +66,7 @@ public class ButtonHandled {
 		GUI.enabled=enabled;
 		if(GUI.Button(new Rect(xx,yy,ww,hh),caption))
 		{
-			invokeHandleR();
+			invokeHandler();
 		}
 		GUI.enabled=true;
 	}
@@ -79,7 +79,7 @@ public class ButtonHandled {
 	{
 		if(enabled && x>=posx && x<posx+width && y>=posy && y<posy+height)
 		{
-			invokeHandleR();
+			invokeHandler();
 		}
 	}
 }

@@ -31,7 +31,7 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 	protected MultiResSkin multiResSkin;
 	protected GUISkin currentSkin;
 	
-	protected GUISkin smallerLableSkin;
+	protected GUISkin smallerLabelSkin;
 
 	protected MenuScript menuScript;
 
@@ -119,7 +119,7 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 
 		multiResSkin = multiSkin;
 		currentSkin = multiResSkin.getGUISkinForScreenWidth(Screen.width);
-		smallerLableSkin = menuScript.carsSmallerLabelsSkin.getGUISkinForScreenWidth(Screen.width);
+		smallerLabelSkin = menuScript.carsSmallerLabelsSkin.getGUISkinForScreenWidth(Screen.width);
 
 		gameManager = menuScript.gameManager;
 
@@ -146,7 +146,7 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 
 
 			if(pagingControl != null){
-				pagingControl.checkExternallPress(posx,posy);
+				pagingControl.checkExternalPress(posx,posy);
 			}
 
 		}else{
@@ -371,7 +371,7 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 		// Bottom-anchored stack of five lines, each lH tall with one margin in between, plus a
 		// margin under the last line.
 		localY = (Screen.height - 5f * lH - 6f * defMargin);
-		GUI.skin = smallerLableSkin;
+		GUI.skin = smallerLabelSkin;
 		renderLabelWithShadow(currentX + defMargin + rulBoxOffset, localY, Screen.width, lH,"ENGINE: " + (currentCar.getEngineItem() != null ? currentCar.getEngineItem().itemName :"REGULAR"));
 
 		localY+= defMargin + lH;

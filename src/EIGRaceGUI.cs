@@ -170,7 +170,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		protected void onRaceStart() {
 				raceStartInfo.hide();
 				handleRaceStarted ();
-				gameManager.cacheIntersitialIfNeeded();
+				gameManager.cacheInterstitialIfNeeded();
 		}
 
 		public void onRaceEnd() {
@@ -285,7 +285,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		/// single-race location shows the result and offers a way back instead.
 		/// </summary>
 		protected virtual void handleRaceCompleted() {
-				raceEngineScript.showControllerCroshair();
+				raceEngineScript.showControllerCrosshair();
 				if (!singleRaceLocation) {
 						showRaceInitialInfo();
 						raceEngineScript.setBeforeStart();
@@ -299,7 +299,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		protected void showRaceEndInfo() {
 				showMessage(raceEngineScript.getPrizeInfo(),"GO BACK",new ActionClickHandler(onRaceEnd));
 				gameManager.showAdvertIfNeeded();
-				gameManager.cacheIntersitialIfNeeded();
+				gameManager.cacheInterstitialIfNeeded();
 		}
 		
 		protected virtual string getTimeString() {
@@ -330,13 +330,13 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 				renderLabelWithShadow(0,0,Screen.width,Screen.height,preRaceTimeCounterLabel);
 		}
 
-		protected void renderLabelWithShadow(float x,float y, float width, float height,string textTorender) {
+		protected void renderLabelWithShadow(float x,float y, float width, float height,string textToRender) {
 				float shadowFactor = 3;
 				float shadowTopFactor = 3;
 				GUI.contentColor = new Color(0,0,0,0.9f);
-				GUI.Label(new Rect(x+shadowFactor,y + shadowTopFactor,width,height),textTorender);
+				GUI.Label(new Rect(x+shadowFactor,y + shadowTopFactor,width,height),textToRender);
 				GUI.contentColor = new Color(1,1,1,1);
-				GUI.Label(new Rect(x,y,width,height),textTorender);
+				GUI.Label(new Rect(x,y,width,height),textToRender);
 		}
 		
 		private void renderSteeringWheelAndPedals() {
@@ -440,7 +440,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		}
 
 		public void showMessage(string message,string buttonLabel,ActionClickHandler onConfirm) {
-				raceEngineScript.showControllerCroshair();
+				raceEngineScript.showControllerCrosshair();
 				IntroInfo newIntroInfo = new IntroInfo (gameManager.infoBoxMultiResSkin, message, buttonLabel, onConfirm);
 				replaceActiveRenderer (newIntroInfo);
 		}
@@ -464,7 +464,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 
 		private void onShowOptions() {
 				replaceActiveRenderer (optionsRenderer);
-				raceEngineScript.showControllerCroshair();
+				raceEngineScript.showControllerCrosshair();
 		}
 
 		private void onHideOptions() {
@@ -488,7 +488,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		private void addOptionsActions() {
 				optionsRenderer.addRendererAction("BACK", new ActionClickHandler(onHideOptions),true);
 				optionsRenderer.addRendererAction("RETURN TO ROAD", new ActionClickHandler(onReturnToRoad),true);
-				optionsRenderer.addRendererAction("RESTART RACE", new ActionClickHandler(handleResetartRace),true);
+				optionsRenderer.addRendererAction("RESTART RACE", new ActionClickHandler(handleRestartRace),true);
 				optionsRenderer.addRendererAction("CONTROLS", new ActionClickHandler(onShowControls),true);
 				optionsRenderer.addRendererAction("END RACE", new ActionClickHandler(onEndRace),true);
 		}
@@ -502,7 +502,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		/// The race state is reset and a running countdown stopped before the countdown starts
 		/// again, and the options are closed last so the game is unpaused.
 		/// </summary>
-		private void handleResetartRace() {
+		private void handleRestartRace() {
 				raceEngineScript.setBeforeStart();
 				StopAllCoroutines();
 				handleRaceStarted ();

@@ -53,7 +53,7 @@ public class EigMapLocation : MonoBehaviour
 			
 		}
 		
-		// A won cup is passed as forceUnlock, which locks single race locations.
+		// A won cup locks single race locations.
 		setLocked(hasPrize);
 	}
 	
@@ -61,14 +61,14 @@ public class EigMapLocation : MonoBehaviour
 		return lockedFlag;
 	}
 	
-	void setLocked(bool forceUnlock) {
+	void setLocked(bool hasWonPrize) {
 		// Locked when a single race location already has a cup, or when it has no cup and the game
 		// manager reports the cup requirements as unmet.
-		if ((singleRaceLocation == true && forceUnlock == true)
-			|| (forceUnlock == false && gameManager.isLocationLocked(levelId, requiredGold, requiredSilver, requiredBronze) == false)) {
+		if ((singleRaceLocation == true && hasWonPrize == true)
+			|| (hasWonPrize == false && gameManager.isLocationUnlocked(levelId, requiredGold, requiredSilver, requiredBronze) == false)) {
 			
 			//ale czy nie jest to pojedynczy wyscig na ktory juz mam blokade? wtedy nie ma potrzeby :)
-			if (singleRaceLocation == false || forceUnlock == false) {
+			if (singleRaceLocation == false || hasWonPrize == false) {
 				GameObject locked = (GameObject)Instantiate(gameManager.getLockedPrefab(), transform.position, transform.rotation);
 				locked.transform.parent = transform;
 				locked.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -18,10 +18,10 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 	public Texture2D leftButtonTexture;
 	
 	//camera
-	private float steepX = 3f;
+	private float stepX = 3f;
 	private float cameraMaxX = 45f;
 	private float cameraMinX = 32f;
-	private float steepZ = 3f;
+	private float stepZ = 3f;
 	private float cameraMaxZ = -6f;
 	private float cameraMinZ = -16f;
 	
@@ -57,7 +57,7 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 		// The advert is shown on about half of the visits to the map.
 		if (rand < 0.5f) { //50% szans :)
 			gameManager.showAdvertIfNeeded();
-			gameManager.cacheIntersitialIfNeeded();
+			gameManager.cacheInterstitialIfNeeded();
 		}
 		
 		buttonSkin = buttonSkinMs.getGUISkinForScreenWidth(Screen.width);
@@ -213,13 +213,13 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 	/// </summary>
 	public void onCursorAchievedSide(CursorAchievedSide side) {
 		if (side == CursorAchievedSide.LEFT) {
-			moveX = 0 - steepX; //left
+			moveX = 0 - stepX; //left
 		} else if (side == CursorAchievedSide.RIGHT) {
-			moveX = steepX; //right
+			moveX = stepX; //right
 		} else if (side == CursorAchievedSide.UP) {
-			moveZ = steepZ;
+			moveZ = stepZ;
 		} else if (side == CursorAchievedSide.DOWN) {
-			moveZ = 0 - steepZ;;
+			moveZ = 0 - stepZ;;
 		}
 	}
 	
@@ -274,19 +274,19 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 		
 		float sx = defMargin;
 		if (GameManagerScript.isPointInRect(px, py, new Rect(sx, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
-			moveX = 0f - steepX;
+			moveX = 0f - stepX;
 		}
 		sx = sx + defMargin + bottomBarContentHeight;
 		if (GameManagerScript.isPointInRect(px, py, new Rect(sx, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
-			moveX = steepX;
+			moveX = stepX;
 		}
 		sx = sx + defMargin + bottomBarContentHeight;
 		if (GameManagerScript.isPointInRect(px, py, new Rect(sx, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
-			moveZ = steepZ;
+			moveZ = stepZ;
 		}		
 		sx = sx + defMargin + bottomBarContentHeight;
 		if (GameManagerScript.isPointInRect(px, py, new Rect(sx, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
-			moveZ = 0 - steepZ;
+			moveZ = 0 - stepZ;
 		}		
 	}
 	

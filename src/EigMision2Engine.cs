@@ -104,7 +104,7 @@ public class EigMision2Engine : EigMision1Engine {
 	public void setPersonAndDestinationForInfoShow(TaxiDeliveredItem tdo, DestinationColliderScript cst) {
 		currentDeliveredItem = tdo;
 		expectedDestination = cst;
-		mission2GUI.displayRaceQuesiton(tdo.isPersonWoman(), cst.deliveringPrize, cst.deliveringTime, cst.deliveringPenlaty);
+		mission2GUI.displayRaceQuestion(tdo.isPersonWoman(), cst.deliveringPrize, cst.deliveringTime, cst.deliveringPenlaty);
 	}
 	
 	public float getRemainingTime() {

@@ -31,7 +31,7 @@ public class EigRaceEngine : MonoBehaviour
 	private float prizeDistance = 1f;
 	private bool showPrize;
 
-	protected ControllerCrosshair controllerCroshair;
+	protected ControllerCrosshair controllerCrosshair;
 
 	protected float currentRaceTime;
 	protected float bestPlayerTime;
@@ -40,7 +40,7 @@ public class EigRaceEngine : MonoBehaviour
 	protected Vector3 lastCheckpointPosition;
 	protected Quaternion lastCheckpointRotation;
 
-	private ArrayList cameraSetts = new ArrayList();
+	private ArrayList cameraSettings = new ArrayList();
 	protected int currentCameraIndex = -1;
 
 	protected GameObject camera;
@@ -149,33 +149,33 @@ public class EigRaceEngine : MonoBehaviour
 	protected void loadCameraSettings()
 	{
 		CameraSettings cmSets = new CameraSettings(5, 1, 3, false);
-		cameraSetts.Add(cmSets);
+		cameraSettings.Add(cmSets);
 
 		cmSets = new CameraSettings(10, 3, 3, false);
-		cameraSetts.Add(cmSets);
+		cameraSettings.Add(cmSets);
 
 		cmSets = new CameraSettings(5, 0.2f, 10, true);
-		cameraSetts.Add(cmSets);
+		cameraSettings.Add(cmSets);
 
 		cmSets = new CameraSettings(6, 0.5f, 0.4f, false);
-		cameraSetts.Add(cmSets);
+		cameraSettings.Add(cmSets);
 
 		cmSets = new CameraSettings(5, 10, 3, false);
-		cameraSetts.Add(cmSets);
+		cameraSettings.Add(cmSets);
 
 		cmSets = new CameraSettings(10, 20, 3, false);
-		cameraSetts.Add(cmSets);
+		cameraSettings.Add(cmSets);
 
 		cmSets = new CameraSettings(10, 10, 3, false);
-		cameraSetts.Add(cmSets);
+		cameraSettings.Add(cmSets);
 		
 		// The first call moves the index from -1 to 0, so the race starts with the first camera
 		// preset.
 		changeCamera();
 
 		GameObject controllerCross = (GameObject) Instantiate(gameManager.gameControllerCrosshairPrefab);
-		controllerCroshair = controllerCross.GetComponent<ControllerCrosshair>();
-		controllerCroshair.setListener(this.gameObject);
+		controllerCrosshair = controllerCross.GetComponent<ControllerCrosshair>();
+		controllerCrosshair.setListener(this.gameObject);
 	}
 
 	public void changeCamera()
@@ -189,15 +189,15 @@ public class EigRaceEngine : MonoBehaviour
 		if(camera != null)
 		{
 			CameraSettings camSets = getNextCameraSettings();
-			camera.GetComponent<SmoothFollow>().switchCameraValues(camSets.distance, camSets.height, camSets.rotationDumping, camSets.insideCamera);
+			camera.GetComponent<SmoothFollow>().switchCameraValues(camSets.distance, camSets.height, camSets.rotationDamping, camSets.insideCamera);
 		}
 	}
 
 	private CameraSettings getNextCameraSettings()
 	{
 		// The index wraps around the presets. With 7 presets it runs 0, 1, ..., 6, then back to 0.
-		currentCameraIndex = (currentCameraIndex +  1) % cameraSetts.Count;
-		return (CameraSettings) cameraSetts[currentCameraIndex];
+		currentCameraIndex = (currentCameraIndex +  1) % cameraSettings.Count;
+		return (CameraSettings) cameraSettings[currentCameraIndex];
 	}
 	
 	protected virtual void prepareRaceCheckpoints()
@@ -343,14 +343,14 @@ public class EigRaceEngine : MonoBehaviour
 		}
 	}
 
-	public void showControllerCroshair()
+	public void showControllerCrosshair()
 	{
-		controllerCroshair.setVisible(true);
+		controllerCrosshair.setVisible(true);
 	}
 
 	public void hideCrosshairController()
 	{
-		controllerCroshair.setVisible(false);
+		controllerCrosshair.setVisible(false);
 	}
 
 	/**
@@ -358,7 +358,7 @@ public class EigRaceEngine : MonoBehaviour
 	 */
 	public virtual void prepareRace()
 	{
-		controllerCroshair.setVisible(false);
+		controllerCrosshair.setVisible(false);
 		destroyPrize();
 		prepareRaceCheckpoints();
 		putPlayerOnSpawnPoint();
@@ -472,14 +472,14 @@ public class EigRaceEngine : MonoBehaviour
 	{
 		public float distance;
 		public float height;
-		public float rotationDumping;
+		public float rotationDamping;
 		public bool insideCamera;
 
 		public CameraSettings(float d, float h, float r, bool ins)
 		{
 			distance = d;
 			height = h;
-			rotationDumping = r;
+			rotationDamping = r;
 			insideCamera = ins;
 		}
 	}

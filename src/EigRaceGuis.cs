@@ -92,7 +92,7 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 		}
 	}
 
-	public void displayRaceQuesiton(bool isPersonWoman, float deliveringPrize, float deliveringTime, float deliveringPenlaty)
+	public void displayRaceQuestion(bool isPersonWoman, float deliveringPrize, float deliveringTime, float deliveringPenlaty)
 	{
 		string personSex = isPersonWoman ? "She ": "He ";
 		string personsSex = isPersonWoman ? "her": "him";
@@ -267,7 +267,7 @@ public class EigRaceGUIMision3 : EIGRaceGUI
 	protected override void handleRaceCompleted()
 	{
 		//before start
-		raceEngineScript.showControllerCroshair();
+		raceEngineScript.showControllerCrosshair();
 		showRaceInitialInfo(string.Empty);
 		//engine must be stopped
 		raceEngineScript.setBeforeStart();
@@ -356,7 +356,7 @@ public class EigRaceGUIMision4 : EIGRaceGUI
 	protected override void handleRaceCompleted()
 	{
 		//before start
-		raceEngineScript.showControllerCroshair();
+		raceEngineScript.showControllerCrosshair();
 		showRaceInitialInfo(string.Empty);
 		//engine must be stopped
 		raceEngineScript.setBeforeStart();

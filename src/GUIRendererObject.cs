@@ -206,16 +206,16 @@ public abstract class GUIRendererObject {
 				onHiddenClbck = handler;
 		}
 
-		protected void renderLabelWithShadow (float x, float y, float width, float height, string textTorender)
+		protected void renderLabelWithShadow (float x, float y, float width, float height, string textToRender)
 		{
 				float shadowX = 3.0f;
 				float shadowY = 3.0f;
 				// The shadow is drawn first, offset by 3 px, so the white text ends up on top; the
 				// content colour is left white afterwards.
 				GUI.contentColor = new Color (0, 0, 0, 0.9f);
-				GUI.Label (new Rect (x + shadowX, y + shadowY, width, height), textTorender);
+				GUI.Label (new Rect (x + shadowX, y + shadowY, width, height), textToRender);
 				GUI.contentColor = new Color (1, 1, 1, 1);
-				GUI.Label (new Rect (x, y, width, height), textTorender);
+				GUI.Label (new Rect (x, y, width, height), textToRender);
 		}
 
 		protected enum ShowState

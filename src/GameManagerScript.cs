@@ -275,11 +275,11 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         renderLabelWithShadow(0, 0, Screen.width, Screen.height, "PLEASE WAIT...");
     }
 
-    public void renderLabelWithShadow(float x, float y, float width, float height, string textTorender, float shadowOffsetX = 3, float shadowOffsetY = 3) {
+    public void renderLabelWithShadow(float x, float y, float width, float height, string textToRender, float shadowOffsetX = 3, float shadowOffsetY = 3) {
         GUI.contentColor = new Color(0, 0, 0, 0.9f);
-        GUI.Label(new Rect(x + shadowOffsetX, y + shadowOffsetY, width, height), textTorender);
+        GUI.Label(new Rect(x + shadowOffsetX, y + shadowOffsetY, width, height), textToRender);
         GUI.contentColor = new Color(1, 1, 1, 1);
-        GUI.Label(new Rect(x, y, width, height), textTorender);
+        GUI.Label(new Rect(x, y, width, height), textToRender);
     }
 
     public float getCurrentControlSensitivity() {
@@ -301,7 +301,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// <summary>
     /// Caches the intersitial if needed.
     /// </summary>
-    public void cacheIntersitialIfNeeded() {
+    public void cacheInterstitialIfNeeded() {
         if (hasIntersistialAdvert) {
         }
     }
@@ -311,9 +311,9 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     }
 
     /// <summary>
-    /// Determines whether this instance location is locked with the specified prizes number
+    /// Determines whether this instance location is unlocked with the specified prizes number
     /// </summary>
-    public bool isLocationLocked(int levelId, int requiredGold, int requiredSilver, int requiredBronze) {
+    public bool isLocationUnlocked(int levelId, int requiredGold, int requiredSilver, int requiredBronze) {
         int[] currentArray = new int[3];
         for (int i = 0; i < 3; i++) {
             currentArray[i] = prizesCounter[i];

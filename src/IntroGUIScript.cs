@@ -141,17 +141,17 @@ public class IntroGUIScript : MonoBehaviour {
 			renderLabelWithShadow(text);
 		}
 		
-		private void renderLabelWithShadow(string textTorender) {
+		private void renderLabelWithShadow(string textToRender) {
 			GUI.skin = textSkin; 
 			
 			// The shadow stays 0.1 alpha fainter than the text, and never goes below 0.
 			float alpha = Mathf.Max(0, currentAlpha - 0.1f); 
 			
 			GUI.contentColor = new Color(0, 0, 0, alpha);
-			GUI.Label(normalRect, textTorender);
+			GUI.Label(normalRect, textToRender);
 			
 			GUI.contentColor = new Color(1, 1, 1, currentAlpha);
-			GUI.Label(shadowRect, textTorender);
+			GUI.Label(shadowRect, textToRender);
 		}
 	}
 	
@@ -161,7 +161,7 @@ public class IntroGUIScript : MonoBehaviour {
 	/// starts 0.5 s (3 s before the fifth) after the previous hide time, which leaves room for the
 	/// 1/3 s fade-out to finish.
 	/// </summary>
-	private void initTextes() {
+	private void initTexts() {
 		texts = new ArrayList();
 		
 		// Hard-coded texts for intro
@@ -209,13 +209,13 @@ public class IntroGUIScript : MonoBehaviour {
 	}
 	
 	private void initInApp() {
-		GameObject gameManger = GameObject.Find("GameManager");
+		GameObject gameManager = GameObject.Find("GameManager");
 		
 		// Initializing in-app purchases
-		gameManger.GetComponent<GameManagerScript>().initInAppPurchases();
+		gameManager.GetComponent<GameManagerScript>().initInAppPurchases();
 
 		// Caching intersitial add if needed
-		gameManger.GetComponent<GameManagerScript>().cacheIntersitialIfNeeded();	
+		gameManager.GetComponent<GameManagerScript>().cacheInterstitialIfNeeded();	
 	}
 	
 	/// <summary>
@@ -268,7 +268,7 @@ public class IntroGUIScript : MonoBehaviour {
 		boxRect = new Rect(defMargin, topX, boxW, boxHeight);
 		
 		// Init texts params
-		initTextes();
+		initTexts();
 		
 		// Set before the counter coroutine starts, because OnGUI reads counterSkin as soon as
 		// showPreRaceTimeCounter is true.
@@ -293,15 +293,15 @@ public class IntroGUIScript : MonoBehaviour {
 		renderLabelWithShadow(0, 0, Screen.width, Screen.height, preRaceTimeCounterLabel);
 	}
 	
-	protected void renderLabelWithShadow(float x, float y, float width, float height, string textTorender) {
+	protected void renderLabelWithShadow(float x, float y, float width, float height, string textToRender) {
 		float shiftX = 3;
 		float shiftY = 3;
 		
 		GUI.contentColor = new Color(0, 0, 0, 0.9f);
-		GUI.Label(new Rect(x + shiftX, y + shiftY, width, height), textTorender);
+		GUI.Label(new Rect(x + shiftX, y + shiftY, width, height), textToRender);
 		
 		GUI.contentColor = new Color(1, 1, 1, 1);
-		GUI.Label(new Rect(x, y, width, height), textTorender);
+		GUI.Label(new Rect(x, y, width, height), textToRender);
 	}
 	
 	void OnGUI() {

@@ -119,7 +119,7 @@ public class JumpVehiclesRaceEngine : EigRaceEngine
 	}
 
 	public override void prepareRace(){
-		controllerCroshair.setVisible(false);
+		controllerCrosshair.setVisible(false);
 		destroyPrize();
 		putPlayerOnSpawnPoint();
 		currentRaceTime = 0;

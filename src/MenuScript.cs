@@ -124,7 +124,7 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 		
 		// Button registration runs after the renderers are built, and the intro button is added
 		// here too, so it exists before the intro can be clicked.
-		addMainViewActionsActions();
+		addMainViewActions();
 		addOptionsActions();
 		addControlsActions();
 		addShopActions();
@@ -387,7 +387,7 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 		}
 	}
 	
-	private void addMainViewActionsActions(){
+	private void addMainViewActions(){
         mainViewRenderer.addRendererAction("CARS",new ActionClickHandler(onCarsClicked),true);
         mainViewRenderer.addRendererAction("TUNING", new ActionClickHandler(onTuningClicked),true);
         mainViewRenderer.addRendererAction("SHOP",new ActionClickHandler(onShopClicked),true);
@@ -645,7 +645,7 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 		initItemsToBuy();
 		replaceActiveRenderer(shopRenderer);
 		checkTapjoyMoney();
-		gameManager.cacheIntersitialIfNeeded();
+		gameManager.cacheInterstitialIfNeeded();
 	}
 	
 	private void onGoClicked(){
@@ -687,7 +687,7 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 	}
 		
 	private void onReturnToGame(){
-		gameManager.cacheIntersitialIfNeeded();
+		gameManager.cacheInterstitialIfNeeded();
 		this.replaceActiveRenderer(this.mainViewRenderer);
 	}
 	

@@ -12,7 +12,7 @@ public class OpponentsRaceEngine : EigRaceEngine
     public GameObject[] allowedOpponentsCars;
     
     protected AICar[] opponentsCars;
-    protected ArrayList opponentsFilterd = null;
+    protected ArrayList opponentsFiltered = null;
     public RaceMode raceMode = RaceMode.HEAD_TO_HEAD;
 	
 	/// <summary>
@@ -93,14 +93,14 @@ public class OpponentsRaceEngine : EigRaceEngine
 	/// </summary>
 	protected void createOpponents(){
 		
-		opponentsFilterd = new ArrayList();
+		opponentsFiltered = new ArrayList();
         for (int i=0; i<allowedOpponentsCars.Length; i++)
         {
             CarItem aci = allowedOpponentsCars[i].GetComponent<CarItem>();
             if (aci != null && 
                 playerCar.GetComponent<CarItem>().id != aci.id)
             {
-                opponentsFilterd.Add(allowedOpponentsCars[i]);
+                opponentsFiltered.Add(allowedOpponentsCars[i]);
             }
         }
         ArrayList tmpOpp = new ArrayList();
@@ -108,13 +108,13 @@ public class OpponentsRaceEngine : EigRaceEngine
         
 		for (int i=0; i<opponentsCarSpawnPoints.Length; i++){
             
-            int randomCarIndex = UnityEngine.Random.Range(0, opponentsFilterd.Count);            
-		    GameObject opp = (GameObject)opponentsFilterd[randomCarIndex];
+            int randomCarIndex = UnityEngine.Random.Range(0, opponentsFiltered.Count);            
+		    GameObject opp = (GameObject)opponentsFiltered[randomCarIndex];
             // Once too few cars remain for the remaining spawn points, the picked car stays in the
             // list and may repeat.
-            if (opponentsFilterd.Count >= (opponentsCarSpawnPoints.Length - i))
+            if (opponentsFiltered.Count >= (opponentsCarSpawnPoints.Length - i))
             {
-                opponentsFilterd.RemoveAt(randomCarIndex);
+                opponentsFiltered.RemoveAt(randomCarIndex);
             }
 			
 			GameObject newCar;
@@ -124,7 +124,7 @@ public class OpponentsRaceEngine : EigRaceEngine
             opponentsCars[i] = newCar.GetComponent<AICar>();
 		}
         // The filtered list is reused to hold the spawned instances.
-        opponentsFilterd = tmpOpp;
+        opponentsFiltered = tmpOpp;
 	}
 	
 	private void clearOpponents(){
@@ -146,7 +146,7 @@ public class OpponentsRaceEngine : EigRaceEngine
     }
 
 	public override void prepareRace(){
-		controllerCroshair.setVisible(false);
+		controllerCrosshair.setVisible(false);
 		destroyPrize();
 		prepareRaceCheckpoints();
 		putPlayerOnSpawnPoint();

@@ -60,7 +60,7 @@ public class PagingControl {
 	 /// <summary>
 	 /// Repeats the button geometry from render(); the counter cell is skipped and takes no press.
 	 /// </summary>
-	 public void checkExternallPress(int x, int y){
+	 public void checkExternalPress(int x, int y){
 	    int xLoc = (int)area.x;
 		if (x>= xLoc && x <= xLoc+switchWidth && y >= area.y && y <= area.y+area.height) {
 			changePage(currentPage-1);
@@ -96,13 +96,13 @@ public class PagingControl {
 	/// <summary>
 	/// Same as the panel shadow, but with a 2.5 px offset.
 	/// </summary>
-	protected void renderLabelWithShadow(float x, float y, float width, float height, string textTorender){
+	protected void renderLabelWithShadow(float x, float y, float width, float height, string textToRender){
 		float shadowX = 2.5f;
 		float shadowY = 2.5f;
 		GUI.contentColor = new Color(0,0,0,0.9f);
-		GUI.Label(new Rect(x + shadowX, y + shadowY, width, height), textTorender );
+		GUI.Label(new Rect(x + shadowX, y + shadowY, width, height), textToRender );
 		GUI.contentColor = new Color(1,1,1,1);
-		GUI.Label(new Rect(x, y, width, height), textTorender );
+		GUI.Label(new Rect(x, y, width, height), textToRender );
 	}
 	
 }

@@ -120,9 +120,9 @@ public class PathScript : MonoBehaviour {
     }
 
     // Returns false when the path ends
-    public bool UpdatePositionAndRotation(out Vector3 calculatedPos, out Quaternion calculatetRot, float stepLength) {
+    public bool UpdatePositionAndRotation(out Vector3 calculatedPos, out Quaternion calculatedRot, float stepLength) {
         calculatedPos = currentPosition;
-        calculatetRot = currentRotation;
+        calculatedRot = currentRotation;
 
 		
 		
@@ -167,7 +167,7 @@ public class PathScript : MonoBehaviour {
         transform.rotation = rot;
 
         calculatedPos = currentPosition;
-        calculatetRot = currentRotation;
+        calculatedRot = currentRotation;
         return true;
     }
 

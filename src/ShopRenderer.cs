@@ -114,11 +114,11 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 			checkPressedButton(fullVersionButton,posx,posy);
 			checkPressedButton(returnButton,posx,posy);
 			
-			pagingControl.checkExternallPress(posx,posy);
+			pagingControl.checkExternalPress(posx,posy);
 			
 			checkPressedCurrentItems(posx,posy);
 			
-			checkToobarClicked(posx,posy);
+			checkToolbarClicked(posx,posy);
 		}else{
 			checkPressedButton(backToShopButton,posx,posy);
 		}
@@ -164,7 +164,7 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 		backToShopButton=new ButtonHandled("BACK TO SHOP",new ActionClickHandler(handleBackToShop));
 	}
 	
-	private void handleInAppPutchaseMenuSHow(){
+	private void handleInAppPurchaseMenuShow(){
 	}
 	
 	private void handleBackToShop(){
@@ -330,7 +330,7 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	/// button width, gives the category index, and the index is clamped to 2 in case of rounding at
 	/// the right edge.
 	/// </summary>
-	protected void checkToobarClicked(int px,int py){
+	protected void checkToolbarClicked(int px,int py){
 		float tM=2*defMargin+buttonWidth;
 		if(py >topIntMargin && py<topIntMargin+buttonHeight && px>currentX+tM && px<currentX+tM+3*buttonWidth){
 			int totalW=(int)(px-(currentX+tM));
@@ -569,14 +569,14 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	}
 	
 	
-	private void renderLabelWithShadow(float x,float y,float width,float height,string textTorender){
+	private void renderLabelWithShadow(float x,float y,float width,float height,string textToRender){
 		float shadowOffset=3f;
 		float shadowAlpha=3f;
 		// A dark copy drawn 3 px right and down forms the drop shadow under the white text.
 		GUI.contentColor=new Color(0,0,0,0.9f);
-		GUI.Label(new Rect(x+shadowOffset,y+shadowAlpha,width,height),textTorender);
+		GUI.Label(new Rect(x+shadowOffset,y+shadowAlpha,width,height),textToRender);
 		GUI.contentColor=Color.white;
-		GUI.Label(new Rect(x,y,width,height),textTorender);
+		GUI.Label(new Rect(x,y,width,height),textToRender);
 	}
 	
 	private void renderShopItemDetails(ShopItem item){

@@ -52,8 +52,8 @@ public class SteeringWheel : MonoBehaviour {
  
  private Rect leftArrowRect; 
  private Rect rightArrowRect;
- private Rect forwarArrowRect;
- private Rect backwardArrowRect;
+ private Rect forwardPedalRect;
+ private Rect backwardPedalRect;
  private Rect steeringWheelRect;
  
  private bool showShotButton; 
@@ -118,8 +118,8 @@ public class SteeringWheel : MonoBehaviour {
   
  	leftArrowRect	= new Rect(arrowLeftLoc.x, arrowLeftLoc.y, arrowSize.x, arrowSize.y);
  	rightArrowRect = new Rect(arrowRightLoc.x, arrowRightLoc.y, arrowSize.x, arrowSize.y);
- 	forwarArrowRect = new Rect(pedalFLoc.x, pedalFLoc.y, pedalFSize.x, pedalFSize.y);
- 	backwardArrowRect = new Rect(pedalBLoc.x, pedalBLoc.y, pedalBSize.x, pedalBSize.y);
+ 	forwardPedalRect = new Rect(pedalFLoc.x, pedalFLoc.y, pedalFSize.x, pedalFSize.y);
+ 	backwardPedalRect = new Rect(pedalBLoc.x, pedalBLoc.y, pedalBSize.x, pedalBSize.y);
   
   // setup the hand break
   this.defMargin *= Screen.height;
@@ -448,8 +448,8 @@ public class SteeringWheel : MonoBehaviour {
   
   public void render(){
      if(gameManager.getSteeringMethod() != SteeringMethod.TILT){
-     	GUI.DrawTexture(forwarArrowRect, pedalFrontTxt, ScaleMode.ScaleToFit);
-     	GUI.DrawTexture(backwardArrowRect, pedalBackTxt, ScaleMode.ScaleToFit);
+     	GUI.DrawTexture(forwardPedalRect, pedalFrontTxt, ScaleMode.ScaleToFit);
+     	GUI.DrawTexture(backwardPedalRect, pedalBackTxt, ScaleMode.ScaleToFit);
      }
      if(gameManager.getSteeringMethod() == SteeringMethod.ARROWS){
      	drawSteeringArrows();
@@ -494,9 +494,9 @@ public class SteeringWheel : MonoBehaviour {
     return false;
   }
   
-  protected void drawRotatedSteeringWheel(Vector2 centerPoint, float angle, Texture texturr){
+  protected void drawRotatedSteeringWheel(Vector2 centerPoint, float angle, Texture texture){
   	GUIUtility.RotateAroundPivot(angle, centerPoint);
-  	   GUI.DrawTexture(steeringWheelRect, texturr);
+  	   GUI.DrawTexture(steeringWheelRect, texture);
   	GUIUtility.RotateAroundPivot(-angle, centerPoint);
   }
   

@@ -28,7 +28,7 @@ public class TuningRenderer : GUIRendererObject
 	private float defMargin = 15f;
 	private MultiResSkin multiResSkin;
 	private GUISkin currentSkin;
-	private GUISkin smallerLableSkin;
+	private GUISkin smallerLabelSkin;
 	private MenuScript menuScript;
 	private GameManagerScript gameManager;
 	private ButtonHandled returnButton;
@@ -72,7 +72,7 @@ public class TuningRenderer : GUIRendererObject
 		ttMarg = topIntMargin + 0.7f * buttonHeight;
 		multiResSkin = multiSkin;
 		currentSkin = multiResSkin.getGUISkinForScreenWidth(Screen.width);
-		smallerLableSkin = menuScript.carsSmallerLabelsSkin.getGUISkinForScreenWidth(Screen.width);
+		smallerLabelSkin = menuScript.carsSmallerLabelsSkin.getGUISkinForScreenWidth(Screen.width);
 		gameManager = menuScript.gameManager;
 		this.pagingSkin = pagingSkin;
 		bottomBoxLocY *= Screen.height;
@@ -101,7 +101,7 @@ public class TuningRenderer : GUIRendererObject
 			checkPressedButton(returnButton,posx,posy);
 			if(pagingControl != null)
 			{
-				pagingControl.checkExternallPress(posx,posy);
+				pagingControl.checkExternalPress(posx,posy);
 			}
 			
 			checkButtonsPressed(posx,posy);

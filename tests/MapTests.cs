@@ -129,7 +129,7 @@ public class MapTests
 	{
 		Play.start(1);
 		GameManagerScript gm = Play.gm;
-		Func<int, int, int, bool> unlocked = (g, s, b) => gm.isLocationLocked(11, g, s, b);
+		Func<int, int, int, bool> unlocked = (g, s, b) => gm.isLocationUnlocked(11, g, s, b);
 		for (int i = 0; i < 3; i++) gm.storeRacePrize(i, 1);
 		Assert.True(unlocked(3, 0, 0) && unlocked(2, 1, 0) && unlocked(1, 1, 1) && unlocked(0, 0, 3));
 		Assert.False(unlocked(4, 0, 0) || unlocked(2, 1, 1) || unlocked(0, 2, 2));
