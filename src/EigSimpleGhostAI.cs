@@ -87,12 +87,12 @@ public class EigSimpleGhostAI : EnergyObject {
 	}
 	
 	/// <summary>
-	/// objs holds the raycast hit at index 0, the hit direction at 1 and the hit power as a float
+	/// hitData holds the raycast hit at index 0, the hit direction at 1 and the hit power as a float
 	/// at 2.
 	/// </summary>
-	protected virtual void Hit(ArrayList objs) {
+	protected virtual void Hit(ArrayList hitData) {
 		Debug.Log("Object was hit!!");
-		float hitPower = (float)objs[2];
+		float hitPower = (float)hitData[2];
 		// A hit power of 50 removes 0.5 energy.
 		decreaseEnergy(hitPower/100f); //reduce life
 		emitBlood();
@@ -100,8 +100,8 @@ public class EigSimpleGhostAI : EnergyObject {
 		// being hit.
 		if (isDestroyed() && active) {
 			active = false;
-			RaycastHit hit = (RaycastHit)objs[0];
-			Vector3 hitVector = (Vector3)objs[1];
+			RaycastHit hit = (RaycastHit)hitData[0];
+			Vector3 hitVector = (Vector3)hitData[1];
 			// Constraints are released so the impulse can spin and tumble the body.
 			rigidbody.constraints = RigidbodyConstraints.None; 
 			rigidbody.AddForceAtPosition((hitVector.normalized * hitPower * 10f), hit.point);

@@ -56,9 +56,9 @@ public class EnergyObject : MonoBehaviour {
 		energyLevelHandlers[energyLevelHandlers.Length-1] = new ActionClickHandler(onDestroy);
 	}
 
-    public virtual void decreaseEnergy(float val)
+    public virtual void decreaseEnergy(float amount)
     {
-        currentEnergy -= val;
+        currentEnergy -= amount;
 
         // One large hit may pass several thresholds; each handler runs once, in order.
         while (currentEnergyLevel < energiesDemageLevels.Length && currentEnergy <= energiesDemageLevels[currentEnergyLevel])

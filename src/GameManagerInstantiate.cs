@@ -22,8 +22,8 @@ public class GameManagerInstantiate : MonoBehaviour
 	{
 		if (GameObject.Find("GameManager") == null)
 		{
-			Transform prefabManager = (Transform)Instantiate(prefabGameManager);
-			prefabManager.name = "GameManager";
+			Transform managerInstance = (Transform)Instantiate(prefabGameManager);
+			managerInstance.name = "GameManager";
 		}
 		
 		gameManager = GameObject.Find("GameManager").GetComponent<GameManagerScript>();

@@ -9,10 +9,10 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     private const string TRACK_BESTTIME_PREFIX = "TRACK_BESTTIME";
     private const string TRACK_PRIZE_PREFIX = "TRACK_PRIZE";
     private OpenFeintFacade openFeint;
-    private string name = "Cars And Guns 3D";
-    private string key = "YOUR_OPENFEINT_KEY";
-    private string secret = "YOUR_OPENFEINT_SECRET";
-    private string id = "YOUR_OPENFEINT_APP_ID";
+    private string openFeintAppName = "Cars And Guns 3D";
+    private string openFeintKey = "YOUR_OPENFEINT_KEY";
+    private string openFeintSecret = "YOUR_OPENFEINT_SECRET";
+    private string openFeintAppId = "YOUR_OPENFEINT_APP_ID";
     private string fameTableId = "885147";
     public int currentVersionIntr;
     private int[] prizesCounter;
@@ -161,14 +161,12 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         return "||";
     }
 
-     private float getValueForProduct(string prod) {
+     private float getValueForProduct(string productId) {
         float res = 1000;
         string[] myProductsTab = productIdentifiersTabFree;
         for (int i = 0; i < myProductsTab.Length; i++) {
-            if (prod.Equals(myProductsTab[i])) {
-                res = productsValues[i];
-
-                return res;
+            if (productId.Equals(myProductsTab[i])) {
+                return productsValues[i];
             }
         }
 
@@ -239,30 +237,30 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         return currentMoney;
     }
 
-    public void decreaseMoney(float m) {
-        currentMoney -= m;
+    public void decreaseMoney(float amount) {
+        currentMoney -= amount;
         if (currentMoney < 0) {
             currentMoney = 0;
         }
     }
 
-    public void increaseMoney(float m) {
-        currentMoney += m;
+    public void increaseMoney(float amount) {
+        currentMoney += amount;
     }
 
     public float getFameValue() {
-        float res = currentMoney;
+        float fame = currentMoney;
         for (int i = 0; i < playerCars.Count; i++) {
-            CarItem it = ((GameObject)playerCars[i]).GetComponent<CarItem>();
-            res += it.price;
+            CarItem carItem = ((GameObject)playerCars[i]).GetComponent<CarItem>();
+            fame += carItem.price;
         }
 
         //add value of gold cups
-        res += getPrizesNumber(PrizeType.GOLD) * 2000;
-        res += getPrizesNumber(PrizeType.SILVER) * 1000;
-        res += getPrizesNumber(PrizeType.BRONZE) * 500;
+        fame += getPrizesNumber(PrizeType.GOLD) * 2000;
+        fame += getPrizesNumber(PrizeType.SILVER) * 1000;
+        fame += getPrizesNumber(PrizeType.BRONZE) * 500;
 
-        return res;
+        return fame;
     }
 
     public void renderLoadingLabel() {
@@ -286,8 +284,8 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         return sensitivities[(int)steeringMethod];
     }
 
-    public float getSensitivity(SteeringMethod meth) {
-        return sensitivities[(int)meth];
+    public float getSensitivity(SteeringMethod method) {
+        return sensitivities[(int)method];
     }
 
     /// <summary>
@@ -314,37 +312,37 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// Determines whether this instance location is unlocked with the specified prizes number
     /// </summary>
     public bool isLocationUnlocked(int levelId, int requiredGold, int requiredSilver, int requiredBronze) {
-        int[] currentArray = new int[3];
+        int[] remainingPrizes = new int[3];
         for (int i = 0; i < 3; i++) {
-            currentArray[i] = prizesCounter[i];
+            remainingPrizes[i] = prizesCounter[i];
         }
 
-        //first part - for gold
-        currentArray[0] -= requiredGold;
-        if (currentArray[0] < 0) {
+        // gold
+        remainingPrizes[(int)PrizeType.GOLD] -= requiredGold;
+        if (remainingPrizes[(int)PrizeType.GOLD] < 0) {
             return false;
         }
 
-        //new code - device silver on gold and silver
-        int tempSilver = requiredSilver;
+        // spare gold can cover the silver requirement
+        int requiredSilverTotal = requiredSilver;
 
-        requiredSilver -= currentArray[0];
+        requiredSilver -= remainingPrizes[(int)PrizeType.GOLD];
 
         if (requiredSilver > 0) {
-            currentArray[1] -= requiredSilver;
-            if (currentArray[1] < 0) {
+            remainingPrizes[(int)PrizeType.SILVER] -= requiredSilver;
+            if (remainingPrizes[(int)PrizeType.SILVER] < 0) {
                 return false;
             }
         }
         else {
-            currentArray[0] -= tempSilver;
+            remainingPrizes[(int)PrizeType.GOLD] -= requiredSilverTotal;
             //move unused to silver
-            currentArray[1] += currentArray[0];
+            remainingPrizes[(int)PrizeType.SILVER] += remainingPrizes[(int)PrizeType.GOLD];
         }
 
         //move unsed to bronze
-        currentArray[2] += currentArray[1];
-        if (currentArray[2] < requiredBronze) {
+        remainingPrizes[(int)PrizeType.BRONZE] += remainingPrizes[(int)PrizeType.SILVER];
+        if (remainingPrizes[(int)PrizeType.BRONZE] < requiredBronze) {
             return false;
         }
 
@@ -383,17 +381,16 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     }
 
 
-    public void setCurrentControlSensitivity(float s) {
-        sensitivities[(int)steeringMethod] = s;
+    public void setCurrentControlSensitivity(float sensitivity) {
+        sensitivities[(int)steeringMethod] = sensitivity;
     }
 
 
     public void addCarById(int idCar) {
         GameObject carPrefab = getCarPrefabById(idCar);
         if(carPrefab != null) {
-            GameObject newcar = (GameObject)carPrefab;
-            newcar.GetComponent<EigCar>().setPropertiesFromShopItems(this, true);
-            playerCars.Add(newcar);
+            carPrefab.GetComponent<EigCar>().setPropertiesFromShopItems(this, true);
+            playerCars.Add(carPrefab);
             //while adding new car, make it current
             setCurrentCarId(idCar);
         }
@@ -401,11 +398,11 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
 
     public bool removePlayerCarById(int idCar) {
         //the first remaining car becomes current; none (-1) once the last car is gone
-        GameObject temp = getPlayerCarById(idCar);
-        if(temp != null) {
-            playerCars.Remove(temp);
+        GameObject carObject = getPlayerCarById(idCar);
+        if(carObject != null) {
+            playerCars.Remove(carObject);
             //its parts are free for the other cars, and the car comes without them when bought again
-            EigCar removed = temp.GetComponent<EigCar>();
+            EigCar removed = carObject.GetComponent<EigCar>();
             foreach(PartItem part in new PartItem[] { removed.getEngineItem(), removed.getWheelItem(), removed.getWeaponItem() }) {
                 if(part != null) {
                     part.setMountedToCar(-1);
@@ -415,11 +412,11 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         }
 
         if(playerCars.Count > 0) {
-            temp = (GameObject)playerCars[0];
-            if(temp != null) {
-                CarItem it = temp.GetComponent<CarItem>();
-                if(it != null) {
-                    setCurrentCarId(it.destPrefabId);
+            carObject = (GameObject)playerCars[0];
+            if(carObject != null) {
+                CarItem carItem = carObject.GetComponent<CarItem>();
+                if(carItem != null) {
+                    setCurrentCarId(carItem.destPrefabId);
                     return true;
                 }
             }
@@ -433,21 +430,20 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// Gets the potential prize for car - facade
     /// </summary>
     public float getPotentialPrize(CarItem item) {
-        float minVal = valueBasePriceFactor * item.price;
-        float rndModif = (UnityEngine.Random.value - 0.5f) * valueModif * item.price + minVal;
-        int valRes = (int)(rndModif / 5);
-        return valRes * 5;
+        float baseValue = valueBasePriceFactor * item.price;
+        float randomizedValue = (UnityEngine.Random.value - 0.5f) * valueModif * item.price + baseValue;
+        return (int)(randomizedValue / 5) * 5;
     }
 
     public GameObject getRandomPlayerCarPrefab() {
-        float rnd = UnityEngine.Random.Range(0, playerCars.Count);
-        return (GameObject)playerCars[(int)rnd];
+        int index = UnityEngine.Random.Range(0, playerCars.Count);
+        return (GameObject)playerCars[index];
     }
 
     public GameObject getPlayerPartById(int id) {
         for(int i = 0; i < playerParts.Count; i++) {
-            PartItem temp = ((GameObject)playerParts[i]).GetComponent<PartItem>();
-            if(temp != null && id == temp.id) {
+            PartItem partItem = ((GameObject)playerParts[i]).GetComponent<PartItem>();
+            if(partItem != null && id == partItem.id) {
                 return (GameObject)playerParts[i];
             }
         }
@@ -460,8 +456,8 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
 
     public GameObject getPlayerCarById(int id) {
         for(int i = 0; i < playerCars.Count; i++) {
-            CarItem temp = ((GameObject)playerCars[i]).GetComponent<CarItem>();
-            if(temp != null && id == temp.id) {
+            CarItem carItem = ((GameObject)playerCars[i]).GetComponent<CarItem>();
+            if(carItem != null && id == carItem.id) {
                 return (GameObject)playerCars[i];
             }
         }
@@ -489,41 +485,40 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         GameObject partPrefab = getPartPrefabById(id);
         if(partPrefab != null) {
             Debug.Log("Adding part to the player list");
-            GameObject newpart = (GameObject)partPrefab;
-            PartItem it = ((GameObject)partPrefab).GetComponent<PartItem>();
+            PartItem partItem = partPrefab.GetComponent<PartItem>();
 
-            if (it is MineItem) {//cast to mine item and add mine
-                MineItem min = (MineItem)it;
-                increaseMineById(min.mineId);
-            } else if (!playerParts.Contains(newpart)) {
-                playerParts.Add(newpart);
+            if (partItem is MineItem) {//cast to mine item and add mine
+                MineItem mineItem = (MineItem)partItem;
+                increaseMineById(mineItem.mineId);
+            } else if (!playerParts.Contains(partPrefab)) {
+                playerParts.Add(partPrefab);
             }
         }
     }
 
     public void unmountPartById(int itemid) {
-        GameObject temp = getPlayerPartById(itemid);
-        if(temp != null) {
-            PartItem it = temp.GetComponent<PartItem>();
-            if(it != null) {
-                it.setMountedToCar(-1);
+        GameObject partObject = getPlayerPartById(itemid);
+        if(partObject != null) {
+            PartItem partItem = partObject.GetComponent<PartItem>();
+            if(partItem != null) {
+                partItem.setMountedToCar(-1);
             }
         }
     }
 
     public void mountPartToCarById(int itemid, int carId) {
-        GameObject tempPart = getPlayerPartById(itemid);
-        if(tempPart != null) {
-            GameObject tempCar = getPlayerCarById(carId);
-            if(tempCar != null) {
-                PartItem itemThis = tempPart.GetComponent<PartItem>();
-                if(itemThis != null) {
-                    itemThis.setMountedToCar(carId);
+        GameObject partObject = getPlayerPartById(itemid);
+        if(partObject != null) {
+            GameObject carObject = getPlayerCarById(carId);
+            if(carObject != null) {
+                PartItem partItem = partObject.GetComponent<PartItem>();
+                if(partItem != null) {
+                    partItem.setMountedToCar(carId);
 
-                            if(tempCar.GetComponent<EigCar>() != null) {
+                            if(carObject.GetComponent<EigCar>() != null) {
                                 Debug.Log("Mounting part in the car!");
-                                EigCar addTo = (EigCar)tempCar.GetComponent<EigCar>();
-                                addTo.setPartItem(itemThis);
+                                EigCar eigCar = carObject.GetComponent<EigCar>();
+                                eigCar.setPartItem(partItem);
                             }
                 }
             }
@@ -531,16 +526,16 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     }
 
     private void mountPartToCar(int itemid, GameObject car) {
-        GameObject temp = getPlayerPartById(itemid);
-        if(temp != null && car != null) {
-            PartItem it = temp.GetComponent<PartItem>();
-            if(it != null) {
-                CarItem item = car.GetComponent<CarItem>();
-                it.setMountedToCar(item.id);
+        GameObject partObject = getPlayerPartById(itemid);
+        if(partObject != null && car != null) {
+            PartItem partItem = partObject.GetComponent<PartItem>();
+            if(partItem != null) {
+                CarItem carItem = car.GetComponent<CarItem>();
+                partItem.setMountedToCar(carItem.id);
                 if(car.GetComponent<EigCar>() != null) {
                     Debug.Log("Mounting part in the car!");
-                    EigCar addTo = car.GetComponent<EigCar>();
-                    addTo.setPartItem(it);
+                    EigCar eigCar = car.GetComponent<EigCar>();
+                    eigCar.setPartItem(partItem);
                 }
             }
         }
@@ -652,9 +647,9 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         sensitivities = new float[5];
         for(int i = 0; i < 5; i++) {
             sensitivities[i] = 0.5f;
-            float val = loadControlSensitivity(i);
-            if(val != 0)
-                sensitivities[i] = val;
+            float savedSensitivity = loadControlSensitivity(i);
+            if(savedSensitivity != 0)
+                sensitivities[i] = savedSensitivity;
         }
         
 
@@ -734,8 +729,8 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
 
     private void clearCars() {
         for(int i = 0; i < carsPrefabs.Length; i++) {
-            GameObject part = carsPrefabs[i];
-            EigCar car = part.GetComponent<EigCar>();
+            GameObject carPrefab = carsPrefabs[i];
+            EigCar car = carPrefab.GetComponent<EigCar>();
             car.clearItems();
         }
     }
@@ -743,20 +738,20 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// <summary>
     /// Note: this method does NOT turn off background music of the service - it is played as a GameManagerScript audio clip
     /// </summary>
-    /// <param name="flag">If set to <c>true</c> flag.</param>
-    public void setPlayingSound(bool flag) {
-        PlayerPrefs.SetInt(SOUND_KEY, (flag == true ? 2 : 1));
-        GameObject[] arrayOfButtons = (GameObject[])FindSceneObjectsOfType(typeof(GameObject));
-        Debug.Log("found " + arrayOfButtons.Length);
-        foreach(GameObject g in arrayOfButtons) {
-            AudioSource[] sources = g.GetComponents<AudioSource>();
+    /// <param name="soundEnabled">If set to <c>true</c> sounds are unmuted.</param>
+    public void setPlayingSound(bool soundEnabled) {
+        PlayerPrefs.SetInt(SOUND_KEY, (soundEnabled == true ? 2 : 1));
+        GameObject[] sceneObjects = (GameObject[])FindSceneObjectsOfType(typeof(GameObject));
+        Debug.Log("found " + sceneObjects.Length);
+        foreach(GameObject sceneObject in sceneObjects) {
+            AudioSource[] sources = sceneObject.GetComponents<AudioSource>();
             if(sources != null) {
                 for(int i = 0; i < sources.Length; i++) {
                     if(sources[i] != null && sources[i].isPlaying ) {
                         //If I am checking it against ONLY the game manager audio source, the checkpoints etc won't work
                         if(sources[i].gameObject != gameObject) {
-                            sources[i].mute = !flag;
-                            if(flag == true)//if we unmutig music, play all sounds
+                            sources[i].mute = !soundEnabled;
+                            if(soundEnabled == true)//if we unmutig music, play all sounds
                                 sources[i].Play();
                         }
                     }
@@ -765,11 +760,11 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         }
     }
 
-    public void setPlayingMusic(bool flag) {
-        PlayerPrefs.SetInt(MUSIC_KEY, (flag == true ? 2 : 1));
-        switchSound(flag, audio);
+    public void setPlayingMusic(bool musicEnabled) {
+        PlayerPrefs.SetInt(MUSIC_KEY, (musicEnabled == true ? 2 : 1));
+        switchSound(musicEnabled, audio);
 
-        if (flag == true) {
+        if (musicEnabled == true) {
             if(Application.loadedLevel != mainMenuLevelId) 
                 playLevelMusic(0);
              else 
@@ -777,21 +772,21 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         }
     }
 
-    public void switchSound(bool flag, AudioSource aud) {
-        if(flag == false) {
-            if(aud != null && aud.isPlaying) {
-                aud.Stop();
+    public void switchSound(bool play, AudioSource source) {
+        if(play == false) {
+            if(source != null && source.isPlaying) {
+                source.Stop();
             }
         } else {
-            if(aud != null && !aud.isPlaying) {
-                aud.Play();
+            if(source != null && !source.isPlaying) {
+                source.Play();
             }
         }
     }
 
     public bool shouldMusicPlay() {
-        int val = PlayerPrefs.GetInt(MUSIC_KEY);
-        if(val == 2 || val == 0) {
+        int musicSetting = PlayerPrefs.GetInt(MUSIC_KEY);
+        if(musicSetting == 2 || musicSetting == 0) {
             return true;
         }
 
@@ -799,8 +794,8 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     }
 
     public bool shouldMusicSound() {
-        int val = PlayerPrefs.GetInt(SOUND_KEY);
-        if(val == 2 || val == 0) {
+        int soundSetting = PlayerPrefs.GetInt(SOUND_KEY);
+        if(soundSetting == 2 || soundSetting == 0) {
             return true;
         }
 
@@ -867,11 +862,11 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// <param name="id">Identifier.</param>
     public GameObject getCarPrefabById(int id) {
         if(carsPrefabs != null) {
-            for(int i = 0; i < (int)carsPrefabs.Length; i++) {
+            for(int i = 0; i < carsPrefabs.Length; i++) {
                 CarItem sc = carsPrefabs[i].GetComponent<CarItem>();
                 if(sc != null) {
                     if(sc.id == id) {
-                        return (GameObject)carsPrefabs[i];
+                        return carsPrefabs[i];
                     }
                 }
             }
@@ -887,11 +882,11 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// <param name="id">Identifier.</param>
     public GameObject getPartPrefabById(int id) {
         if(partsPrefabs != null) {
-            for(int i = 0; i < (int)partsPrefabs.Length; i++) {
+            for(int i = 0; i < partsPrefabs.Length; i++) {
                 PartItem sc = partsPrefabs[i].GetComponent<PartItem>();
                 if(sc != null) {
                     if(sc.id == id) {
-                        return (GameObject)partsPrefabs[i];
+                        return partsPrefabs[i];
                     }
                 }
             }
@@ -906,7 +901,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// <returns><c>true</c>, if to open feint was connected, <c>false</c> otherwise.</returns>
     public bool connectToOpenFeint() {
         if(!openFeint.isInitialized()) {
-            openFeint.Init(name, key, secret, id, 0);
+            openFeint.Init(openFeintAppName, openFeintKey, openFeintSecret, openFeintAppId, 0);
         }
 
         return openFeint.isUserLoggedIn();
@@ -940,12 +935,12 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     }
 
     /// <summary>
-    /// Gets the oil number for mine.
+    /// Gets the number of mines of the given kind.
     /// </summary>
-    /// <returns>The oil number for mine.</returns>
-    /// <param name="idd">Mine id.</param>
-    public int getMinesNumberForMine(int idd) {
-        return minesNumbers[idd];
+    /// <returns>The number of mines.</returns>
+    /// <param name="mineId">Mine id.</param>
+    public int getMinesNumberForMine(int mineId) {
+        return minesNumbers[mineId];
     }
 
     public void increaseMineById(int mineId) {
@@ -1049,12 +1044,12 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// Stores the race prize
     /// </summary>
     /// <param name="trackId">Track id.</param>
-    /// <param name="priceType">Price type.</param>
-    public void storeRacePrize(int trackId, int priceType) {
-        int curr = loadRacePrize(trackId);
-        if (priceType < curr || curr == 0) {
+    /// <param name="prizeType">Prize type.</param>
+    public void storeRacePrize(int trackId, int prizeType) {
+        int storedPrize = loadRacePrize(trackId);
+        if (prizeType < storedPrize || storedPrize == 0) {
             //save only better scores
-            PlayerPrefs.SetInt(TRACK_PRIZE_PREFIX + trackId, priceType);
+            PlayerPrefs.SetInt(TRACK_PRIZE_PREFIX + trackId, prizeType);
         }
 
         updatePrizesCounter();
@@ -1065,27 +1060,27 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// </summary>
     /// <returns>The prizes.</returns>
     public int[] getPrizes() {
-        int[] n = new int[playableMissions];
+        int[] prizes = new int[playableMissions];
         for (int i = 0; i < playableMissions; i++) {
-            n[i] = loadRacePrize(i);
+            prizes[i] = loadRacePrize(i);
         }
 
-        return n;
+        return prizes;
     }
 
     public int[] calculateCurrentPrizes() {
-        int[] n = new int[3];
+        int[] counts = new int[3];
         for(int i = 0; i < playableMissions; i++) {
-            int val = loadRacePrize(i);
-            if(val != 0) {
-                int myVal = val - 1;
-                if(myVal >= 0 && myVal < 3) {
-                    n[myVal]++;
+            int prize = loadRacePrize(i);
+            if(prize != 0) {
+                int prizeIndex = prize - 1;
+                if(prizeIndex >= 0 && prizeIndex < 3) {
+                    counts[prizeIndex]++;
                 }
             }
         }
 
-        return n;
+        return counts;
     }
 
     private void clearPrizes() {
@@ -1121,20 +1116,20 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// <param name="subcategory">Subcategory.</param>
     /// <param name="onlyUnmounted">If set to <c>true</c> only unmounted.</param>
     public ArrayList getPlayerPartsBySubcategory(PartSubcategory subcategory, bool onlyUnmounted) {
-        ArrayList newlist = new ArrayList();
+        ArrayList result = new ArrayList();
         for(int i = 0; i < playerParts.Count; i++) {
-            PartItem temp = ((GameObject)playerParts[i]).GetComponent<PartItem>();
-            if(temp != null && temp.getSubcategory() == subcategory) {
+            PartItem partItem = ((GameObject)playerParts[i]).GetComponent<PartItem>();
+            if(partItem != null && partItem.getSubcategory() == subcategory) {
                 Debug.Log("Checking part...");
-                if(onlyUnmounted && temp.isMounted()) {
+                if(onlyUnmounted && partItem.isMounted()) {
                     //if we are adding onlyunmounted but part is mounted, do nothing, pass over...
                 } else {
                     Debug.Log("Adding to result");
-                    newlist.Add(temp);
+                    result.Add(partItem);
                 }
             }
         }
-        return newlist;
+        return result;
     }
 
     /// <summary>
@@ -1161,48 +1156,48 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     /// <param name="category">Category.</param>
     /// <param name="onlyUnmounted">If set to <c>true</c> only unmounted.</param>
     public ArrayList getPlayerItemsByCategory(ShopStuffCategory category, bool onlyUnmounted) {
-        ArrayList newlist = new ArrayList();
+        ArrayList result = new ArrayList();
         for(int i = 0; i < playerParts.Count; i++) {
-            PartItem temp = ((GameObject)playerParts[i]).GetComponent<PartItem>();
-            if(temp != null && temp.getCategory() == category) {
-                if(onlyUnmounted && temp.isMounted()) {
+            PartItem partItem = ((GameObject)playerParts[i]).GetComponent<PartItem>();
+            if(partItem != null && partItem.getCategory() == category) {
+                if(onlyUnmounted && partItem.isMounted()) {
                     //if we are adding onlyunmounted but part is mounted, do nothing, pass over...
                 } else {
-                    newlist.Add(temp);
+                    result.Add(partItem);
                 }
             }
         }
-        return newlist;
+        return result;
     }
 
     protected string getCarsPersistString() {
         string carsValue = string.Empty;
         for(int i = 0; i < playerCars.Count; i++) {
-            int idPref = -1;
+            int idCar = -1;
             int idEngine = -1;
             int idWheels = -1;
             int idWeapon = -1;
-            EigCar temp = ((GameObject)playerCars[i]).GetComponent<EigCar>();
-            CarItem carTemp = ((GameObject)playerCars[i]).GetComponent<CarItem>();
-            if(temp != null) {
-                if(carTemp != null) {
-                    idPref = carTemp.id;
+            EigCar eigCar = ((GameObject)playerCars[i]).GetComponent<EigCar>();
+            CarItem carItem = ((GameObject)playerCars[i]).GetComponent<CarItem>();
+            if(eigCar != null) {
+                if(carItem != null) {
+                    idCar = carItem.id;
                 }
 
-                if(temp.getEngineItem() != null) {
-                    idEngine = temp.getEngineItem().id;
+                if(eigCar.getEngineItem() != null) {
+                    idEngine = eigCar.getEngineItem().id;
                 }
 
-                if(temp.getWheelItem() != null) {
-                    idWheels = temp.getWheelItem().id;
+                if(eigCar.getWheelItem() != null) {
+                    idWheels = eigCar.getWheelItem().id;
                 }
 
-                if(temp.getWeaponItem() != null) {
-                    idWeapon = temp.getWeaponItem().id;
+                if(eigCar.getWeaponItem() != null) {
+                    idWeapon = eigCar.getWeaponItem().id;
                 }//ids - car prefab,engine,wheels,weapon
 
 
-                carsValue += string.Empty + idPref + "/" + idEngine + "/" + idWheels + "/" + idWeapon;
+                carsValue += idCar + "/" + idEngine + "/" + idWheels + "/" + idWeapon;
 
                 if(i != (playerCars.Count - 1)) {
                     carsValue += ";";
@@ -1222,9 +1217,9 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     protected string getPartsPersistString() {
         string partsValue = string.Empty;
         for(int i = 0; i < playerParts.Count; i++) {
-            PartItem temp = ((GameObject)playerParts[i]).GetComponent<PartItem>();
-            if(temp != null) {
-                partsValue += string.Empty + temp.id;
+            PartItem partItem = ((GameObject)playerParts[i]).GetComponent<PartItem>();
+            if(partItem != null) {
+                partsValue += partItem.id;
                 if(i != (playerParts.Count - 1)) {
                     partsValue += ";";
                 }
@@ -1277,11 +1272,11 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
 
     public bool needToShowNews() {
         bool result = false;
-        int val = PlayerPrefs.GetInt("SHOWINTROMESS");
-        if(val == currentVersionIntr) {
+        int newsVersion = PlayerPrefs.GetInt("SHOWINTROMESS");
+        if(newsVersion == currentVersionIntr) {
             result = true;
-            val++;
-            PlayerPrefs.SetInt("SHOWINTROMESS", val);
+            newsVersion++;
+            PlayerPrefs.SetInt("SHOWINTROMESS", newsVersion);
         }
 
         return result;
@@ -1333,7 +1328,7 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     private void persistMines() {
         string value = string.Empty;
         for(int i = 0; i < minesNumbers.Length; i++) {
-            value += string.Empty + minesNumbers[i];
+            value += minesNumbers[i];
             if(i != minesNumbers.Length - 1) {
                 value += ";";
             }
@@ -1348,9 +1343,9 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
             string[] parts = playerPartsData.Split(';');
             for(int i = 0; i < parts.Length; i++) {
                 if(parts[i].Length > 0) {
-                    int val = int.Parse(parts[i]);
-                    if(val != -1) {
-                        addPartById(val);
+                    int partId = int.Parse(parts[i]);
+                    if(partId != -1) {
+                        addPartById(partId);
                     }
                 }
             }
@@ -1367,35 +1362,33 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
                 string[] carParts = cars[i].Split('/');//get substrings for each of the car and all parts
                 if(carParts.Length == 4) {
                     int idCar = int.Parse(carParts[0]);
-                    int idPart = int.Parse(carParts[1]);
+                    int idEngine = int.Parse(carParts[1]);
                     int idWheels = int.Parse(carParts[2]);
-                    int idUpg = int.Parse(carParts[3]);
+                    int idWeapon = int.Parse(carParts[3]);
                     if(idCar != -1) {
                         Debug.Log("Adding car of id: " + idCar);
                         //add car prefab if exists
                         GameObject carPrefab = getCarPrefabById(idCar);
                         if(carPrefab != null) {
-                            GameObject addCarPrefab = (GameObject)carPrefab;
-
-                            if(idPart != -1) {
-                                addPartById(idPart);
-                                mountPartToCar(idPart, addCarPrefab);
+                            if(idEngine != -1) {
+                                addPartById(idEngine);
+                                mountPartToCar(idEngine, carPrefab);
                             }
 
                             if(idWheels != -1) {
                                 addPartById(idWheels);
-                                mountPartToCar(idWheels, addCarPrefab);
+                                mountPartToCar(idWheels, carPrefab);
                             }
 
-                            if(idUpg != -1) {
-                                addPartById(idUpg);
-                                mountPartToCar(idUpg, addCarPrefab);
+                            if(idWeapon != -1) {
+                                addPartById(idWeapon);
+                                mountPartToCar(idWeapon, carPrefab);
                             }
 
 
                             Debug.Log("Adding new car to list");
-                            addCarPrefab.GetComponent<EigCar>().setPropertiesFromShopItems(this, true);
-                            playerCars.Add(addCarPrefab);
+                            carPrefab.GetComponent<EigCar>().setPropertiesFromShopItems(this, true);
+                            playerCars.Add(carPrefab);
                         }
                     }
                 }
@@ -1411,8 +1404,8 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     //use after creating upload to Db
     public void performDataExport(DataExportHandler handler) {
         onDataExportSend = handler;
-        System.DateTime d = System.DateTime.Now;
-        string keyeded = string.Empty;
+        System.DateTime now = System.DateTime.Now;
+        string randomLetters = string.Empty;
 
         byte[] randomBytes = new byte[4];
         using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider()) {
@@ -1420,14 +1413,14 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
         }
         for(int i = 0; i < 4; i++) {
             char randomChar = (char)(65 + randomBytes[i] % 25);
-            keyeded += randomChar;
+            randomLetters += randomChar;
         }
-        string key = string.Empty + intToChar(d.Month) + string.Empty + intToChar(d.Day) + string.Empty + intToChar(d.Hour) + string.Empty + intToChar(d.Minute) + keyeded;
-        string val = getDataString();
+        string key = string.Empty + intToChar(now.Month) + intToChar(now.Day) + intToChar(now.Hour) + intToChar(now.Minute) + randomLetters;
+        string data = getDataString();
 
         WWWForm form = new WWWForm();
         form.AddField("action", "set_cag");
-        form.AddField("data", val);
+        form.AddField("data", data);
         form.AddField("codedkey", key);
         WWW www = new WWW(serverUrl, form);
         StartCoroutine(WaitForRequest(www, key));
@@ -1449,26 +1442,26 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     }
 
     protected string getDataString() {
-        string resulttoupload = getCarsPersistString();
-        resulttoupload += "|";
-        resulttoupload += getPartsPersistString();
-        resulttoupload += "|";
-        resulttoupload += currentCarId;
-        resulttoupload += "|";
-        resulttoupload += currentMoney;
-        resulttoupload += "|";
-        resulttoupload += minesNumbers[0];
-        resulttoupload += "|";
+        string data = getCarsPersistString();
+        data += "|";
+        data += getPartsPersistString();
+        data += "|";
+        data += currentCarId;
+        data += "|";
+        data += currentMoney;
+        data += "|";
+        data += minesNumbers[0];
+        data += "|";
         int[] prizes = getPrizes();
-        string prc = string.Empty;
+        string prizesText = string.Empty;
         for(int i = 0; i < prizes.Length; i++) {
-            prc += prizes[i];
+            prizesText += prizes[i];
             if(i != prizes.Length - 1) {
-                prc += ";";
+                prizesText += ";";
             }
         }
-        resulttoupload += prc;
-        return resulttoupload;
+        data += prizesText;
+        return data;
     }
 
     public bool loadStateFromString(string str) {
@@ -1588,9 +1581,8 @@ public class GameManagerScript : MonoBehaviour, OuyaSDK.IFetchGamerUUIDListener,
     public void OuyaPurchaseOnSuccess (OuyaSDK.Product product)
     {
         Debug.Log("Purchase success");
-        float val = getValueForProduct(product.getIdentifier());
-        float valC = val;
-        increaseMoney(valC);
+        float productValue = getValueForProduct(product.getIdentifier());
+        increaseMoney(productValue);
         persistMoney();
 
         if (purchaseSuccessHandler != null) {

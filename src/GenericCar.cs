@@ -135,13 +135,13 @@ public class GenericCar : EnergyObject {
 	/// <summary>
 	/// A hit from a gun: the ricochet sounds, then the energy drops.
 	/// </summary>
-	public override void decreaseEnergy(float val)
+	public override void decreaseEnergy(float amount)
 	{
 		if(audio != null && gameManager != null && gameManager.shouldMusicSound() && gameManager.audioRicochetClip != null)
 		{
 			audio.PlayOneShot(gameManager.audioRicochetClip);
 		}
-		base.decreaseEnergy(val);
+		base.decreaseEnergy(amount);
 	}
 	
 	/// <summary>

@@ -36,8 +36,8 @@ public class Gun : MonoBehaviour {
 		if(this.transform.parent != null && this.transform.parent.GetComponent<WeaponItem>()!=null)
 		{
 			Debug.Log("Writing weapon info");
-			WeaponItem wit = this.transform.parent.GetComponent<WeaponItem>();
-			fillAdditionalInfo(wit);
+			WeaponItem weaponItem = this.transform.parent.GetComponent<WeaponItem>();
+			fillAdditionalInfo(weaponItem);
 		}
 	}
 	
@@ -118,11 +118,11 @@ public class Gun : MonoBehaviour {
 		if(Physics.Raycast(rayOrigin, rayDirection, out hit, fireRange, hitLayer))
 		{
 			// Receivers read the list in this order: hit, direction, force.
-			ArrayList arr = new ArrayList();
-			arr.Add(hit);
-			arr.Add(rayDirection);
-			arr.Add(shootForce);
-			hit.collider.gameObject.SendMessage("Hit", arr, SendMessageOptions.DontRequireReceiver);	
+			ArrayList hitData = new ArrayList();
+			hitData.Add(hit);
+			hitData.Add(rayDirection);
+			hitData.Add(shootForce);
+			hit.collider.gameObject.SendMessage("Hit", hitData, SendMessageOptions.DontRequireReceiver);	
 		}
 		
 	}

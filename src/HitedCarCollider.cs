@@ -26,7 +26,7 @@ public class HitedCarCollider : MonoBehaviour {
 		}
 	}
 
-	void Hit(ArrayList objs)
+	void Hit(ArrayList hitData)
 	{
 		if(car == null)
         {
@@ -34,9 +34,9 @@ public class HitedCarCollider : MonoBehaviour {
 		}
 			
 		Debug.Log("ENEMY CAR was hit!!");
-		RaycastHit hit = (RaycastHit)objs[0];
-		Vector3 rayDirection = (Vector3)objs[1];
-		float shootForce = (float)objs[2];
+		RaycastHit hit = (RaycastHit)hitData[0];
+		Vector3 rayDirection = (Vector3)hitData[1];
+		float shootForce = (float)hitData[2];
 		  
 		if(car.transform!=null) {
 			car.transform.rigidbody.AddForceAtPosition(rayDirection.normalized*shootForce, hit.point);

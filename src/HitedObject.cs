@@ -18,14 +18,14 @@ public class HitedObject : MonoBehaviour {
 		isActive = true;
 	}
 	
-	protected virtual void Hit(ArrayList objs)
+	protected virtual void Hit(ArrayList hitData)
 	{
 		Debug.Log("Object was hit!!");
 		
 		rigidbody.isKinematic = false;
-		RaycastHit hit = (RaycastHit)objs[0];
-		Vector3 rayDirection = (Vector3)objs[1];
-		float shootForce = (float)objs[2];
+		RaycastHit hit = (RaycastHit)hitData[0];
+		Vector3 rayDirection = (Vector3)hitData[1];
+		float shootForce = (float)hitData[2];
 		rigidbody.AddForceAtPosition(rayDirection.normalized*shootForce, hit.point);
 		
 		playAudio();
