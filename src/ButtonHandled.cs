@@ -18,28 +18,28 @@ public class ButtonHandled {
 	private int width;
 	private int height;
 	
-	public ButtonHandled(string c, ActionClickHandler ch)
+	public ButtonHandled(string caption, ActionClickHandler handler)
 	{
-		caption=c;
-		clickHandler=ch;
+		this.caption=caption;
+		clickHandler=handler;
 		enabled=true;
 	}
 
-    public ButtonHandled(string c, ActionClickHandlerWithCaption ch)
+    public ButtonHandled(string caption, ActionClickHandlerWithCaption handler)
     {
-        caption = c;
-        clickHandlerWithCaption = ch;
+        this.caption = caption;
+        clickHandlerWithCaption = handler;
         enabled = true;
     }
 	
-	public void setEnabled(bool flag)
+	public void setEnabled(bool isEnabled)
 	{
-		enabled=flag;
+		enabled=isEnabled;
 	}
 	
-	public void setCaption(string capt)
+	public void setCaption(string newCaption)
 	{
-		caption=capt;
+		caption=newCaption;
 	}
 	
 	public void invokeHandler()
@@ -54,17 +54,17 @@ public class ButtonHandled {
         }
 	}
 	
-	public void render(int xx, int yy,int ww, int hh)
+	public void render(int x, int y,int w, int h)
 	{
-		posx=xx;
-		posy=yy;
-		width=ww;
-		height=hh;
+		posx=x;
+		posy=y;
+		width=w;
+		height=h;
 		
 		// GUI.enabled is global, so it is reset to true after drawing to avoid disabling later
 		// controls.
 		GUI.enabled=enabled;
-		if(GUI.Button(new Rect(xx,yy,ww,hh),caption))
+		if(GUI.Button(new Rect(x,y,w,h),caption))
 		{
 			invokeHandler();
 		}

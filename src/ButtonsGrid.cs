@@ -23,13 +23,13 @@ public class ButtonsGrid {
 	
 	private float currentX;
 	
-	public ButtonsGrid(int cols, int rs, float margXPerc,float margTopPerc, float margBottomPerc)
+	public ButtonsGrid(int columnCount, int rowCount, float marginXPercent,float marginTopPercent, float marginBottomPercent)
 	{
-		columns=cols;
-		rows=rs;
-		buttonMarginXPercent=margXPerc;
-		buttonMarginTopPercent=margTopPerc;
-		buttonMarginBottomPercent = margBottomPerc;
+		columns=columnCount;
+		rows=rowCount;
+		buttonMarginXPercent=marginXPercent;
+		buttonMarginTopPercent=marginTopPercent;
+		buttonMarginBottomPercent = marginBottomPercent;
 		
 		buttons=new ArrayList();
 		
@@ -41,37 +41,37 @@ public class ButtonsGrid {
 		buttonWidth=(fullWidth-(columns-1)*padding)/columns;
 		
 		ymargin=(int)(buttonMarginTopPercent*Screen.height);
-		int bm=(int)(buttonMarginBottomPercent*Screen.height);
-		int fullHeight=Screen.height-ymargin-bm;
+		int bottomMargin=(int)(buttonMarginBottomPercent*Screen.height);
+		int fullHeight=Screen.height-ymargin-bottomMargin;
 		buttonHeight=(fullHeight-(rows-1)*padding)/rows;
 	}
 	
 	public void addButton(string name,ActionClickHandler handler, bool enabled)
 	{
-		ButtonHandled bh=new ButtonHandled(name,handler);
-		bh.setEnabled(enabled);
-		buttons.Add(bh);
+		ButtonHandled button=new ButtonHandled(name,handler);
+		button.setEnabled(enabled);
+		buttons.Add(button);
 	}
 
     public void addButton(string name, ActionClickHandlerWithCaption handler, bool enabled)
     {
-        ButtonHandled bh = new ButtonHandled(name, handler);
-        bh.setEnabled(enabled);
-        buttons.Add(bh);
+        ButtonHandled button = new ButtonHandled(name, handler);
+        button.setEnabled(enabled);
+        buttons.Add(button);
     }
 	
 	public void checkClickedExternally(int x, int y)
 	{
 		for(int i=0;i<buttons.Count;i++)
 		{
-			ButtonHandled bh=(ButtonHandled)buttons[i];
-			bh.checkClickedExternally(x,y);
+			ButtonHandled button=(ButtonHandled)buttons[i];
+			button.checkClickedExternally(x,y);
 		}
 	}
 	
-	public void setXOffset(float xx)
+	public void setXOffset(float offset)
 	{
-		currentX=xx;
+		currentX=offset;
 	}
 	
 	public float getWidth()
@@ -86,14 +86,14 @@ public class ButtonsGrid {
 	
 	public void setButtonLabel(int index, string label)
 	{
-		ButtonHandled b=(ButtonHandled) buttons[index];
-		b.setCaption(label);
+		ButtonHandled button=(ButtonHandled) buttons[index];
+		button.setCaption(label);
 	}
 	
-	public void setButtonEnabled(int index, bool en)
+	public void setButtonEnabled(int index, bool enabled)
 	{
-		ButtonHandled b=(ButtonHandled) buttons[index];
-		b.setEnabled(en);
+		ButtonHandled button=(ButtonHandled) buttons[index];
+		button.setEnabled(enabled);
 	}
 	
 	public void render()
@@ -105,10 +105,10 @@ public class ButtonsGrid {
 		
 		for(int i=0;i<buttons.Count;i++)
 		{
-			ButtonHandled bh=(ButtonHandled)buttons[i];
+			ButtonHandled button=(ButtonHandled)buttons[i];
 			
 			// Buttons past rows times columns are still drawn, below the grid area.
-			bh.render((int)currentX+ xmargin+currentCol*offsetX,ymargin+currentRow*offsetY,
+			button.render((int)currentX+ xmargin+currentCol*offsetX,ymargin+currentRow*offsetY,
 			          buttonWidth,buttonHeight);
 			
 			currentCol++;

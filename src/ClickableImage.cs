@@ -56,9 +56,9 @@ public class ClickableImage {
 		posyint+=y;
 	}
 	
-	public void setXOffset(float xx)
+	public void setXOffset(float offset)
 	{
-		offsetx=xx;
+		offsetx=offset;
 	}
 	
 	public void render()
@@ -95,10 +95,10 @@ public class ClickableImage {
 	/// The hit test ignores the x offset used in render, so a shifted image is tested at its
 	/// unshifted place. A null handler throws when clicked.
 	/// </summary>
-	public bool checkClicked(float cx, float cy)
+	public bool checkClicked(float x, float y)
 	{
-		if(enabled && cx >= posxint && cx <= posxint+destW &&
-		   cy >= posyint && cy <= posyint+destH)
+		if(enabled && x >= posxint && x <= posxint+destW &&
+		   y >= posyint && y <= posyint+destH)
 		{
 			handler();
 			return true;

@@ -13,7 +13,7 @@ public class ControlsRenderer : OptionsRenderer {
 	protected float defMargin = 0.01f;
 
 	MenuScript menuScript;
-	public ControlsRenderer(GameManagerScript gm,MultiResSkin multiResSkin,string caption,int cols,int rows,float tmarg,float lmarg,float bmarg) : base(multiResSkin,caption,cols,rows,tmarg,lmarg,bmarg){
+	public ControlsRenderer(GameManagerScript gm,MultiResSkin multiResSkin,string caption,int cols,int rows,float topMargin,float leftMargin,float bottomMargin) : base(multiResSkin,caption,cols,rows,topMargin,leftMargin,bottomMargin){
 		gameManager = gm;
 
 		defMargin *= Screen.height;

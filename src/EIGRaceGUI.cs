@@ -34,7 +34,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 
 		private Rect cameraRect;
 		private Rect endGameRect;
-		private Rect returnToMapRect;
+		private Rect optionsButtonRect;
 
 		protected float returnToGameXLocPerc = 0.77f;
 		protected float returnToMapButWPerc = 0.23f;
@@ -89,7 +89,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 				float cameraWidth = cameraWFactor * Screen.width;
 				cameraRect = new Rect (-10, 1 + advertHeight, cameraWidth, hForAll);
 				infoBoxRect = new Rect (40, Screen.height - hForAll, infoWidthPercent, hForAll);
-				returnToMapRect = new Rect (returnToGameXLocPerc, 1, returnToMapButWPerc, infoHeightPercentage);
+				optionsButtonRect = new Rect (returnToGameXLocPerc, 1, returnToMapButWPerc, infoHeightPercentage);
 				endGameRect = new Rect ((Screen.width - returnToMapButWPerc) / 2, 1 + advertHeight, returnToMapButWPerc, infoHeightPercentage);
 				initSkins ();
 				initOptionsRenderers ();
@@ -97,15 +97,14 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		}
 
 		/// <summary>
-		/// pars holds device id, player index and key code, in that order; presses go only to a
+		/// pressData holds the pointer x, y and key code, in that order; presses go only to a
 		/// visible renderer.
 		/// </summary>
-		public void handleButtonPressed(int[] pars) {
-				int deviceId = pars[0];
-				int playerIndex = pars[1];
-				OuyaSDK.KeyEnum buttonPressed = (OuyaSDK.KeyEnum)pars[2];
+		public void handleButtonPressed(int[] pressData) {
+				int px = pressData[0];
+				int py = pressData[1];
 				if (activeRenderer != null && !activeRenderer.isHidden ()) {
-							activeRenderer.handleExternalPress (deviceId, playerIndex);
+							activeRenderer.handleExternalPress (px, py);
 				}
 		}
 
@@ -137,11 +136,11 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 						lastPlayerTimeString = string.Empty;
 				}
 				string prizesString = "Gold Prize for " + raceEngineScript.goldTime + " seconds, Silver for " + raceEngineScript.silverTime + " seconds, Bronze for " + raceEngineScript.bronzeTime + " seconds\n";
-				string messageFormat = raceTitle+"\n\n " + prizesString + "\nThere is no record time yet, let's set one!\n\n";
+				string message = raceTitle+"\n\n " + prizesString + "\nThere is no record time yet, let's set one!\n\n";
 				if (raceEngineScript.getBestPlayerTime () > 0) {		
-						messageFormat = raceEngineScript.getPrizeInfo () + "\n" + lastPlayerTimeString + "\n\n" + raceTitle + "\n" + prizesString;
+						message = raceEngineScript.getPrizeInfo () + "\n" + lastPlayerTimeString + "\n\n" + raceTitle + "\n" + prizesString;
 				}
-				return messageFormat;
+				return message;
 		}
 
 		protected void showRaceInitialInfo(string prefixString="") {				
@@ -227,9 +226,9 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		/// finish is shown instead.
 		/// </summary>
 		protected virtual string getCheckPointInfoString() {
-				int totalCheckPoints = raceEngineScript.currentCheckpoint;
-				int finishedCheckpoints = raceEngineScript.checkpointsArray.Length;
-				if (totalCheckPoints <= finishedCheckpoints) {
+				int currentCheckpoint = raceEngineScript.currentCheckpoint;
+				int checkpointCount = raceEngineScript.checkpointsArray.Length;
+				if (currentCheckpoint <= checkpointCount) {
 						return "Checkpoint " + raceEngineScript.currentCheckpoint + "/" + raceEngineScript.checkpointsArray.Length;
 				} else {
 					return "Go to Finish!";
@@ -331,10 +330,10 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		}
 
 		protected void renderLabelWithShadow(float x,float y, float width, float height,string textToRender) {
-				float shadowFactor = 3;
-				float shadowTopFactor = 3;
+				float shadowOffsetX = 3;
+				float shadowOffsetY = 3;
 				GUI.contentColor = new Color(0,0,0,0.9f);
-				GUI.Label(new Rect(x+shadowFactor,y + shadowTopFactor,width,height),textToRender);
+				GUI.Label(new Rect(x+shadowOffsetX,y + shadowOffsetY,width,height),textToRender);
 				GUI.contentColor = new Color(1,1,1,1);
 				GUI.Label(new Rect(x,y,width,height),textToRender);
 		}
@@ -386,11 +385,11 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 		/// The loading flag stops repeated level loads; the time scale is reset because the race
 		/// can be paused when this is called.
 		/// </summary>
-		protected void loadLevelWithLoading(int ll) {
+		protected void loadLevelWithLoading(int levelIndex) {
 				if (!loading) {
 						Time.timeScale = 1f;
 						loading = true;
-						Application.LoadLevel(ll);
+						Application.LoadLevel(levelIndex);
 				}
 		}
 
@@ -414,7 +413,7 @@ public class EIGRaceGUI : MonoBehaviour,OUYAControllerHandler {
 					{
 							raceEngineScript.changeCamera();
 					}
-					if(GUI.Button(returnToMapRect,"Options"))
+					if(GUI.Button(optionsButtonRect,"Options"))
 					{
 							onShowOptions();
 					}

@@ -28,7 +28,7 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 	private EigMapLocation selectedMapLocation;
 	private Vector2 labelLoc = new Vector2(0.05f, 0.24f);
 	private float labelHeight = 0.125f;
-	private IntroInfo levelDescription;
+	private IntroInfo activeDialog;
 	private float bottomBarHeight = 0.15f;
 	private float bottomBarContentHeight = 0.9f;
 	private float bottomBarItemTopMargin;
@@ -53,9 +53,8 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 	void Start () {
 		gameManager = GameObject.Find ("GameManager").GetComponent<GameManagerScript>();
 		gameManager.updatePrizesCounter();
-		float rand = UnityEngine.Random.value;
 		// The advert is shown on about half of the visits to the map.
-		if (rand < 0.5f) { //50% szans :)
+		if (UnityEngine.Random.value < 0.5f) { //50% szans :)
 			gameManager.showAdvertIfNeeded();
 			gameManager.cacheInterstitialIfNeeded();
 		}
@@ -63,10 +62,10 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 		buttonSkin = buttonSkinMs.getGUISkinForScreenWidth(Screen.width);
 		// Title is 60% of the screen width and scaled proportionally; at 1280 wide it is 768
 		// pixels.
-		int nWidth = (int)(titleWidthPercent*Screen.width);
-		float titleRatio = (float)nWidth/(float)titleTXT.width;
-		float topd = (gameManager.hasAdvert == true ? gameManager.advertTopMargin : 0f);
-		gameTitle = new ClickableImage (titleTXT, titleRatio, (Screen.width - nWidth) / 2, (int)topd, null, true);
+		int titleWidth = (int)(titleWidthPercent*Screen.width);
+		float titleRatio = (float)titleWidth/(float)titleTXT.width;
+		float titleTop = (gameManager.hasAdvert == true ? gameManager.advertTopMargin : 0f);
+		gameTitle = new ClickableImage (titleTXT, titleRatio, (Screen.width - titleWidth) / 2, (int)titleTop, null, true);
 		labelLoc.x = labelLoc.x*Screen.width;
 		// The y offset is scaled by width, not height.
 		labelLoc.y = labelLoc.y*Screen.width;
@@ -75,29 +74,29 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 		// Set from the pixel bar height, so it must follow the line above; at 720 high the bar is
 		// 108 and its content 97.2.
 		bottomBarContentHeight = bottomBarContentHeight * bottomBarHeight;
-		bottomBarItemTopMargin = ((float)bottomBarHeight - bottomBarContentHeight) / 2;
+		bottomBarItemTopMargin = (bottomBarHeight - bottomBarContentHeight) / 2;
 		buttonWidth = buttonWidth * Screen.width;
 		defMargin = defMargin * Screen.width;
 		
 		// The all-golden message replaces any title change message for this visit.
 		if (checkAllPrizes() == true) {
-			levelDescription = new IntroInfo(multiSkin, 
+			activeDialog = new IntroInfo(multiSkin, 
 			                                 "Congratulations!\n\nYou collected all golden cups!\n\n" +
 			                                 "Now you can play further and please let us know that you need new missions and cars.\n\n" +
 			                                 "Thanks for playing Cars & Guns!\n\n" +
 			                                 "Bluefern Studio,", 
 			                                 "BACK", new ActionClickHandler(onInfoHide));
-			levelDescription.show();
+			activeDialog.show();
 		} else {
 			string newTitle = gameManager.checkTitleChanged();
 			if (newTitle != null) {
-				levelDescription = new IntroInfo(multiSkin, 
+				activeDialog = new IntroInfo(multiSkin, 
 				                                 "Congratulations!\n\n" +
 				                                 "You have just gained new title thanks to your increasing fame!\n\n" +
 				                                 "Now you will be called:\n\n" +
 				                                 newTitle, 
 				                                 "BACK", new ActionClickHandler(onInfoHide));
-				levelDescription.show();
+				activeDialog.show();
 			}
 			
 		}
@@ -108,29 +107,28 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 	}
 	
 	private void onInfoHide() {
-		levelDescription.hide();
+		activeDialog.hide();
 	}
 	
 	/// <summary>
-	/// pars holds the x position, y position and key code; the same values serve as pointer
+	/// pressData holds the x position, y position and key code; the same values serve as pointer
 	/// coordinates.
 	/// </summary>
-	public void handleButtonPressed(int[] pars) {			
-		int controller = pars[0];
-		int button = pars[1];
-		int keyCode = pars[2];
-		OuyaSDK.KeyEnum key = (OuyaSDK.KeyEnum)keyCode;
+	public void handleButtonPressed(int[] pressData) {			
+		int px = pressData[0];
+		int py = pressData[1];
+		OuyaSDK.KeyEnum key = (OuyaSDK.KeyEnum)pressData[2];
 		if (key == OuyaSDK.KeyEnum.BUTTON_O) {
-			if (levelDescription != null && levelDescription.isHidden() == false) {
-				levelDescription.handleExternalPress(controller, button);
+			if (activeDialog != null && activeDialog.isHidden() == false) {
+				activeDialog.handleExternalPress(px, py);
 			} else {
 				// Flips the y value to the bottom-origin convention used for mouse positions.
-				int y = Screen.height - button;							
+				int y = Screen.height - py;							
 				if (y > bottomBarHeight) {
-					Vector3 point = new Vector3(controller, y, 0f);
+					Vector3 point = new Vector3(px, y, 0f);
 					handlePointPressed(point);
 				} else {
-					handleNavigationButtons(controller, button);
+					handleNavigationButtons(px, py);
 				}
 			}
 		}
@@ -140,7 +138,7 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 	void Update () {
 		// Clicks are ignored in frames where the camera is moving.
 		if (!moveCamera()) {
-			if (levelDescription == null || levelDescription.isHidden()) {
+			if (activeDialog == null || activeDialog.isHidden()) {
 				if (Input.GetMouseButtonDown(0)) {
 					// Clicks on the bottom bar are handled by the GUI buttons, not by raycasts.
 					if (Input.mousePosition.y > bottomBarHeight) {
@@ -150,13 +148,13 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 			}			
 		}
 		
-		if (levelDescription != null) {
-			levelDescription.updateLocation();
+		if (activeDialog != null) {
+			activeDialog.updateLocation();
 		}
 	}
 	
-	protected void handlePointPressed(Vector3 poss) {
-		Ray ray = Camera.main.ScreenPointToRay(poss);
+	protected void handlePointPressed(Vector3 screenPosition) {
+		Ray ray = Camera.main.ScreenPointToRay(screenPosition);
 		RaycastHit hit;
 		if (Physics.Raycast(ray, out hit, 10000f)) {
 			if (hit.transform.tag == "MapObject") {
@@ -165,10 +163,10 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 				selectedMapLocation = objectHit.GetComponent<EigMapLocation>();
 				
 				if (selectedMapLocation.isLocked() == false) {
-					levelDescription = new QuestionDialog(selectedMapLocation.okButtonLabel, selectedMapLocation.cancelButtonLabel, 
+					activeDialog = new QuestionDialog(selectedMapLocation.okButtonLabel, selectedMapLocation.cancelButtonLabel, 
 						new ActionClickHandler(onSelectConfirm), new ActionClickHandler(onSelectCancel), multiSkin,
 						selectedMapLocation.levelTitle + "\n\n" + selectedMapLocation.levelDescription);
-					levelDescription.show();
+					activeDialog.show();
 				} else {
 					string requireText = String.Empty;
 					// A location locked because its single race was already won gets a different
@@ -182,10 +180,10 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 										selectedMapLocation.requiredSilver + " SILVER CUPS\n" +
 										selectedMapLocation.requiredBronze + " BRONZE CUPS";
 					}
-					levelDescription = new IntroInfo(multiSkin, 
+					activeDialog = new IntroInfo(multiSkin, 
 						selectedMapLocation.levelTitle + "\n\n" + requireText,
 						"GO BACK", new ActionClickHandler(onSelectCancel));
-					levelDescription.show();
+					activeDialog.show();
 				}
 			}
 		} 	
@@ -204,7 +202,7 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 	}
 	
 	private void onSelectCancel() {
-		levelDescription.hide();
+		activeDialog.hide();
 		selectedMapLocation = null;
 	}
 	
@@ -219,7 +217,7 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 		} else if (side == CursorAchievedSide.UP) {
 			moveZ = stepZ;
 		} else if (side == CursorAchievedSide.DOWN) {
-			moveZ = 0 - stepZ;;
+			moveZ = 0 - stepZ;
 		}
 	}
 	
@@ -253,8 +251,8 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 		if (loading) {
 			gameManager.renderLoadingLabel();
 		} else {
-			if (levelDescription != null && levelDescription.isHidden() == false) {
-				levelDescription.render();
+			if (activeDialog != null && activeDialog.isHidden() == false) {
+				activeDialog.render();
 			} else {
 				renderMapControls();
 			}				
@@ -272,20 +270,20 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 			this.loadLevelWithLoading(gameManager.getMainMenuLevelId());
 		}
 		
-		float sx = defMargin;
-		if (GameManagerScript.isPointInRect(px, py, new Rect(sx, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
+		float buttonX = defMargin;
+		if (GameManagerScript.isPointInRect(px, py, new Rect(buttonX, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
 			moveX = 0f - stepX;
 		}
-		sx = sx + defMargin + bottomBarContentHeight;
-		if (GameManagerScript.isPointInRect(px, py, new Rect(sx, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
+		buttonX = buttonX + defMargin + bottomBarContentHeight;
+		if (GameManagerScript.isPointInRect(px, py, new Rect(buttonX, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
 			moveX = stepX;
 		}
-		sx = sx + defMargin + bottomBarContentHeight;
-		if (GameManagerScript.isPointInRect(px, py, new Rect(sx, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
+		buttonX = buttonX + defMargin + bottomBarContentHeight;
+		if (GameManagerScript.isPointInRect(px, py, new Rect(buttonX, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
 			moveZ = stepZ;
 		}		
-		sx = sx + defMargin + bottomBarContentHeight;
-		if (GameManagerScript.isPointInRect(px, py, new Rect(sx, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
+		buttonX = buttonX + defMargin + bottomBarContentHeight;
+		if (GameManagerScript.isPointInRect(px, py, new Rect(buttonX, barTop, bottomBarContentHeight, bottomBarContentHeight))) {
 			moveZ = 0 - stepZ;
 		}		
 	}
@@ -298,14 +296,14 @@ public class EigMapMenu : MonoBehaviour, OUYAControllerHandler
 		if (GUI.Button(new Rect(Screen.width - buttonWidth, barTop, buttonWidth - defMargin, bottomBarContentHeight), "RETURN TO PARKING LOT")) {
 			this.loadLevelWithLoading(gameManager.getMainMenuLevelId());
 		}
-		float sx = 4 * defMargin;
-		GUI.Label(new Rect(sx, barTop, buttonWidth - defMargin, bottomBarContentHeight), "CHOOSE YOUR LEVEL");
+		float labelX = 4 * defMargin;
+		GUI.Label(new Rect(labelX, barTop, buttonWidth - defMargin, bottomBarContentHeight), "CHOOSE YOUR LEVEL");
 	}
 	
-	public void loadLevelWithLoading(int ll) {
+	public void loadLevelWithLoading(int levelIndex) {
 		// Makes OnGUI draw the loading label instead of the controls until the level changes.
 		loading = true;
-		Application.LoadLevel(ll);
+		Application.LoadLevel(levelIndex);
 	}
 	
 }

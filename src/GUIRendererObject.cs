@@ -59,10 +59,10 @@ public abstract class GUIRendererObject {
 		{
 		}
 
-		protected void checkPressedButton (ButtonHandled but, int posx, int posy)
+		protected void checkPressedButton (ButtonHandled button, int posx, int posy)
 		{
-				if (but != null) {
-						but.checkClickedExternally (posx, posy);
+				if (button != null) {
+						button.checkClickedExternally (posx, posy);
 				}
 		}
 

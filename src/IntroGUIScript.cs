@@ -7,8 +7,8 @@ public class IntroGUIScript : MonoBehaviour {
 	private float defMargin = 0.01f;
 	private float boxHeight = 0.22f;
 	
-	private float topX;
-	private float boxW;
+	private float boxTop;
+	private float boxWidth;
 	
 	private float startTimeout = 3f;
 	
@@ -54,23 +54,23 @@ public class IntroGUIScript : MonoBehaviour {
 		
 		Rect destRect;
 		
-		Rect shadowRect;
 		Rect normalRect;
+		Rect shadowRect;
 		
 		GUISkin textSkin;
 	
 		ShowState currentState; 
 		
 		/// <summary>
-		/// t and hideT are seconds since level load. The rect is copied, so later changes to
+		/// showAt and hideAt are seconds since level load. The rect is copied, so later changes to
 		/// boxRect are not seen.
 		/// </summary>
-		public ShowTextEvent(string textt, float t, float hideT, Rect rect, GUISkin ss) {
-			showTime = t;
-			text = textt;
-			hideTime = hideT;
+		public ShowTextEvent(string caption, float showAt, float hideAt, Rect rect, GUISkin skin) {
+			showTime = showAt;
+			text = caption;
+			hideTime = hideAt;
 			destRect = rect;
-			textSkin = ss;
+			textSkin = skin;
 			currentAlpha = 0f;
 			
 			float shiftX = 3;
@@ -78,14 +78,14 @@ public class IntroGUIScript : MonoBehaviour {
 			
 			currentState = ShowState.HIDDEN;
 			
-			// normalRect is offset 3 px right and down and is drawn in black as the shadow.
-			// shadowRect sits at the box origin and is drawn white on top.
-			normalRect = new Rect(destRect.x + shiftX,
+			// shadowRect is offset 3 px right and down and is drawn in black as the shadow.
+			// normalRect sits at the box origin and is drawn white on top.
+			shadowRect = new Rect(destRect.x + shiftX,
 								 destRect.y + shiftY,
 								 destRect.width,
 								 destRect.height);
 								
-			shadowRect = new Rect(destRect.x,
+			normalRect = new Rect(destRect.x,
 								 destRect.y,
 								 destRect.width,
 								 destRect.height);
@@ -95,8 +95,8 @@ public class IntroGUIScript : MonoBehaviour {
 		/// <summary>
 		/// Passing false changes nothing.
 		/// </summary>
-		public void setVisible(bool flag) {
-			if (flag) {
+		public void setVisible(bool visible) {
+			if (visible) {
 				currentAlpha = 1f;
 				currentState = ShowState.SHOWN;
 			}
@@ -148,10 +148,10 @@ public class IntroGUIScript : MonoBehaviour {
 			float alpha = Mathf.Max(0, currentAlpha - 0.1f); 
 			
 			GUI.contentColor = new Color(0, 0, 0, alpha);
-			GUI.Label(normalRect, textToRender);
+			GUI.Label(shadowRect, textToRender);
 			
 			GUI.contentColor = new Color(1, 1, 1, currentAlpha);
-			GUI.Label(shadowRect, textToRender);
+			GUI.Label(normalRect, textToRender);
 		}
 	}
 	
@@ -259,13 +259,13 @@ public class IntroGUIScript : MonoBehaviour {
 		defMargin *= Screen.width;
 		boxHeight *= Screen.height;
 		
-		topX = Screen.height - boxHeight - defMargin;
-		boxW = Screen.width - 2f*defMargin;
+		boxTop = Screen.height - boxHeight - defMargin;
+		boxWidth = Screen.width - 2f*defMargin;
 		
 		// Selecitng skin
 		currentSkin = skin.getGUISkinForScreenWidth(Screen.width);
 	
-		boxRect = new Rect(defMargin, topX, boxW, boxHeight);
+		boxRect = new Rect(defMargin, boxTop, boxWidth, boxHeight);
 		
 		// Init texts params
 		initTexts();

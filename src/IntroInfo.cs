@@ -34,11 +34,11 @@ public class IntroInfo : GUIRendererObject {
 
 	protected float buttonsRows= 1;
 
-	public IntroInfo(MultiResSkin multiResS, string mes):base(multiResS){
+	public IntroInfo(MultiResSkin multiResSkin, string messageText):base(multiResSkin){
 
 		buttonsRows = getButtonsRowsNumber ();
 
-		currentSkin = multiResS.getGUISkinForScreenWidth(Screen.width);
+		currentSkin = multiResSkin.getGUISkinForScreenWidth(Screen.width);
 
 		buttonHeight = buttonHeightPerc * Screen.height;
 
@@ -46,12 +46,12 @@ public class IntroInfo : GUIRendererObject {
 		labelHeight =  boxHeight - buttonsRows*(buttonHeight+defMargin);
 
 
-		message = mes;
+		message = messageText;
 
 		buttonLocY = Screen.height - marginBot * Screen.height - buttonHeight;
 	}
 
-	public IntroInfo(MultiResSkin multiResS, string mes,string label,ActionClickHandler handler):this(multiResS,mes){
+	public IntroInfo(MultiResSkin multiResSkin, string messageText,string label,ActionClickHandler handler):this(multiResSkin,messageText){
 
 
 		addRendererAction(label,handler,true);
@@ -92,12 +92,12 @@ public class IntroInfo : GUIRendererObject {
 
 		// Uses the same button rectangle as renderInternal, with strict bounds, so a press exactly
 		// on the edge is ignored.
-		int px0 = (int)(currentX + (Screen.width - buttonWidthPerc * Screen.width)/2);
-		int lwidth = (int)(buttonWidthPerc * Screen.width);
+		int buttonX = (int)(currentX + (Screen.width - buttonWidthPerc * Screen.width)/2);
+		int buttonWidth = (int)(buttonWidthPerc * Screen.width);
 
 
 
-		if(px > px0 && px < px0 + lwidth && py > buttonLocY && py < buttonLocY + buttonHeight){
+		if(px > buttonX && px < buttonX + buttonWidth && py > buttonLocY && py < buttonLocY + buttonHeight){
 			handlerOnConfirm();
 		}
 	}

@@ -30,42 +30,42 @@ public class MainViewMenuRenderer : GUIRendererObject {
 		buttonWidth = (int)(coef * carsTXT.width);
 		
 		int buttonHeight = (int)(coef * goTXT.height);
-		int currHeight = Screen.height - 3 * buttonHeight;
-		int widthOffset = Screen.width / 100;
-		int heightOffset = widthOffset;
+		int currentY = Screen.height - 3 * buttonHeight;
+		int buttonX = Screen.width / 100;
+		int margin = buttonX;
 		
-		buttons[0] = new ClickableImage(carsTXT,coef,widthOffset,currHeight,null,false);
+		buttons[0] = new ClickableImage(carsTXT,coef,buttonX,currentY,null,false);
 		
-		currHeight -= heightOffset;
-		currHeight += buttonHeight;
+		currentY -= margin;
+		currentY += buttonHeight;
 		
-		buttons[1] = new ClickableImage(tuningTXT,coef,widthOffset,currHeight,null,false);
+		buttons[1] = new ClickableImage(tuningTXT,coef,buttonX,currentY,null,false);
 		
-		currHeight +=  buttonHeight;
+		currentY +=  buttonHeight;
 		
-		buttons[2] = new ClickableImage(shopTXT,coef,widthOffset,currHeight,null,false);
-		widthOffset = (int)((Screen.width - coef * goTXT.width) / 2) - heightOffset;
-		buttons[3] = new ClickableImage(goTXT,coef,widthOffset,currHeight,null,false);
+		buttons[2] = new ClickableImage(shopTXT,coef,buttonX,currentY,null,false);
+		buttonX = (int)((Screen.width - coef * goTXT.width) / 2) - margin;
+		buttons[3] = new ClickableImage(goTXT,coef,buttonX,currentY,null,false);
 		
-		widthOffset = (int)(Screen.width - coef * optionsTXT.width) - heightOffset;
-		buttons[4] = new ClickableImage(optionsTXT,coef,widthOffset,currHeight,null,false);
+		buttonX = (int)(Screen.width - coef * optionsTXT.width) - margin;
+		buttons[4] = new ClickableImage(optionsTXT,coef,buttonX,currentY,null,false);
 		
-		widthOffset = (int)(Screen.width - coef * iLikeTXT.width) - heightOffset;
+		buttonX = (int)(Screen.width - coef * iLikeTXT.width) - margin;
 
 
 		GameManagerScript gameManager = GameObject.Find ("GameManager").GetComponent<GameManagerScript> ();
 
 		// The top images sit below the advert when one is shown.
-		currHeight = gameManager.hasAdvert ? (int)gameManager.advertTopMargin : 0;
+		currentY = gameManager.hasAdvert ? (int)gameManager.advertTopMargin : 0;
 
 
-		buttons[5] = new ClickableImage(iLikeTXT,coef,0,currHeight,null,false);
+		buttons[5] = new ClickableImage(iLikeTXT,coef,0,currentY,null,false);
 
 
 		// The addon image is drawn at 70% of the common scale.
 		float coef2 = coef * 0.7f;
-		widthOffset = (int)(Screen.width - coef2 * addonTxt.width);
-		buttons[6] = new ClickableImage(addonTxt,coef2,widthOffset,currHeight,null,false);
+		buttonX = (int)(Screen.width - coef2 * addonTxt.width);
+		buttons[6] = new ClickableImage(addonTxt,coef2,buttonX,currentY,null,false);
 	}
 	
 	public override void renderInternal (){

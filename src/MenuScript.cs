@@ -79,7 +79,7 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 		// The title takes 60% of the screen width, and its scale is that width over the texture
 		// width; on a 1280-pixel screen with a 512-pixel texture this is 768 pixels and a scale of
 		// 1.5.
-		titleWidth=(int)((float)titleWidthPercent*Screen.width);
+		titleWidth=(int)(titleWidthPercent*Screen.width);
 		titleSc=titleWidth/titleTXT.width;
 		
 		// With an advert shown the title is pushed down by the advert margin; OnGUI then skips
@@ -144,11 +144,11 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 	}
 	
 	public void handleBuyWithNoMoney(){
-			String mess="YOU DON'T HAVE ENOUGH MONEY, BUT\n";
-			mess+="YOU CAN PURCHASE SOME MORE MONEY\nDO YOU WANT TO PURCHASE?";
+			String message="YOU DON'T HAVE ENOUGH MONEY, BUT\n";
+			message+="YOU CAN PURCHASE SOME MORE MONEY\nDO YOU WANT TO PURCHASE?";
 			QuestionDialog moneyRunOut=new QuestionDialog(new ActionClickHandler(onPurchaseMoney),
 						new ActionClickHandler(onReturnToShop),
-						introInfoSkin,mess);
+						introInfoSkin,message);
 			replaceActiveRenderer(moneyRunOut);
 	}
 	
@@ -164,8 +164,8 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 			}else{
 				Debug.Log("Instantiating car!!!");
 				tablicaObject=(GameObject) Instantiate(gameManager.getCurrentPlayerCar(),cameraTargetPosition.position,cameraTargetPosition.rotation);
-				EigCar ec=tablicaObject.GetComponent<EigCar>();
-				ec.copyPartsFromCar(gameManager.getCurrentPlayerCar().GetComponent<EigCar>());
+				EigCar displayedCar=tablicaObject.GetComponent<EigCar>();
+				displayedCar.copyPartsFromCar(gameManager.getCurrentPlayerCar().GetComponent<EigCar>());
 				
 			}
 		}
@@ -263,9 +263,9 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 	/// <summary>
 	/// The loading flag makes OnGUI draw only the loading label until the level swaps.
 	/// </summary>
-	public void loadLevelWithLoading(int ll){
+	public void loadLevelWithLoading(int levelIndex){
 	    loading = true;
-        Application.LoadLevel(ll);
+        Application.LoadLevel(levelIndex);
 	}
 	
 	/// <summary>
@@ -453,13 +453,13 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 	/// cannot be picked again.
 	/// </summary>
 	private void addControlsActions(){
-		SteeringMethod sm=gameManager.getSteeringMethod();
+		SteeringMethod currentMethod=gameManager.getSteeringMethod();
 		controlsRenderer.addRendererAction("BACK", new ActionClickHandler(onReturnFromControls),true);
-		controlsRenderer.addRendererAction("ARROWS",new ActionClickHandler(onArrowsControl),!(sm==SteeringMethod.ARROWS));
-		controlsRenderer.addRendererAction("STEERING WHEEL",new ActionClickHandler(onSteeringWheelControl),!(sm==SteeringMethod.STEERING_WHEEL));
-		controlsRenderer.addRendererAction("G-SENSOR FOR TURNING",new ActionClickHandler(onGSensorControl),!(sm==SteeringMethod.GSENSOR));
+		controlsRenderer.addRendererAction("ARROWS",new ActionClickHandler(onArrowsControl),!(currentMethod==SteeringMethod.ARROWS));
+		controlsRenderer.addRendererAction("STEERING WHEEL",new ActionClickHandler(onSteeringWheelControl),!(currentMethod==SteeringMethod.STEERING_WHEEL));
+		controlsRenderer.addRendererAction("G-SENSOR FOR TURNING",new ActionClickHandler(onGSensorControl),!(currentMethod==SteeringMethod.GSENSOR));
 
-		controlsRenderer.addRendererAction("TILT!",new ActionClickHandler(onTiltControl),!(sm==SteeringMethod.TILT));
+		controlsRenderer.addRendererAction("TILT!",new ActionClickHandler(onTiltControl),!(currentMethod==SteeringMethod.TILT));
 
 	}
 	
@@ -546,9 +546,9 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 			/// Money is raised only after the delay and then saved at once, so a stored value never
 			/// lags the amount in memory.
 			/// </summary>
-			protected IEnumerator scheduledMoneyIncrease(float timeout, int vall){
+			protected IEnumerator scheduledMoneyIncrease(float timeout, int amount){
 				yield return new WaitForSeconds(timeout);
-				gameManager.increaseMoney(vall);
+				gameManager.increaseMoney(amount);
 				gameManager.persistMoney();
 				
 		}
@@ -569,11 +569,11 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 		StartCoroutine(scheduledShowTapjoyDialog(1f));
 	}
 	
-	private IEnumerator scheduledShowTapjoyDialog(float tt){
-		yield return new WaitForSeconds(tt);
-		IntroInfo mess=new IntroInfo(this.introInfoSkin,
+	private IEnumerator scheduledShowTapjoyDialog(float delay){
+		yield return new WaitForSeconds(delay);
+		IntroInfo thanksDialog=new IntroInfo(this.introInfoSkin,
 			"Thanks!\nIf you completed one of the offers,\nyour money will be increased!","BACK TO SHOP",new ActionClickHandler(onReturnFromTapjoy));
-		replaceActiveRenderer(mess);		
+		replaceActiveRenderer(thanksDialog);		
 	}
 	
 	private void onReturnFromTapjoy(){
@@ -672,13 +672,13 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 	/// screen is prepared before its first show, and the old screen is remembered in prevRenderer
 	/// so OnGUI can keep drawing it while it hides.
 	/// </summary>
-	private void replaceActiveRenderer(GUIRendererObject newRend){
-		newRend.initForShowing();
+	private void replaceActiveRenderer(GUIRendererObject newRenderer){
+		newRenderer.initForShowing();
 		if(activeRenderer!=null){
 			activeRenderer.hide();
 		}
 		prevRenderer=activeRenderer;
-		activeRenderer=newRend;
+		activeRenderer=newRenderer;
 		activeRenderer.show();
 	}
 
@@ -736,12 +736,12 @@ public class MenuScript : MonoBehaviour,OUYAControllerHandler {
 	/// The controller reports an array of x, y and a key code in that order; only the O button
 	/// counts as a press, and it is delivered only to a visible active screen.
 	/// </summary>
-	public void handleButtonPressed(int [] pos){
+	public void handleButtonPressed(int [] pressData){
 		Debug.Log ("Has controller click!");
-		int px=pos[0];
-		int py=pos[1];
-		OuyaSDK.KeyEnum kk=((OuyaSDK.KeyEnum)(pos[2]));
-		if(kk==OuyaSDK.KeyEnum.BUTTON_O){
+		int px=pressData[0];
+		int py=pressData[1];
+		OuyaSDK.KeyEnum pressedKey=((OuyaSDK.KeyEnum)(pressData[2]));
+		if(pressedKey==OuyaSDK.KeyEnum.BUTTON_O){
 			if(activeRenderer!=null&&!activeRenderer.isHidden()){
 					activeRenderer.handleExternalPress(px,py);
 			}
@@ -774,13 +774,13 @@ public class NoButtonMessage:GUIRendererObject {
 	/// Heights are fixed from the screen size at construction, so a later resolution change is not
 	/// picked up. The label fills the box less one button height plus margin per button row.
 	/// </summary>
-	public NoButtonMessage(MultiResSkin multiResS, string mes):base(multiResS){
+	public NoButtonMessage(MultiResSkin multiResSkin, string messageText):base(multiResSkin){
 		buttonsRows=getButtonsRowsNumber();
-		currentSkin=multiResS.getGUISkinForScreenWidth(Screen.width);
+		currentSkin=multiResSkin.getGUISkinForScreenWidth(Screen.width);
 		buttonHeight=buttonHeightPerc*Screen.height;
 		boxHeight=(1-topMargin)*Screen.height;
 		labelHeight=boxHeight-buttonsRows*(buttonHeight+defMargin);	
-		message=mes;
+		message=messageText;
 		buttonLocY=Screen.height-marginBot*Screen.height-buttonHeight;
 
 	}
@@ -831,11 +831,11 @@ public class OptionsRenderer:GUIRendererObject{
 	/// margin plus the title height fraction.
 	/// </summary>
 	public OptionsRenderer(MultiResSkin multiResSkin,
-	                       string caption,int cols,int rows, float tmarg, float lmarg, float bmarg):base(multiResSkin){
+	                       string caption,int cols,int rows, float topMargin, float leftMargin, float bottomMargin):base(multiResSkin){
 		
-		this.topMarginPercentage=tmarg;
-		this.marginLeftPercentage=lmarg;
-		this.marginBottomPercentage=bmarg;
+		this.topMarginPercentage=topMargin;
+		this.marginLeftPercentage=leftMargin;
+		this.marginBottomPercentage=bottomMargin;
 		titleCaption=caption;
 		topLabelCapt=(int)(topMarginPercentage*Screen.height);
 		labelHeight=(int)(optionsPercentHeight*Screen.height);
@@ -883,21 +883,21 @@ public class RaceStartInfo:IntroInfo {
 		private GameManagerScript gameManager;
 		private ClickableImage image;
 		
-	public RaceStartInfo(ActionClickHandler onRaceS,
+	public RaceStartInfo(ActionClickHandler onStart,
 			       		ActionClickHandler onRaceEnd, 
-		                 ActionClickHandler onLead,
-		                   MultiResSkin mSki, string mess,
-		                 GameManagerScript gameM,Texture controlsTxt)
-			:base(mSki,mess){
+		                 ActionClickHandler onLeaderboard,
+		                   MultiResSkin multiResSkin, string messageText,
+		                 GameManagerScript gameManagerScript,Texture controlsTxt)
+			:base(multiResSkin,messageText){
 		startLabel="START RACE!";
 		endLabel="END RACE";
 		leaderboards="CHECK ONLINE LEADERBOARD";
 		
-		onRaceStart=onRaceS;
+		onRaceStart=onStart;
 		onEnd=onRaceEnd;
-		onLeader=onLead;
+		onLeader=onLeaderboard;
 		controlsTexture=controlsTxt;
-		gameManager=gameM;
+		gameManager=gameManagerScript;
 		// This margin is set after the base constructor has already computed labelHeight with the
 		// default margin of 3 pixels, so it affects only the button spacing below.
 		defMargin=0.02f*Screen.height;

@@ -3,6 +3,6 @@
 /// </summary>
 public interface OUYAControllerHandler
 {
-	void handleButtonPressed(int[] pars);
+	void handleButtonPressed(int[] pressData);
 	void onCursorAchievedSide (CursorAchievedSide side);
 }

@@ -34,12 +34,12 @@ public class PagingControl {
 	    currentSkin = multiSkin.getGUISkinForScreenWidth(Screen.width);
 	  }
 	  
-	  public void setPageChangeListener(PagingListener p){
-		this.pageChangeListener = p;
+	  public void setPageChangeListener(PagingListener listener){
+		this.pageChangeListener = listener;
 	  }
 	  
-	  public void setX(float xx){
-		this.area.x = xx;
+	  public void setX(float x){
+		this.area.x = x;
 	  }
 	  
 	  public void render(){
@@ -72,14 +72,14 @@ public class PagingControl {
 	    }
 	 }
 	  
-	public void setPagesNumber(int num){
-		this.allPages = num;
+	public void setPagesNumber(int pagesNumber){
+		this.allPages = pagesNumber;
 		// Resetting the count always returns to the first page and notifies the listener.
 		changePage(0);
 	}
 	
-	  private void changePage(int pnum){
-	    this.currentPage = pnum;
+	  private void changePage(int page){
+	    this.currentPage = page;
 	    // Paging wraps at both ends. With allPages 0 the page falls back to 0 while the label
 	    // reads "1/0".
 	    if(currentPage < 0){

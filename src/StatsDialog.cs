@@ -15,8 +15,8 @@ public class StatsDialog:IntroInfo{
 	
 	protected string titleLab;
 	
-	public StatsDialog(string back,ActionClickHandler onBack,MultiResSkin mSki,string mess,MenuScript mscript):base(mSki,mess,"BACK",onBack){
-		menuScript=mscript;
+	public StatsDialog(string back,ActionClickHandler onBack,MultiResSkin multiResSkin,string messageText,MenuScript menuScript):base(multiResSkin,messageText,"BACK",onBack){
+		this.menuScript=menuScript;
 		
 		
 		
@@ -51,36 +51,36 @@ public class StatsDialog:IntroInfo{
 	
 	protected override void renderContent(float xloc){
 		
-		float dfWidth=widthPerc*Screen.width;
+		float dialogWidth=widthPerc*Screen.width;
 		
 		float y=topMargin*Screen.height;
 		
 		// The label height is split into four rows: the title, then three stat rows in each of two
 		// columns.
-		float cHeighth=labelHeight/4.0f;
-		float ty=y+cHeighth;
+		float rowHeight=labelHeight/4.0f;
+		float firstRowY=y+rowHeight;
 		
-		float hW=dfWidth/2.0f;
+		float columnWidth=dialogWidth/2.0f;
 		
 		
-		GUI.Label(new Rect(xloc,y,dfWidth,cHeighth),titleLab);
+		GUI.Label(new Rect(xloc,y,dialogWidth,rowHeight),titleLab);
 		
-		y=ty;
-		GUI.Label(new Rect(xloc,y,hW,cHeighth),fameContent);
-		y+=cHeighth;
-		GUI.Label(new Rect(xloc,y,hW,cHeighth),moneyContent);
-		y+=cHeighth;
-		GUI.Label(new Rect(xloc,y,hW,cHeighth),carsContent);
+		y=firstRowY;
+		GUI.Label(new Rect(xloc,y,columnWidth,rowHeight),fameContent);
+		y+=rowHeight;
+		GUI.Label(new Rect(xloc,y,columnWidth,rowHeight),moneyContent);
+		y+=rowHeight;
+		GUI.Label(new Rect(xloc,y,columnWidth,rowHeight),carsContent);
 	
 		// The prize column starts back at the first stat row, shifted right by half the dialog
 		// width.
-		y=ty;
-		xloc+=hW;
-		GUI.Label(new Rect(xloc,y,hW,cHeighth),goldContent);
-		y+=cHeighth;
-		GUI.Label(new Rect(xloc,y,hW,cHeighth),silverContent);
-		y+=cHeighth;
-		GUI.Label(new Rect(xloc,y,hW,cHeighth),bronzeContent);
+		y=firstRowY;
+		xloc+=columnWidth;
+		GUI.Label(new Rect(xloc,y,columnWidth,rowHeight),goldContent);
+		y+=rowHeight;
+		GUI.Label(new Rect(xloc,y,columnWidth,rowHeight),silverContent);
+		y+=rowHeight;
+		GUI.Label(new Rect(xloc,y,columnWidth,rowHeight),bronzeContent);
 	
 		
 	}

@@ -14,21 +14,21 @@ using UnityEngine;
 
 	protected string inputedString = string.Empty;
 	
-	public TextInputDialog (DataExportHandler onYesH, ActionClickHandler onNoH,
-		                   MultiResSkin mSki, string mess):base(mSki, mess)
+	public TextInputDialog (DataExportHandler onYesHandler, ActionClickHandler onNoHandler,
+		                   MultiResSkin multiResSkin, string messageText):base(multiResSkin, messageText)
 	{
-		onYes = onYesH;
-		onNo = onNoH;
+		onYes = onYesHandler;
+		onNo = onNoHandler;
 		// Margin is 2% of screen height, so spacing scales with resolution.
 		defMargin = 0.02f * Screen.height;
 	}
 
-	public TextInputDialog (string yess, string nos, DataExportHandler onYesH, ActionClickHandler onNoH,
-		MultiResSkin mSki, string mess):this(onYesH,onNoH, mSki, mess)
+	public TextInputDialog (string yesLabel, string noLabel, DataExportHandler onYesHandler, ActionClickHandler onNoHandler,
+		MultiResSkin multiResSkin, string messageText):this(onYesHandler,onNoHandler, multiResSkin, messageText)
 	{
 
-			yesStr = yess;
-			noStr = nos;
+			yesStr = yesLabel;
+			noStr = noLabel;
 	}
 	protected virtual void renderContent(float xloc)
 	{
