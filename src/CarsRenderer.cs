@@ -83,12 +83,12 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 
 	//constructor
 
-	public CarsRenderer(MultiResSkin pagingSkin,MultiResSkin multiSkin,MenuScript mScript){
+	public CarsRenderer(MultiResSkin pagingSkin,MultiResSkin multiSkin,MenuScript menuScript){
 
 
 
 
-		menuScript = mScript;
+		this.menuScript = menuScript;
 
 		// Layout values are taken from Screen size once, in the constructor, so a resolution
 		// change after construction is not picked up.
@@ -214,10 +214,10 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 	}
 
 	private void updateSelectedName(){
-		GameObject obj = gameManager.getCurrentPlayerCar();
+		GameObject currentCarObject = gameManager.getCurrentPlayerCar();
 		
-		if(obj != null){
-			selectedCarName = obj.GetComponent<CarItem>().itemName;
+		if(currentCarObject != null){
+			selectedCarName = currentCarObject.GetComponent<CarItem>().itemName;
 		}
 	}
 
@@ -227,13 +227,13 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 	}
 
 	private void showCurrentDetails(){
-		GameObject obj = gameManager.getCurrentPlayerCar();
+		GameObject currentCarObject = gameManager.getCurrentPlayerCar();
 		
-		if(obj != null){
-			EigCar car = obj.GetComponent<EigCar>();
-			CarItem itm = obj.GetComponent<CarItem>();
+		if(currentCarObject != null){
+			EigCar car = currentCarObject.GetComponent<EigCar>();
+			CarItem carItem = currentCarObject.GetComponent<CarItem>();
 			
-			showDetails(car,itm);
+			showDetails(car,carItem);
 		}
 	}
 
@@ -242,13 +242,12 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 	/// no active car.
 	/// </summary>
 	private void sellCurrentCar(){
-		GameObject obj = gameManager.getCurrentPlayerCar();
+		GameObject currentCarObject = gameManager.getCurrentPlayerCar();
 
-		if(obj != null){
-			EigCar car = obj.GetComponent<EigCar>();
-			CarItem itm = obj.GetComponent<CarItem>();
+		if(currentCarObject != null){
+			CarItem carItem = currentCarObject.GetComponent<CarItem>();
 
-			potentialPrize = gameManager.getPotentialPrize(itm);
+			potentialPrize = gameManager.getPotentialPrize(carItem);
 
 
 			prizeQ = new QuestionDialog(new ActionClickHandler(onSell),new ActionClickHandler(onNo)
@@ -263,13 +262,12 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 	}
 
 	private void onSell(){
-		GameObject obj = gameManager.getCurrentPlayerCar();
+		GameObject currentCarObject = gameManager.getCurrentPlayerCar();
 		
-		if(obj != null){
-			EigCar car = obj.GetComponent<EigCar>();
-			CarItem itm = obj.GetComponent<CarItem>();
+		if(currentCarObject != null){
+			CarItem carItem = currentCarObject.GetComponent<CarItem>();
 			
-			sellCar(itm);
+			sellCar(carItem);
 		}
 
 		prizeQ.hide();
@@ -356,7 +354,7 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 	}
 
 	protected void renderCurrentCarDetails(){
-		int rulBoxOffset = Screen.width / 40;
+		int textIndent = Screen.width / 40;
 
 		float localY = topIntMargin;
 
@@ -365,26 +363,26 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 		}
 
 		GUI.skin = menuScript.carsBigLabelSkin;
-		renderLabelWithShadow(currentX + defMargin + rulBoxOffset, localY, Screen.width, 2 * nameH,currentCar.getCarItem().itemName);
+		renderLabelWithShadow(currentX + defMargin + textIndent, localY, Screen.width, 2 * nameH,currentCar.getCarItem().itemName);
 
-		float lH = halfH;
-		// Bottom-anchored stack of five lines, each lH tall with one margin in between, plus a
+		float lineHeight = halfH;
+		// Bottom-anchored stack of five lines, each lineHeight tall with one margin in between, plus a
 		// margin under the last line.
-		localY = (Screen.height - 5f * lH - 6f * defMargin);
+		localY = (Screen.height - 5f * lineHeight - 6f * defMargin);
 		GUI.skin = smallerLabelSkin;
-		renderLabelWithShadow(currentX + defMargin + rulBoxOffset, localY, Screen.width, lH,"ENGINE: " + (currentCar.getEngineItem() != null ? currentCar.getEngineItem().itemName :"REGULAR"));
+		renderLabelWithShadow(currentX + defMargin + textIndent, localY, Screen.width, lineHeight,"ENGINE: " + (currentCar.getEngineItem() != null ? currentCar.getEngineItem().itemName :"REGULAR"));
 
-		localY+= defMargin + lH;
-		renderLabelWithShadow(currentX + defMargin + rulBoxOffset, localY, Screen.width, lH,"WHEELS: " +  (currentCar.getWheelItem() != null ? currentCar.getWheelItem().itemName : "REGULAR"));
+		localY+= defMargin + lineHeight;
+		renderLabelWithShadow(currentX + defMargin + textIndent, localY, Screen.width, lineHeight,"WHEELS: " +  (currentCar.getWheelItem() != null ? currentCar.getWheelItem().itemName : "REGULAR"));
 
-		localY+= defMargin + lH;
-		renderLabelWithShadow(currentX + defMargin + rulBoxOffset, localY, Screen.width, lH,"WEAPON: " + (currentCar.getWeaponItem() != null ? currentCar.getWeaponItem().itemName : "NONE"));
+		localY+= defMargin + lineHeight;
+		renderLabelWithShadow(currentX + defMargin + textIndent, localY, Screen.width, lineHeight,"WEAPON: " + (currentCar.getWeaponItem() != null ? currentCar.getWeaponItem().itemName : "NONE"));
 
-		localY+= defMargin + lH;
-		renderLabelWithShadow(currentX + defMargin + rulBoxOffset, localY, Screen.width, lH,"TOP SPEED: " + currentCar.topSpeed + " mph");
+		localY+= defMargin + lineHeight;
+		renderLabelWithShadow(currentX + defMargin + textIndent, localY, Screen.width, lineHeight,"TOP SPEED: " + currentCar.topSpeed + " mph");
 
-		localY+= defMargin + lH;
-		renderLabelWithShadow(currentX + defMargin + rulBoxOffset, localY, Screen.width, lH,"MAX WHEEL TURN: " + currentCar.maximumTurn);
+		localY+= defMargin + lineHeight;
+		renderLabelWithShadow(currentX + defMargin + textIndent, localY, Screen.width, lineHeight,"MAX WHEEL TURN: " + currentCar.maximumTurn);
 	}
 
 	//paging listener
@@ -450,58 +448,58 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 	}
 
 	/// <summary>
-	/// Returns the pair starting at index+2. newInd moves only when that first slot exists, so
+	/// Returns the pair starting at index+2. newIndex moves only when that first slot exists, so
 	/// stepping past the end keeps the old index. A missing second car stays null.
 	/// </summary>
-	protected EigCar[] getNextItems(int index,out int newInd,ArrayList list){
+	protected EigCar[] getNextItems(int index,out int newIndex,ArrayList list){
 		Debug.Log("get next called: " + index);
 		
 		int curr = index;
-		EigCar[] res = new EigCar[2];
+		EigCar[] items = new EigCar[2];
 		
 		//default
-		newInd = curr;
+		newIndex = curr;
 		
 		curr += 2;
 		if(list.Count > curr ){
-			res[0] = ((EigCar)(list[curr]));
-			newInd = curr;
+			items[0] = ((EigCar)(list[curr]));
+			newIndex = curr;
 		}
 		
 		
 		curr += 1;
 		if(list.Count > curr){
-			res[1] = ((EigCar)(list[curr]));
+			items[1] = ((EigCar)(list[curr]));
 		}
 		
-		return res;
+		return items;
 		
 	}
 	
 	/// <summary>
 	/// Reads the two cars before index, in reverse order, and returns the lower index read. When
-	/// index is 0 both slots are null and newInd is 0.
+	/// index is 0 both slots are null and newIndex is 0.
 	/// </summary>
-	protected EigCar[] getPrevItems(int index,out int newInd,ArrayList list){
+	protected EigCar[] getPrevItems(int index,out int newIndex,ArrayList list){
 		int curr = index;
-		EigCar[] res = new EigCar[2];
+		EigCar[] items = new EigCar[2];
 		
 		
-		newInd = 0;
+		newIndex = 0;
 		
 		curr -=1;
 		if(curr >= 0){
-			res[1] = ((EigCar)(list[curr]));
-			newInd = curr;
+			items[1] = ((EigCar)(list[curr]));
+			newIndex = curr;
 		}
 		curr -=1;
 		
 		if(curr >= 0){
-			res[0] = ((EigCar)(list[curr]));
-			newInd = curr;
+			items[0] = ((EigCar)(list[curr]));
+			newIndex = curr;
 		}
 		
-		return res;
+		return items;
 	}
 
 	protected void renderCurrentShopItems(){
@@ -537,33 +535,32 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 
 	protected void renderCar(float yloc,EigCar car){
 
-		float h = nameH;
 		
-		float wOff = defMargin;
+		float xOffset = defMargin;
 
-		CarItem itm = car.getCarItem();
-
-
-		renderLabelWithShadow(currentX + wOff + Screen.width / 40, yloc + defMargin, nameWidth, h,itm.itemName);
-
-		wOff += defMargin + nameWidth;
+		CarItem carItem = car.getCarItem();
 
 
-		if(GUI.Button (new Rect(currentX + wOff, yloc + defMargin,buttonWidth,nameH),"DETAILS")){
-			showDetails(car,itm);
+		renderLabelWithShadow(currentX + xOffset + Screen.width / 40, yloc + defMargin, nameWidth, nameH,carItem.itemName);
+
+		xOffset += defMargin + nameWidth;
+
+
+		if(GUI.Button (new Rect(currentX + xOffset, yloc + defMargin,buttonWidth,nameH),"DETAILS")){
+			showDetails(car,carItem);
 
 
 		}
-		wOff += buttonWidth + defMargin;
+		xOffset += buttonWidth + defMargin;
 
 		// The SELECT button is disabled for the car that is already active, and GUI.enabled is
 		// restored afterwards so that later controls are not disabled too.
-		GUI.enabled = gameManager.getCurrentCarId() != itm.destPrefabId ? true : false;
+		GUI.enabled = gameManager.getCurrentCarId() != carItem.destPrefabId;
 
 
-		if(GUI.Button (new Rect(currentX + wOff, yloc + defMargin,buttonWidth,nameH),"SELECT CAR")){
+		if(GUI.Button (new Rect(currentX + xOffset, yloc + defMargin,buttonWidth,nameH),"SELECT CAR")){
 
-			gameManager.setCurrentCarId(itm.destPrefabId);
+			gameManager.setCurrentCarId(carItem.destPrefabId);
 			gameManager.persistCurrentCarId();
 
 			updateSelectedName();
@@ -580,26 +577,25 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 	/// tested in the same order and with the same widths.
 	/// </summary>
 	protected void checkRenderedCarPressed(int posx,int posy,float yloc,EigCar car){
-		float h = nameH;
 
-		float wOff = defMargin;
+		float xOffset = defMargin;
 
-		CarItem itm = car.getCarItem();
+		CarItem carItem = car.getCarItem();
 
 
-				wOff += defMargin + nameWidth;
+				xOffset += defMargin + nameWidth;
 		
-				if(GameManagerScript.isPointInRect(posx,posy,new Rect(currentX + wOff, yloc + defMargin,buttonWidth,nameH))){
-					showDetails(car,itm);
+				if(GameManagerScript.isPointInRect(posx,posy,new Rect(currentX + xOffset, yloc + defMargin,buttonWidth,nameH))){
+					showDetails(car,carItem);
 				}
-				wOff += buttonWidth + defMargin;
+				xOffset += buttonWidth + defMargin;
 
 
 			// Matches the disabled SELECT button in renderCar, so a press on it does nothing.
-			bool selectable = (gameManager.getCurrentCarId() != itm.destPrefabId) ? true : false;
+			bool selectable = gameManager.getCurrentCarId() != carItem.destPrefabId;
 
-				if(selectable && GameManagerScript.isPointInRect(posx,posy,new Rect(currentX + wOff, yloc + defMargin,buttonWidth,nameH))){
-					gameManager.setCurrentCarId(itm.destPrefabId);
+				if(selectable && GameManagerScript.isPointInRect(posx,posy,new Rect(currentX + xOffset, yloc + defMargin,buttonWidth,nameH))){
+					gameManager.setCurrentCarId(carItem.destPrefabId);
 					gameManager.persistCurrentCarId();
 
 					updateSelectedName();
@@ -611,9 +607,8 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 	private void showDetails(EigCar car,CarItem item){
 
 		// An advert is requested on roughly 40% of detail views.
-		float rnd = UnityEngine.Random.value;
 
-		if(rnd < 0.4f){
+		if(UnityEngine.Random.value < 0.4f){
 			gameManager.showAdvertIfNeeded();
 		}
 
@@ -634,8 +629,8 @@ public class CarsRenderer : GUIRendererObject ,PagingListener {
 				                                                                      menuScript.cameraTargetPosition.position,
 				                                                                      menuScript.cameraTargetPosition.rotation);
 				
-				EigCar carEig = menuScript.tablicaObject.GetComponent<EigCar>();
-				carEig.copyPartsFromCar(car);
+				EigCar shownCar = menuScript.tablicaObject.GetComponent<EigCar>();
+				shownCar.copyPartsFromCar(car);
 
 				
 			}

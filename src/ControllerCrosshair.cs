@@ -89,17 +89,17 @@ public class ControllerCrosshair : MonoBehaviour
 				Debug.Log("PAssing pressing!");
 
 				//propagating info to listeners
-				foreach(GameObject obj in controllerHandlers){
+				foreach(GameObject listener in controllerHandlers){
 
 					// The listener receives the crosshair centre x, the centre y and the button
 					// code.
 					int[] args = new int[3];
-					args[0] = (int)((float)crosshairImage.getPosX() + ((float)crosshairImage.getWidth() / 2f));
-					args[1] = (int)((float)crosshairImage.getPosY() + ((float)crosshairImage.getHeight() / 2f));
+					args[0] = (int)((float)crosshairImage.getPosX() + (crosshairImage.getWidth() / 2f));
+					args[1] = (int)((float)crosshairImage.getPosY() + (crosshairImage.getHeight() / 2f));
 					
 					args[2] = (int)OuyaSDK.KeyEnum.BUTTON_O;
 					
-					obj.SendMessage("handleButtonPressed",args);
+					listener.SendMessage("handleButtonPressed",args);
 					
 					
 					
@@ -109,8 +109,8 @@ public class ControllerCrosshair : MonoBehaviour
 	}
 	
 	//	mutator
-	public void setVisible(bool flag){
-		visible = flag;
+	public void setVisible(bool isVisible){
+		visible = isVisible;
 	}
 	
 	void Update ()
@@ -126,7 +126,7 @@ public class ControllerCrosshair : MonoBehaviour
 				//when timescale is 0 button pressing results in 0
 			}
 			
-			//timescale 0 fix
+			// Fallback to the raw axis while Time.timeScale is 0
 			if(horiz == 0 && Time.timeScale == 0){
 				// Raw input is used because smoothed axes stay at 0 while timeScale is 0. It is
 				// halved to slow the cursor down.
@@ -170,7 +170,7 @@ public class ControllerCrosshair : MonoBehaviour
 				
 			}
 			
-			//timescale 0 fix
+			// Fallback to the raw axis while Time.timeScale is 0
 			if( vert == 0 && Time.timeScale == 0){
 				vert = Input.GetAxisRaw("Vertical");
 				vert *= 0.5f;

@@ -85,15 +85,15 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	
 	protected MultiResSkin pagingSkin;
 	
-	public ShopRenderer(MultiResSkin pagingSkin,MultiResSkin multiSkin,ArrayList itsToBuy,GameManagerScript gameM,MenuScript mscript){
-		gameManager=gameM;
-		itemsToBuy=itsToBuy;
-		menuScript=mscript;
+	public ShopRenderer(MultiResSkin pagingSkin,MultiResSkin multiSkin,ArrayList itemsToBuy,GameManagerScript gameManager,MenuScript menuScript){
+		this.gameManager=gameManager;
+		this.itemsToBuy=itemsToBuy;
+		this.menuScript=menuScript;
 
 		// Layout is fixed from the screen size at construction: the top margin is 24% of the
 		// height, and four buttons share the width with five margins between and around them.
 		topIntMargin=topMargin*Screen.height;
-		buttonWidth=(Screen.width-(buttonsNum+1)*defMargin)/4.0f;
+		buttonWidth=(Screen.width-(buttonsNum+1)*defMargin)/buttonsNum;
 		buttonHeight=(Screen.height-topIntMargin)/5.5f;
 		
 		nameWidth*=Screen.width;
@@ -173,7 +173,7 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	}
 	
 	public void onPageChanged(int currentPage,int allPages){
-		int tIndex=0;
+		int newIndex=0;
 		// Every fifth page turn, but not the return to page 0, gives the game manager a chance to
 		// show an advert.
 		if(currentPage%5==0&&currentPage!=0){
@@ -191,14 +191,14 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 			currentItemIndex=shopItemsArrays[(int)currentStuff].Count%2==0?shopItemsArrays[(int)currentStuff].Count-2:shopItemsArrays[(int)currentStuff].Count-1;
 			//because next will added
 			currentItemIndex-=2;
-			currentItems=getNextItemsOfCategory(currentItemIndex,out tIndex,currentStuff);
-			currentItemIndex=tIndex;
+			currentItems=getNextItemsOfCategory(currentItemIndex,out newIndex,currentStuff);
+			currentItemIndex=newIndex;
 		}else if(currentPage==currentPageIndex+1){
-			currentItems=getNextItemsOfCategory(currentItemIndex,out tIndex,currentStuff);
-			currentItemIndex=tIndex;
+			currentItems=getNextItemsOfCategory(currentItemIndex,out newIndex,currentStuff);
+			currentItemIndex=newIndex;
 		}else if(currentPage==currentPageIndex-1){
-			currentItems=getPrevItemsOfCategory(currentItemIndex,out tIndex,currentStuff);
-			currentItemIndex=tIndex;
+			currentItems=getPrevItemsOfCategory(currentItemIndex,out newIndex,currentStuff);
+			currentItemIndex=newIndex;
 		}
 		currentPageIndex=currentPage;
 	}
@@ -206,11 +206,11 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	
 	private void setFirstItems(){
 		if(pagesOfCategoriesCounter[(int)currentStuff]>0){
-			int tIndex=0;
+			int newIndex=0;
 			// Starting at -2 makes the +2 step inside getNextItemsOfCategory read items 0 and 1.
 			// The index is then reset to 0, the first slot of page 0.
 			currentItemIndex=-2;
-			currentItems=getNextItemsOfCategory(currentItemIndex,out tIndex,currentStuff);
+			currentItems=getNextItemsOfCategory(currentItemIndex,out newIndex,currentStuff);
 			currentItemIndex=0;
 		}else{
 			// A fresh array holds two nulls, so an empty category renders no rows.
@@ -237,25 +237,24 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 		if(returnButton!=null){
 			// Twice the button width, truncated to whole pixels so the button and the money label
 			// line up.
-			float tW=(int)(2*buttonWidth);
-			returnButton.render((int)(currentX+Screen.width-tW-defMargin),(int)(Screen.height-buttonHeight-defMargin),(int)tW,(int)buttonHeight);
+			float backButtonWidth=(int)(2*buttonWidth);
+			returnButton.render((int)(currentX+Screen.width-backButtonWidth-defMargin),(int)(Screen.height-buttonHeight-defMargin),(int)backButtonWidth,(int)buttonHeight);
 			GUI.skin=rightAlignCurrentSkin;
-			GUI.Label(new Rect(currentX+Screen.width-tW-3*defMargin,Screen.height-buttonHeight-defMargin-nameH,tW,nameH),"MONEY: "+gameManager.getCurrentMoney());
+			GUI.Label(new Rect(currentX+Screen.width-backButtonWidth-3*defMargin,Screen.height-buttonHeight-defMargin-nameH,backButtonWidth,nameH),"MONEY: "+gameManager.getCurrentMoney());
 		}
 	}
 	
 	private void renderPurchaseMoneyButton(){
 		if(getMoreMoneyButton!=null&&gameManager.arePurchasesReady()){
-			float tW=(Screen.width-menuScript.titleWidth)/2.0f+2*defMargin;//reusing button
-			float tY=0;
-			getMoreMoneyButton.render((int)(currentX+Screen.width-tW-defMargin),(int)tY,(int)tW,(int)(menuScript.titleHeight+2*defMargin));
+			float topButtonWidth=(Screen.width-menuScript.titleWidth)/2.0f+2*defMargin;//reusing button
+			getMoreMoneyButton.render((int)(currentX+Screen.width-topButtonWidth-defMargin),0,(int)topButtonWidth,(int)(menuScript.titleHeight+2*defMargin));
 		}
 		if(gameManager.hasAdvert||gameManager.hasIntersistialAdvert){
 			if(fullVersionButton!=null){
-				float tY=gameManager.hasAdvert?gameManager.advertTopMargin:0;
+				float topButtonY=gameManager.hasAdvert?gameManager.advertTopMargin:0;
 				
-				float tW=(Screen.width-menuScript.titleWidth)/2.0f+2*defMargin;//reusing button
-				fullVersionButton.render((int)(currentX),(int)tY,(int)tW,(int)(menuScript.titleHeight+2*defMargin));
+				float topButtonWidth=(Screen.width-menuScript.titleWidth)/2.0f+2*defMargin;//reusing button
+				fullVersionButton.render((int)(currentX),(int)topButtonY,(int)topButtonWidth,(int)(menuScript.titleHeight+2*defMargin));
 			}
 		}		
 	}
@@ -263,8 +262,8 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	
 	private void renderBackToShopButton(){
 		if(backToShopButton!=null){
-			float tW=(int)(2*buttonWidth);
-			backToShopButton.render((int)(currentX+Screen.width-tW-defMargin),(int)(Screen.height-buttonHeight-defMargin),(int)tW,(int)buttonHeight);		
+			float backButtonWidth=(int)(2*buttonWidth);
+			backToShopButton.render((int)(currentX+Screen.width-backButtonWidth-defMargin),(int)(Screen.height-buttonHeight-defMargin),(int)backButtonWidth,(int)buttonHeight);		
 		}
 	}
 	
@@ -272,17 +271,17 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 		
 	/// <summary>
 	/// Returns the pair that follows the pair starting at index, reading index+2 and index+3. A
-	/// slot past the end of the list stays null. newInd moves to index+2 only when that item
+	/// slot past the end of the list stays null. newIndex moves to index+2 only when that item
 	/// exists, otherwise it keeps index.
 	/// </summary>
-	private ShopItem[] getNextItemsOfCategory(int index,out int newInd,ShopStuffCategory cat){
+	private ShopItem[] getNextItemsOfCategory(int index,out int newIndex,ShopStuffCategory cat){
 		int counter=index;
 		ShopItem[] res=new ShopItem[2];
-		newInd=counter;
+		newIndex=counter;
 		counter+=2;
 			if(shopItemsArrays[(int)cat].Count>counter){
 				res[0]=(ShopItem)shopItemsArrays[(int)cat][counter];
-				newInd=counter;
+				newIndex=counter;
 			}
 		
 		counter+=1;
@@ -293,23 +292,23 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	}
 	
 	/// <summary>
-	/// Walks backwards from index, filling slot 1 with index-1 and slot 0 with index-2. newInd ends
+	/// Walks backwards from index, filling slot 1 with index-1 and slot 0 with index-2. newIndex ends
 	/// on the lowest item read, or 0 when none exists.
 	/// </summary>
-	private ShopItem[] getPrevItemsOfCategory(int index,out int newInd,ShopStuffCategory cat){
+	private ShopItem[] getPrevItemsOfCategory(int index,out int newIndex,ShopStuffCategory cat){
 		int counter=index;
 		ShopItem[] res=new ShopItem[2];
-		newInd=0;
+		newIndex=0;
 		counter--;
 		if(counter>=0){
 			res[1]=(ShopItem)shopItemsArrays[(int)cat][counter];
-			newInd=counter;
+			newIndex=counter;
 		}
 		
 		counter--;
 		if(counter>=0){
 			res[0]=(ShopItem)shopItemsArrays[(int)cat][counter];
-			newInd=counter;
+			newIndex=counter;
 		}
 		return res;
 	}
@@ -331,15 +330,15 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	/// the right edge.
 	/// </summary>
 	protected void checkToolbarClicked(int px,int py){
-		float tM=2*defMargin+buttonWidth;
-		if(py >topIntMargin && py<topIntMargin+buttonHeight && px>currentX+tM && px<currentX+tM+3*buttonWidth){
-			int totalW=(int)(px-(currentX+tM));
-			int ind=(int)(totalW/buttonWidth);
-			Debug.Log("cc is "+totalW+" index "+ind+" butw"+buttonWidth);
-			if(ind>2){
-				ind=2;
+		float toolbarX=2*defMargin+buttonWidth;
+		if(py >topIntMargin && py<topIntMargin+buttonHeight && px>currentX+toolbarX && px<currentX+toolbarX+3*buttonWidth){
+			int offsetInToolbar=(int)(px-(currentX+toolbarX));
+			int categoryIndex=(int)(offsetInToolbar/buttonWidth);
+			Debug.Log("cc is "+offsetInToolbar+" index "+categoryIndex+" butw"+buttonWidth);
+			if(categoryIndex>2){
+				categoryIndex=2;
 			}
-			categoryToolbarInt=ind;
+			categoryToolbarInt=categoryIndex;
 		
 			// Both this method and renderStuffModesButtons reset paging the same way, so a
 			// category change by mouse and one by touch behave the same.
@@ -355,8 +354,8 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	
 	private void renderStuffModesButtons(){
 		renderLabelWithShadow(currentX+defMargin+Screen.width/40,topIntMargin+5.0f,buttonWidth,buttonHeight,shopLabel);
-		float tM=2*defMargin+buttonWidth;
-		categoryToolbarInt=GUI.Toolbar(new Rect(currentX+tM,topIntMargin,3*buttonWidth,buttonHeight), categoryToolbarInt, ShopItem.stuffCategoriesNames);
+		float toolbarX=2*defMargin+buttonWidth;
+		categoryToolbarInt=GUI.Toolbar(new Rect(currentX+toolbarX,topIntMargin,3*buttonWidth,buttonHeight), categoryToolbarInt, ShopItem.stuffCategoriesNames);
 
 		// Switching category resets the page and item indices and resizes the pager, whose turn to
 		// page 0 refills currentItems through onPageChanged.
@@ -407,29 +406,29 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	}
 	
 	private void renderShopItem(float yloc,ShopItem item){
-		float th=nameH;
+		float nameLabelHeight=nameH;
 		
-		float currentX=2*defMargin;
+		float offsetX=2*defMargin;
 		if(item.getCategory()!=ShopStuffCategory.CAR){
-			th=halfH;
+			nameLabelHeight=halfH;
 		}
-		GUI.Label(new Rect(this.currentX+currentX+Screen.width/40,yloc+defMargin,nameWidth,th),item.itemName);
+		GUI.Label(new Rect(this.currentX+offsetX+Screen.width/40,yloc+defMargin,nameWidth,nameLabelHeight),item.itemName);
 		
 		if(item.getCategory()!=ShopStuffCategory.CAR){
 			
-			GUI.Label(new Rect(this.currentX+currentX+Screen.width/40,yloc+th+defMargin,nameWidth,th),"("+((PartItem)item).getSubcategoryName()+")");
+			GUI.Label(new Rect(this.currentX+offsetX+Screen.width/40,yloc+nameLabelHeight+defMargin,nameWidth,nameLabelHeight),"("+((PartItem)item).getSubcategoryName()+")");
 		}
 		
-		currentX+=defMargin+nameWidth;
-		GUI.Label(new Rect(this.currentX+currentX,yloc+defMargin,priceWidth,th),item.price+string.Empty);
-		currentX+=defMargin+priceWidth;	
+		offsetX+=defMargin+nameWidth;
+		GUI.Label(new Rect(this.currentX+offsetX,yloc+defMargin,priceWidth,nameLabelHeight),item.price+string.Empty);
+		offsetX+=defMargin+priceWidth;	
 			
-		if(GUI.Button(new Rect(this.currentX+currentX,yloc+defMargin,nameH,nameH),"?")){
+		if(GUI.Button(new Rect(this.currentX+offsetX,yloc+defMargin,nameH,nameH),"?")){
 			showItemDetails(item);
 		}
 		
-		currentX+=nameH+defMargin;	
-		if(GUI.Button(new Rect(this.currentX+currentX,yloc+defMargin,buttonBuyWidth,nameH),currentMode==ShopMode.BUY?"BUY":"SELL")){
+		offsetX+=nameH+defMargin;	
+		if(GUI.Button(new Rect(this.currentX+offsetX,yloc+defMargin,buttonBuyWidth,nameH),currentMode==ShopMode.BUY?"BUY":"SELL")){
 			if(currentMode==ShopMode.BUY){
 				if(gameManager.getCurrentMoney()>=item.price){
 					handleBuy(item);
@@ -451,23 +450,19 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	/// places.
 	/// </summary>
 	private void checkPressedShopItem(int px,int py,float yloc,ShopItem item){
-		float th=nameH;
 		
-		float currentX=2*defMargin;
-		if(item.getCategory()!=ShopStuffCategory.CAR){
-			th=halfH;
-		}
+		float offsetX=2*defMargin;
 		
-		currentX+=defMargin+nameWidth;
-		currentX+=defMargin+priceWidth;	
+		offsetX+=defMargin+nameWidth;
+		offsetX+=defMargin+priceWidth;	
 		
-		if(px > this.currentX+currentX && px < this.currentX+currentX+nameH && py >yloc+defMargin && py < yloc+defMargin+nameH){
+		if(px > this.currentX+offsetX && px < this.currentX+offsetX+nameH && py >yloc+defMargin && py < yloc+defMargin+nameH){
 			
 			showItemDetails(item);
 		}
 		
-		currentX+=nameH+defMargin;	
-		if(px > this.currentX+currentX && px < this.currentX+currentX+buttonBuyWidth && py >yloc+defMargin && py < yloc+defMargin+nameH){
+		offsetX+=nameH+defMargin;	
+		if(px > this.currentX+offsetX && px < this.currentX+offsetX+buttonBuyWidth && py >yloc+defMargin && py < yloc+defMargin+nameH){
 			
 			if(currentMode==ShopMode.BUY){
 				if(gameManager.getCurrentMoney()>=item.price){
@@ -495,8 +490,7 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 			pagesOfCategoriesCounter[(int)category]--;
 		}
 		
-		ArrayList arr =shopItemsArrays[(int)category];
-		arr.Remove(item);
+		shopItemsArrays[(int)category].Remove(item);
 	}
 	
 	private void handleBuy(ShopItem item){
@@ -570,111 +564,107 @@ public class ShopRenderer : GUIRendererObject, PagingListener
 	
 	
 	private void renderLabelWithShadow(float x,float y,float width,float height,string textToRender){
-		float shadowOffset=3f;
-		float shadowAlpha=3f;
+		float shadowOffsetX=3f;
+		float shadowOffsetY=3f;
 		// A dark copy drawn 3 px right and down forms the drop shadow under the white text.
 		GUI.contentColor=new Color(0,0,0,0.9f);
-		GUI.Label(new Rect(x+shadowOffset,y+shadowAlpha,width,height),textToRender);
+		GUI.Label(new Rect(x+shadowOffsetX,y+shadowOffsetY,width,height),textToRender);
 		GUI.contentColor=Color.white;
 		GUI.Label(new Rect(x,y,width,height),textToRender);
 	}
 	
 	private void renderShopItemDetails(ShopItem item){
 		
-		int tCoef = Screen.width/40;
+		int textIndent = Screen.width/40;
 		if(item.getCategory()==ShopStuffCategory.CAR){
-			CarItem ci=(CarItem)item;
+			CarItem carItem=(CarItem)item;
 			
-			float ly=topIntMargin;
+			float labelY=topIntMargin;
 			
 			
-			float halfH = this.halfH;
 			
 			GUI.skin=menuScript.carsBigLabelSkin;
-			renderLabelWithShadow(currentX+defMargin+tCoef,ly,Screen.width,2*nameH,ci.itemName);
+			renderLabelWithShadow(currentX+defMargin+textIndent,labelY,Screen.width,2*nameH,carItem.itemName);
 			GUI.skin=currentSkin;
 			
-			ly=Screen.height-3*halfH-3*defMargin;
+			labelY=Screen.height-3*halfH-3*defMargin;
 			GUI.skin=smallerLabelsCurrentSkin;
-			GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,halfH),"TOP SPEED: "+ci.topSpeed+" mph");
-			ly+=defMargin+halfH;
-			GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,halfH),"MAX WHEEL TURN: "+ci.wheelsMaxAngle);
-			ly+=defMargin+halfH;
-			GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,halfH),"RESISTANCE: "+ci.resistance);
+			GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,halfH),"TOP SPEED: "+carItem.topSpeed+" mph");
+			labelY+=defMargin+halfH;
+			GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,halfH),"MAX WHEEL TURN: "+carItem.wheelsMaxAngle);
+			labelY+=defMargin+halfH;
+			GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,halfH),"RESISTANCE: "+carItem.resistance);
 
 		}else{
 			PartItem part=(PartItem)item;
 			if(part.getSubcategory()==PartSubcategory.ENGINE){
-				EngineItem ei=(EngineItem)item;
-				float ly=60;
+				EngineItem engineItem=(EngineItem)item;
+				float labelY=60;
 				
 				GUI.skin=menuScript.carsBigLabelSkin;
 				
-				renderLabelWithShadow(currentX+defMargin+tCoef,ly,Screen.width,2*nameH,ei.itemName);
+				renderLabelWithShadow(currentX+defMargin+textIndent,labelY,Screen.width,2*nameH,engineItem.itemName);
 				GUI.skin=currentSkin;
 				
-				ly=Screen.height-nameH-defMargin;
+				labelY=Screen.height-nameH-defMargin;
 				
 				GUI.skin=smallerLabelsCurrentSkin;
-				GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,nameH),"ADDITIONAL SPEED: "+ei.additionalSpeed);
+				GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,nameH),"ADDITIONAL SPEED: "+engineItem.additionalSpeed);
 				
 			}else if(part.getSubcategory()==PartSubcategory.WHEEL){
-				WheelItem wi=(WheelItem)item;
-				float ly = 60;
+				WheelItem wheelItem=(WheelItem)item;
+				float labelY = 60;
 				
 				GUI.skin=menuScript.carsBigLabelSkin;
 				
-				renderLabelWithShadow(currentX+defMargin+tCoef,ly,Screen.width,2*nameH,wi.itemName);
+				renderLabelWithShadow(currentX+defMargin+textIndent,labelY,Screen.width,2*nameH,wheelItem.itemName);
 				GUI.skin=currentSkin;
 				
-				ly=Screen.height-nameH-defMargin;
+				labelY=Screen.height-nameH-defMargin;
 				GUI.skin=smallerLabelsCurrentSkin;
-				GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,nameH),"ADDITIONAL TURN: "+wi.angleModifier);
+				GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,nameH),"ADDITIONAL TURN: "+wheelItem.angleModifier);
 			}else if(part.getSubcategory()==PartSubcategory.GUN){
-				WeaponItem wi=(WeaponItem)item;
-				float ly=topIntMargin;
-				float halfH=this.halfH;
+				WeaponItem weaponItem=(WeaponItem)item;
+				float labelY=topIntMargin;
 				
 				GUI.skin=menuScript.carsBigLabelSkin;
-				renderLabelWithShadow(currentX+defMargin+tCoef,ly,Screen.width,2*nameH,wi.itemName);
+				renderLabelWithShadow(currentX+defMargin+textIndent,labelY,Screen.width,2*nameH,weaponItem.itemName);
 				GUI.skin=currentSkin;
-				ly=Screen.height-3*halfH-3*defMargin;
+				labelY=Screen.height-3*halfH-3*defMargin;
 				
 				
 
 				
 				GUI.skin=smallerLabelsCurrentSkin;
-				GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,halfH),"SHOOT FORCE: "+wi.shootForce+" kN");
-				ly+=defMargin+(halfH);
-				GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,halfH),"FIRE RATE: "+wi.fireRate+"/s");
+				GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,halfH),"SHOOT FORCE: "+weaponItem.shootForce+" kN");
+				labelY+=defMargin+(halfH);
+				GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,halfH),"FIRE RATE: "+weaponItem.fireRate+"/s");
 				
-				ly+=defMargin+(halfH);
+				labelY+=defMargin+(halfH);
 				// An auto-aim speed of -1 means the weapon has no auto aim.
-				string asp = wi.autoAimSpeed == -1 ? "NOT SUPPORTED" : wi.autoAimSpeed+string.Empty;
-				GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,halfH),"AUTO AIM SPEED: "+asp);
+				string autoAimText = weaponItem.autoAimSpeed == -1 ? "NOT SUPPORTED" : weaponItem.autoAimSpeed+string.Empty;
+				GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,halfH),"AUTO AIM SPEED: "+autoAimText);
 
 			} else if (part.getSubcategory()==PartSubcategory.MINE) {
 				
 				
-				MineItem mi = (MineItem)item;
-				float ly = topIntMargin;
-				float halfH = this.halfH;
+				MineItem mineItem = (MineItem)item;
+				float labelY = topIntMargin;
 				
 				GUI.skin=menuScript.carsBigLabelSkin;
-				renderLabelWithShadow(currentX+defMargin+tCoef,ly,Screen.width,2*nameH,mi.itemName);
+				renderLabelWithShadow(currentX+defMargin+textIndent,labelY,Screen.width,2*nameH,mineItem.itemName);
 				GUI.skin=currentSkin;
-				ly=Screen.height-3*halfH-3*defMargin;
+				labelY=Screen.height-3*halfH-3*defMargin;
 				
 				
 				
 				
 				GUI.skin=smallerLabelsCurrentSkin;
-				GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,halfH),"EXPLOSION FORCE: "+mi.shootForce+" kN");
-				ly+=defMargin+(halfH);
+				GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,halfH),"EXPLOSION FORCE: "+mineItem.shootForce+" kN");
+				labelY+=defMargin+(halfH);
 				
-				int mineId = mi.mineId;
-				int avCounter = gameManager.getMinesNumberForMine(mineId);
-				GUI.Label(new Rect(currentX+defMargin+tCoef,ly,Screen.width,halfH),"OWNED NUMBER: "+avCounter);
+				int ownedMines = gameManager.getMinesNumberForMine(mineItem.mineId);
+				GUI.Label(new Rect(currentX+defMargin+textIndent,labelY,Screen.width,halfH),"OWNED NUMBER: "+ownedMines);
 				
 			}
 		}

@@ -59,7 +59,7 @@ public class SteeringWheel : MonoBehaviour {
  private bool showShotButton; 
  private bool showMineButton; 
  private bool shooting; 
- private bool mines;
+ private bool settingMine;
  private Rect shootingRect; 
  private Rect minesRect; 
  
@@ -75,10 +75,10 @@ public class SteeringWheel : MonoBehaviour {
   wheelLocation.y = wheelCenterY * Screen.height;
   
 	// setup pedals
-  float pedalFrontSize = widthPedalFrontPerc * Screen.width;
-  pedalFScale = pedalFrontSize / pedalFrontTxt.width;
-  float pedalBackSize = widthPedalBackPerc * Screen.width;
-  pedalBScale = pedalBackSize/pedalBackTxt.width;
+  float pedalFrontWidth = widthPedalFrontPerc * Screen.width;
+  pedalFScale = pedalFrontWidth / pedalFrontTxt.width;
+  float pedalBackWidth = widthPedalBackPerc * Screen.width;
+  pedalBScale = pedalBackWidth/pedalBackTxt.width;
   
   pedalFSize.x = pedalFScale * pedalFrontTxt.width;
   pedalFSize.y = pedalFScale * pedalFrontTxt.height;
@@ -94,10 +94,10 @@ public class SteeringWheel : MonoBehaviour {
   this.pedalFLoc.y = pedalBLoc.y + pedalBSize.y - pedalFSize.y;
   
   // hand break button
-  float handBreakSize_ = widthHandBreakPerc * Screen.width;
-  float handBreakScl = handBreakSize_ / handBreakTxt.width;
-  this.handBreakSize.x = handBreakScl * handBreakTxt.width;
-  this.handBreakSize.y = handBreakScl * handBreakTxt.height;
+  float handBreakWidth = widthHandBreakPerc * Screen.width;
+  float handBreakScale = handBreakWidth / handBreakTxt.width;
+  this.handBreakSize.x = handBreakScale * handBreakTxt.width;
+  this.handBreakSize.y = handBreakScale * handBreakTxt.height;
   
   
   // setup arrows
@@ -140,8 +140,7 @@ public class SteeringWheel : MonoBehaviour {
   shootingTiltRect =new Rect(shootTiltLoc.x, shootTiltLoc.y, handBreakSize.x, handBreakSize.y);
   minesTiltRect = new Rect(minesTiltLoc.x, minesTiltLoc.y, handBreakSize.x, handBreakSize.y);
  
-  Vector2 p = wheelLocation;
-  steeringWheelRect = new Rect(p.x - wheelSize/2, p.y - wheelSize/2, wheelSize, wheelSize);
+  steeringWheelRect = new Rect(wheelLocation.x - wheelSize/2, wheelLocation.y - wheelSize/2, wheelSize, wheelSize);
   
   updateSensitivity();
  }
@@ -152,17 +151,17 @@ public class SteeringWheel : MonoBehaviour {
  
  
  public void updateSensitivity(){
- 	float aux = this.gameManager.getSensitivity(SteeringMethod.GSENSOR);
+ 	float gSensorSensitivity = this.gameManager.getSensitivity(SteeringMethod.GSENSOR);
  	// Accelerometer gain and lerp factor both scale with the stored GSENSOR sensitivity.
- 	this.accelFactor = 5 * aux;
- 	this.accelTime = aux * 20;
+ 	this.accelFactor = 5 * gSensorSensitivity;
+ 	this.accelTime = gSensorSensitivity * 20;
  	this.currentSensitivityValue = gameManager.getCurrentControlSensitivity();
  }
  
  float currentSensitivityValue;
  float currentArrowsSteer; 
  
- float val; 
+ float pitchDelta; 
  protected float steerValNormalized; 
  protected float posy; 
  protected Vector2 posInverted;
@@ -211,11 +210,11 @@ public class SteeringWheel : MonoBehaviour {
       if(startRotation == -100){
         startRotation = accelerationValue.z;
       }
-      val = startRotation - accelerationValue.z;
+      pitchDelta = startRotation - accelerationValue.z;
       
-      // Lerp clamps t to 1, so with accelTime 20 it jumps straight to val*accelFactor; only the
+      // Lerp clamps t to 1, so with accelTime 20 it jumps straight to pitchDelta*accelFactor; only the
       // clamp below limits it.
-      this.currentThrottle = Mathf.Lerp(this.currentThrottle, val  * accelFactor, accelTime);
+      this.currentThrottle = Mathf.Lerp(this.currentThrottle, pitchDelta  * accelFactor, accelTime);
       if(this.currentThrottle > 1){
         this.currentThrottle = 1;
       }
@@ -272,7 +271,7 @@ public class SteeringWheel : MonoBehaviour {
    protected void checkShootingInTilt(){
     if(gameManager.hasMultitouch()){
     	this.shooting = false;
-		this.mines = false;
+		this.settingMine = false;
       for(int i = 0; i < Input.touchCount; i++){
         if(Input.GetTouch(i).phase != TouchPhase.Ended){
           this.posInverted = Input.GetTouch(i).position;
@@ -295,7 +294,7 @@ public class SteeringWheel : MonoBehaviour {
       if(Input.GetMouseButton(0)){
         // As with touches, the flags hold only while the mouse is on a button.
         this.shooting = false;
-        this.mines = false;
+        this.settingMine = false;
         this.posInverted = Input.mousePosition;
         posInverted.y = Screen.height - posInverted.y;
            if(showShotButton){
@@ -312,19 +311,19 @@ public class SteeringWheel : MonoBehaviour {
           }
       } else {
       	shooting = false;
-		mines = false;
+		settingMine = false;
       }
     }
    }
   private void placeMine(){
-  	this.mines = true;
+  	this.settingMine = true;
   }
   //-1 => back; 1 => forward; 0 => none
   protected float getThrottleVal(out bool handBreak){
   	float res = 0;
   	// Shoot and mine flags are cleared every frame and set again only while held.
   	this.shooting = false;
-	this.mines = false;
+	this.settingMine = false;
     handBreak = false;
     if(gameManager.hasMultitouch()){
       for(int i = 0; i < Input.touchCount; i++){
@@ -431,9 +430,9 @@ public class SteeringWheel : MonoBehaviour {
     return 0;
   }
   
-  protected float getAngleFromPositions(Vector2 centerPos, Vector2 p){
+  protected float getAngleFromPositions(Vector2 centerPos, Vector2 pointerPos){
     // With the -90 the angle is 0 when the touch is straight above the wheel centre.
-    ang = Mathf.Atan2(-p.y + centerPos.y, -p.x + centerPos.x) * Mathf.Rad2Deg;
+    ang = Mathf.Atan2(-pointerPos.y + centerPos.y, -pointerPos.x + centerPos.x) * Mathf.Rad2Deg;
     ang -= 90;
     Debug.Log("ANGLE: "  + ang);
     return ang;
@@ -508,12 +507,12 @@ public class SteeringWheel : MonoBehaviour {
   	return handBreakPressed;
   }
   
-  public void setGunSupported(bool flag){
-  		this.showShotButton = flag;
+  public void setGunSupported(bool supported){
+  		this.showShotButton = supported;
   }
   
-  public void setMineSupported(bool flag){
-  		this.showMineButton = flag;
+  public void setMineSupported(bool supported){
+  		this.showMineButton = supported;
   }
   
   public bool isShooting(){
@@ -521,6 +520,6 @@ public class SteeringWheel : MonoBehaviour {
   }
   
   public bool isSettingMine(){
-  	return mines;
+  	return settingMine;
   }
 }

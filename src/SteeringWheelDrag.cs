@@ -46,9 +46,9 @@ public class SteeringWheelDrag:SteeringWheel
 		}
 	}
 
-	protected void handleSteeringWheelDragStart (Vector2 posInverted, int tId)
+	protected void handleSteeringWheelDragStart (Vector2 touchPosition, int fingerId)
 	{
-		prefSteeringWheelTouchPosition = posInverted;
+		prefSteeringWheelTouchPosition = touchPosition;
 		// Touch y is flipped to match the space of wheelLocation before the angle is measured.
 		prefSteeringWheelTouchPosition.y = Screen.height - prefSteeringWheelTouchPosition.y;
 		prevAngle = getAngleFromPositions (wheelLocation, prefSteeringWheelTouchPosition);
@@ -58,14 +58,14 @@ public class SteeringWheelDrag:SteeringWheel
 			prevAngle = 360 + prevAngle;
 		}
 		dragStartAngle = currentAngle;
-		steeringWheelFingerId = tId;
+		steeringWheelFingerId = fingerId;
 
 	}
 
-	protected void handleTouchMoved (Vector2 posInverted)
+	protected void handleTouchMoved (Vector2 touchPosition)
 	{
-		posInverted.y = Screen.height - posInverted.y;
-		float curAngle = getAngleFromPositions (wheelLocation, posInverted);
+		touchPosition.y = Screen.height - touchPosition.y;
+		float curAngle = getAngleFromPositions (wheelLocation, touchPosition);
 		if (curAngle < -180) {
 			curAngle = 360 + curAngle;
 		}

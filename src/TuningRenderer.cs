@@ -55,9 +55,9 @@ public class TuningRenderer : GUIRendererObject
 	/// 172, buttonWidth = (1280 - 5.5*15)/4.5 ≈ 266, buttonHeight = (720 - 172)/6.6 ≈ 83, nameH ≈
 	/// 53.
 	/// </summary>
-	public TuningRenderer(MultiResSkin pagingSkin, MultiResSkin multiSkin, MenuScript mScript) : base()
+	public TuningRenderer(MultiResSkin pagingSkin, MultiResSkin multiSkin, MenuScript menuScript) : base()
 	{
-		menuScript = mScript;
+		this.menuScript = menuScript;
 		topIntMargin = (int)(Screen.height * topMargin);
 		labelHeight = (int)(Screen.height * pagingTop);
 		buttonWidth = (Screen.width - (buttonsNum + 1) * defMargin) / buttonsNum;
@@ -169,29 +169,29 @@ public class TuningRenderer : GUIRendererObject
 	/// </summary>
 	private void removeUpgrade(ShopStuffCategory cat, PartSubcategory subcat)
 	{
-		PartItem prtToRemove = null;
+		PartItem partToRemove = null;
 
 		if (cat == ShopStuffCategory.PART && subcat == PartSubcategory.ENGINE && currentCar.getEngineItem() != null)
 		{
-			prtToRemove = currentCar.getEngineItem();
+			partToRemove = currentCar.getEngineItem();
 			currentCar.setEngineItem(null);
 		}
 		
 		if (cat == ShopStuffCategory.PART && subcat == PartSubcategory.WHEEL && currentCar.getWheelItem() != null)
 		{
-			prtToRemove = currentCar.getWheelItem();
+			partToRemove = currentCar.getWheelItem();
 			currentCar.setWheelItem(null);
 		}
 
 		if (cat == ShopStuffCategory.WEAPON && currentCar.getWeaponItem() != null)
 		{
-			prtToRemove = currentCar.getWeaponItem();
+			partToRemove = currentCar.getWeaponItem();
 			currentCar.setWeaponItem(null);
 		}
 
-		if (prtToRemove != null)
+		if (partToRemove != null)
 		{
-			gameManager.unmountPartById(prtToRemove.id);
+			gameManager.unmountPartById(partToRemove.id);
 		}
 	}
 
@@ -207,24 +207,24 @@ public class TuningRenderer : GUIRendererObject
 	/// Slot 0 is always the "remove" entry ("NONE" for weapons, "REGULAR" for parts). Entry i+1 is
 	/// items[i], so the array is one longer than the list.
 	/// </summary>
-	protected void createItemsListButtons(float xx, float yy, float width, float height, ArrayList items, ShopStuffCategory cat, PartSubcategory subcat)
+	protected void createItemsListButtons(float x, float y, float width, float height, ArrayList items, ShopStuffCategory cat, PartSubcategory subcat)
 	{
 		int listNum = items.Count;
-		string[] arr = new string[listNum + 1];
+		string[] labels = new string[listNum + 1];
 		
-		arr[0] = cat == ShopStuffCategory.WEAPON ? "NONE" : "REGULAR";
+		labels[0] = cat == ShopStuffCategory.WEAPON ? "NONE" : "REGULAR";
 		
-		currentItems = arr;
+		currentItems = labels;
 		int gridColNum = 1;
-		int gridRowNum = arr.Length;
-		currentPartsGrid = new ButtonsGrid(gridColNum,gridRowNum,xx/Screen.width,yy/Screen.height,(2*defMargin + buttonHeight)/Screen.height);
+		int gridRowNum = labels.Length;
+		currentPartsGrid = new ButtonsGrid(gridColNum,gridRowNum,x/Screen.width,y/Screen.height,(2*defMargin + buttonHeight)/Screen.height);
 
 		for (int ii = 0; ii < listNum; ii++)
 		{
-			arr[ii+1] = prepareString((PartItem)items[ii]);
-			currentPartsGrid.addButton(arr[ii],handlePartPressed,true);
+			labels[ii+1] = prepareString((PartItem)items[ii]);
+			currentPartsGrid.addButton(labels[ii],handlePartPressed,true);
 		}
-		currentPartsGrid.addButton(arr[arr.Length-1], handlePartPressed,true);
+		currentPartsGrid.addButton(labels[labels.Length-1], handlePartPressed,true);
 	}
 
 	/// <summary>
@@ -270,24 +270,24 @@ public class TuningRenderer : GUIRendererObject
 	/// Immediate-mode version of the parts list. It follows the same index rules as
 	/// handlePartPressed.
 	/// </summary>
-	private void renderItemsList(float xx, float yy, float width, float height, ArrayList items, ShopStuffCategory cat, PartSubcategory subcat)
+	private void renderItemsList(float x, float y, float width, float height, ArrayList items, ShopStuffCategory cat, PartSubcategory subcat)
 	{
 		int index = -1;
-		GUILayout.BeginArea(new Rect(currentX + xx, yy,width,height));
+		GUILayout.BeginArea(new Rect(currentX + x, y,width,height));
 
 		int listNum = items.Count;
-		string[] arr = new string[listNum + 1];
+		string[] labels = new string[listNum + 1];
 
-		arr[0] = cat == ShopStuffCategory.WEAPON ? "NONE" : "REGULAR";
+		labels[0] = cat == ShopStuffCategory.WEAPON ? "NONE" : "REGULAR";
 		for (int ii = 0; ii < listNum; ii++)
 		{
-			arr[ii+1] = prepareString((PartItem)items[ii]);
+			labels[ii+1] = prepareString((PartItem)items[ii]);
 		}
 
 		scrollPosition = GUILayout.BeginScrollView(scrollPosition);
 		// Passing -1 means no entry is preselected. Any index of 0 or more is a click made in this
 		// frame.
-		index = GUILayout.SelectionGrid(-1, arr, 1);
+		index = GUILayout.SelectionGrid(-1, labels, 1);
 
 		if (index >= 0)
 			{
@@ -355,7 +355,6 @@ public class TuningRenderer : GUIRendererObject
 			}
 			else
 			{
-				float tableStart = topIntMargin + labelHeight + defMargin;
 				renderItemsListButtons();
 
 				renderBackToShopButton();
@@ -373,18 +372,16 @@ public class TuningRenderer : GUIRendererObject
 	/// </summary>
 	private void checkButtonsPressed(int px, int py)
 	{
-		float maxX = topIntMargin;
-		float yLoc = nameH;
-		maxX = topIntMargin + labelHeight;
-		float startX = 0.75f * Screen.width;
-		float nameW = startX - 2 * defMargin;
-		float priceW = Screen.width - startX - defMargin;
+		float rowHeight = nameH;
+		float rowY = topIntMargin + labelHeight;
+		float buttonX = 0.75f * Screen.width;
+		float buttonW = Screen.width - buttonX - defMargin;
 
 		// A row is active if the player owns a spare part or one is already mounted, so a mounted
 		// part can still be removed.
-		bool active = enginesToMount.Count > 0 || ((currentCar.getEngineItem() != (null))) ? true : false;
+		bool active = enginesToMount.Count > 0 || currentCar.getEngineItem() != null;
 
-		if (active && GameManagerScript.isPointInRect(px, py, new Rect(currentX + startX, maxX, priceW, yLoc)))
+		if (active && GameManagerScript.isPointInRect(px, py, new Rect(currentX + buttonX, rowY, buttonW, rowHeight)))
 		{
 			renderState = RenderState.SELECTION_LIST;
 			selectedCategory = ShopStuffCategory.PART;
@@ -394,11 +391,11 @@ public class TuningRenderer : GUIRendererObject
 		}
 
 		// Each row is one name height plus one margin below the previous row.
-		maxX += defMargin + yLoc;
+		rowY += defMargin + rowHeight;
 		
-		active = wheelsToMount.Count > 0 || ((currentCar.getWheelItem() != (null))) ? true : false;
+		active = wheelsToMount.Count > 0 || currentCar.getWheelItem() != null;
 
-		if (active && GameManagerScript.isPointInRect(px, py, new Rect(currentX + startX, maxX, priceW, yLoc)))
+		if (active && GameManagerScript.isPointInRect(px, py, new Rect(currentX + buttonX, rowY, buttonW, rowHeight)))
 		{
 			renderState = RenderState.SELECTION_LIST;
 			selectedCategory = ShopStuffCategory.PART;
@@ -407,11 +404,11 @@ public class TuningRenderer : GUIRendererObject
 			updatePartsList();
 		}
 
-		maxX += defMargin + yLoc;
+		rowY += defMargin + rowHeight;
 
-		active = weaponsToMount.Count > 0 || ((currentCar.getWeaponItem() != (null))) ? true : false;
+		active = weaponsToMount.Count > 0 || currentCar.getWeaponItem() != null;
 
-		if (active && GameManagerScript.isPointInRect(px, py, new Rect(currentX + startX, maxX, priceW, yLoc)))
+		if (active && GameManagerScript.isPointInRect(px, py, new Rect(currentX + buttonX, rowY, buttonW, rowHeight)))
 		{
 			renderState = RenderState.SELECTION_LIST;
 			selectedCategory = ShopStuffCategory.WEAPON;
@@ -425,23 +422,22 @@ public class TuningRenderer : GUIRendererObject
 	/// </summary>
 	private void renderCurrentCarDetails()
 	{
-		int startX = Screen.width / 40;
-		float maxX = topIntMargin;
+		int textIndent = Screen.width / 40;
 		GUI.skin = currentSkin;
-        float yLoc = nameH;
-        maxX = topIntMargin + labelHeight;
-		float startX2 = 0.75f * Screen.width;
-		float nameW = startX2 - 2 * defMargin;
-		float priceW = Screen.width - startX2 - defMargin;
+        float rowHeight = nameH;
+        float rowY = topIntMargin + labelHeight;
+		float buttonX = 0.75f * Screen.width;
+		float nameW = buttonX - 2 * defMargin;
+		float buttonW = Screen.width - buttonX - defMargin;
 
 		//first render engine mod area
-    	GUI.enabled = enginesToMount.Count > 0 || ((currentCar.getEngineItem() != (null))) ? true : false;
+    	GUI.enabled = enginesToMount.Count > 0 || currentCar.getEngineItem() != null;
     	
-    	renderLabelWithShadow(currentX + defMargin + startX, maxX, nameW, yLoc, "ENGINE: " + (currentCar.getEngineItem() != null ? currentCar.getEngineItem().itemName : "REGULAR"));
+    	renderLabelWithShadow(currentX + defMargin + textIndent, rowY, nameW, rowHeight, "ENGINE: " + (currentCar.getEngineItem() != null ? currentCar.getEngineItem().itemName : "REGULAR"));
 
     	// GUI.Button returns true only while GUI.enabled is set, so a row with nothing to choose
     	// cannot be opened.
-    	if (GUI.Button (new Rect(currentX + startX2, maxX, priceW, yLoc), "CHANGE"))
+    	if (GUI.Button (new Rect(currentX + buttonX, rowY, buttonW, rowHeight), "CHANGE"))
 		{
 			renderState = RenderState.SELECTION_LIST;
 			selectedCategory = ShopStuffCategory.PART;
@@ -450,14 +446,14 @@ public class TuningRenderer : GUIRendererObject
 			updatePartsList();
 		}
 		
-		maxX += defMargin + yLoc;
+		rowY += defMargin + rowHeight;
 		
 		//second wheels mod area
-		GUI.enabled = wheelsToMount.Count > 0 || ((currentCar.getWheelItem() != (null))) ? true : false;
+		GUI.enabled = wheelsToMount.Count > 0 || currentCar.getWheelItem() != null;
 
-    	renderLabelWithShadow(currentX + defMargin + startX, maxX, nameW, yLoc, "WHEELS: " + (currentCar.getWheelItem() != null ? currentCar.getWheelItem().itemName : "REGULAR"));
+    	renderLabelWithShadow(currentX + defMargin + textIndent, rowY, nameW, rowHeight, "WHEELS: " + (currentCar.getWheelItem() != null ? currentCar.getWheelItem().itemName : "REGULAR"));
 
-		if (GUI.Button (new Rect(currentX + startX2, maxX, priceW, yLoc), "CHANGE"))
+		if (GUI.Button (new Rect(currentX + buttonX, rowY, buttonW, rowHeight), "CHANGE"))
 		{
 			renderState = RenderState.SELECTION_LIST;
 			selectedCategory = ShopStuffCategory.PART;
@@ -466,14 +462,14 @@ public class TuningRenderer : GUIRendererObject
 			updatePartsList();
 		}
 
-		maxX += defMargin + yLoc;
+		rowY += defMargin + rowHeight;
 
 		//third weapons mod area
-		GUI.enabled = weaponsToMount.Count > 0 || ((currentCar.getWeaponItem() != (null))) ? true : false;
+		GUI.enabled = weaponsToMount.Count > 0 || currentCar.getWeaponItem() != null;
 
-		renderLabelWithShadow(currentX + defMargin + startX, maxX, nameW, yLoc, "WEAPON: " + (currentCar.getWeaponItem() != null ? currentCar.getWeaponItem().itemName : "NONE"));
+		renderLabelWithShadow(currentX + defMargin + textIndent, rowY, nameW, rowHeight, "WEAPON: " + (currentCar.getWeaponItem() != null ? currentCar.getWeaponItem().itemName : "NONE"));
 		
-		if (GUI.Button (new Rect(currentX + startX2, maxX, priceW, yLoc), "CHANGE"))
+		if (GUI.Button (new Rect(currentX + buttonX, rowY, buttonW, rowHeight), "CHANGE"))
 		{
 			renderState = RenderState.SELECTION_LIST;
 			selectedCategory = ShopStuffCategory.WEAPON;
@@ -484,17 +480,17 @@ public class TuningRenderer : GUIRendererObject
 		// GUI.enabled is reset so the controls drawn later are not greyed out.
 		GUI.enabled = true;
 
-		maxX += defMargin + yLoc;
+		rowY += defMargin + rowHeight;
 
-		renderLabelWithShadow(currentX + defMargin + startX, maxX, Screen.width, yLoc, "TOP SPEED: " + currentCar.topSpeed + " mph");
+		renderLabelWithShadow(currentX + defMargin + textIndent, rowY, Screen.width, rowHeight, "TOP SPEED: " + currentCar.topSpeed + " mph");
 
-		maxX += defMargin + yLoc;
+		rowY += defMargin + rowHeight;
 		
-		renderLabelWithShadow(currentX + defMargin + startX, maxX, Screen.width, yLoc, "MAX WHEEL TURN: " + currentCar.maximumTurn);
+		renderLabelWithShadow(currentX + defMargin + textIndent, rowY, Screen.width, rowHeight, "MAX WHEEL TURN: " + currentCar.maximumTurn);
 		
-		maxX += defMargin + yLoc;
+		rowY += defMargin + rowHeight;
 		
-		renderLabelWithShadow(currentX + defMargin + startX, maxX, Screen.width, yLoc, "RESISTANCE: " + currentCar.getCarItem().resistance);
+		renderLabelWithShadow(currentX + defMargin + textIndent, rowY, Screen.width, rowHeight, "RESISTANCE: " + currentCar.getCarItem().resistance);
 	}
 
 	
