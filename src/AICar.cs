@@ -89,15 +89,15 @@ public class AICar : GenericCar
 				}
 			}
 		
-			float v = Random.value;
+			float shootRoll = Random.value;
 		
 			// Checking the first tag letter stops shots after the player car is destroyed, because
 			// onDestroy retags the car "Untagged". With probability 0.5 the gun fires on roughly
 			// half of the frames while the player is in range.
-			if (v < shootingProbability && playerTransform != null && playerTransform.gameObject.tag [0] == 'P') {
-				float d = Vector3.Distance (playerTransform.position, transform.position);
+			if (shootRoll < shootingProbability && playerTransform != null && playerTransform.gameObject.tag [0] == 'P') {
+				float distanceToPlayer = Vector3.Distance (playerTransform.position, transform.position);
 			
-				if (d < shootingDitance) {
+				if (distanceToPlayer < shootingDitance) {
 					isShooting = true;
 				}
 			}
@@ -154,9 +154,9 @@ public class AICar : GenericCar
 		if (currentWaypoints == null) {
 			return;
 		}
-		Transform[] finals = currentWaypoints.GetComponentsInChildren<Transform> ();
+		Transform[] routeChildren = currentWaypoints.GetComponentsInChildren<Transform> ();
 		
-		foreach (Transform child in finals) {
+		foreach (Transform child in routeChildren) {
 			WaypointPoints wp = child.gameObject.GetComponent<WaypointPoints>();
 
 			if(wp!=null && wp.alternativeWaypoints!=null && wp.alternativeWaypoints.Length>0)
@@ -187,8 +187,7 @@ public class AICar : GenericCar
 	private void InstantiateWaypointsForCar(){
 
 		if (currentWaypoints == null) {
-            GameObject newWaypoint = GameObject.Find("Waypoints");
-			currentWaypoints = newWaypoint;
+			currentWaypoints = GameObject.Find("Waypoints");
 		}
 	}
     protected override void playEngineSound()
@@ -325,17 +324,17 @@ public class AICar : GenericCar
     void handleCollided(float factor)
     {
         Speed *= factor;
-        Quaternion r = transform.rotation;
+        Quaternion originalRotation = transform.rotation;
         if (waypoints.Count > currentWaypoint)
         {
 
-            PositionAndSpeed p = (PositionAndSpeed)waypoints[currentWaypoint];
-            transform.LookAt(p.position);
+            PositionAndSpeed target = (PositionAndSpeed)waypoints[currentWaypoint];
+            transform.LookAt(target.position);
             if (rigidbody != null)
             {
                 rigidbody.AddForce(transform.forward * Speed * 100);
             }
-            transform.rotation = r;
+            transform.rotation = originalRotation;
         }
     }
     protected override void handleInFixedUpdate()
@@ -359,10 +358,10 @@ public class AICar : GenericCar
 		if (waypoints == null || waypoints.Count == 0) {
 			return;
 		}
-        PositionAndSpeed t = (PositionAndSpeed)waypoints[currentWaypoint];
+        PositionAndSpeed target = (PositionAndSpeed)waypoints[currentWaypoint];
 		// Convert waypoint position, which is in world space,
 		// to x-z plane, which is local space of the car
-		Vector3 RelativeWaypointPosition = transform.InverseTransformPoint (new Vector3 (t.position.x, transform.position.y, t.position.z));
+		Vector3 RelativeWaypointPosition = transform.InverseTransformPoint (new Vector3 (target.position.x, transform.position.y, target.position.z));
 		
 		// Sine of the angle to the target: -1 fully left, 1 fully right. Its absolute value never
 		// exceeds 1, so the else branch below is not reached.
@@ -370,9 +369,9 @@ public class AICar : GenericCar
 
         // -2 marks "no limit" because the waypoint stores -1 for that.
         float maxThrottle = -2;
-        if (t.maxAllowedThrottle != -1)
+        if (target.maxAllowedThrottle != -1)
         {
-            maxThrottle = t.maxAllowedThrottle;
+            maxThrottle = target.maxAllowedThrottle;
         }
 
 
@@ -403,10 +402,10 @@ public class AICar : GenericCar
 			if (currentWaypoint >= waypoints.Count) {
 				if (moveInLoop) {
 					currentWaypoint = 0;
-                    t = (PositionAndSpeed)waypoints[currentWaypoint];
+                    target = (PositionAndSpeed)waypoints[currentWaypoint];
                     // Looping teleports the car to the first point and stops it, so a lap restarts
                     // from standstill.
-                    transform.position = t.position - Vector3.forward * 0.1f;
+                    transform.position = target.position - Vector3.forward * 0.1f;
 					rigidbody.velocity = Vector3.zero;
 					throttle = 0;
 					steer = 0;
@@ -520,10 +519,10 @@ public class AICar : GenericCar
         if (waypoints != null && currentWaypoint < waypoints.Count)
         {
 
-            PositionAndSpeed p = (PositionAndSpeed)waypoints[currentWaypoint];
+            PositionAndSpeed target = (PositionAndSpeed)waypoints[currentWaypoint];
             // Convert waypoint position, which is in world space,
             // to x-z plane, which is local space of the car
-            Vector3 RelativeWaypointPosition = transform.InverseTransformPoint(new Vector3(p.position.x, transform.position.y, p.position.z));
+            Vector3 RelativeWaypointPosition = transform.InverseTransformPoint(new Vector3(target.position.x, transform.position.y, target.position.z));
             // Degrees to the target; the 1 degree dead band stops steering jitter when nearly
             // aligned.
             float relAngle = Mathf.Atan2(RelativeWaypointPosition.x, RelativeWaypointPosition.z) * 57.29578f;
@@ -554,8 +553,8 @@ public class AICar : GenericCar
                 if (moveInLoop)
                 {
                     currentWaypoint = 0;
-                    PositionAndSpeed p = (PositionAndSpeed)waypoints[currentWaypoint];
-                    transform.position = p.position-Vector3.forward*0.1f;
+                    PositionAndSpeed target = (PositionAndSpeed)waypoints[currentWaypoint];
+                    transform.position = target.position-Vector3.forward*0.1f;
                     rigidbody.velocity = Vector3.zero;
                     throttle = 0;
                     steer = 0;
@@ -578,9 +577,9 @@ public class PositionAndSpeed
     public Vector3 position;
     public float maxAllowedThrottle;
 
-    public PositionAndSpeed(Vector3 pos, float max)
+    public PositionAndSpeed(Vector3 pos, float maxAllowedThrottle)
     {
         position = pos;
-        maxAllowedThrottle = max;
+        this.maxAllowedThrottle = maxAllowedThrottle;
     }
 }

@@ -12,9 +12,9 @@ public class AutoAimGun : Gun
 	public float aimSpeed = 2f;
 
 	private string tagToAim = "Opponent";
-	private GameObject[] toAimArray;
-	private Quaternion newQuat;
-	private Quaternion newVertQuat;
+	private GameObject[] aimTargets;
+	private Quaternion targetTowerRotation;
+	private Quaternion targetBarrelRotation;
 	
 	private Vector3 dist;
 	private Quaternion defRot;
@@ -25,18 +25,18 @@ public class AutoAimGun : Gun
 	{
 		initData();
 		shootDelay = 1/fireRate;
-		toAimArray = GameObject.FindGameObjectsWithTag(tagToAim);
-		newQuat = towerHorizontalRotation.transform.rotation;
-		if(barrelVerticalMove != null) newVertQuat = barrelVerticalMove.transform.rotation;
+		aimTargets = GameObject.FindGameObjectsWithTag(tagToAim);
+		targetTowerRotation = towerHorizontalRotation.transform.rotation;
+		if(barrelVerticalMove != null) targetBarrelRotation = barrelVerticalMove.transform.rotation;
 		
 		defRot = towerHorizontalRotation.transform.localRotation;
 		if(barrelVerticalMove != null) defVertRot = barrelVerticalMove.transform.localRotation;
 	}
 	
-	public void setTagToAim(string ttag)
+	public void setTagToAim(string aimTag)
 	{
-		tagToAim = ttag;
-		toAimArray = GameObject.FindGameObjectsWithTag(tagToAim);
+		tagToAim = aimTag;
+		aimTargets = GameObject.FindGameObjectsWithTag(tagToAim);
 	}
 
 	protected override void fillAdditionalInfo(WeaponItem wit)
@@ -47,63 +47,63 @@ public class AutoAimGun : Gun
 	
 	void Update ()
 	{
-		float dist = 0f;
+		float distance = 0f;
 		float minDist = Mathf.Infinity;
-		int minDistIndx = -1;
+		int nearestIndex = -1;
 		// A destroyed target leaves a null entry; the list is then searched again and aiming skips
 		// one frame.
-		for(int i=0; toAimArray != null && i<toAimArray.Length; i++)
+		for(int i=0; aimTargets != null && i<aimTargets.Length; i++)
 		{
-			if(toAimArray[i] != null)
+			if(aimTargets[i] != null)
 			{
-				EnergyObject energyObj = toAimArray[i].GetComponent<EnergyObject>();
+				EnergyObject energyObj = aimTargets[i].GetComponent<EnergyObject>();
 				// Objects without EnergyObject are always aimable.
 				if(energyObj == null || (energyObj != null && !energyObj.isDestroyed()))
 				{
-					dist = Vector3.Distance(toAimArray[i].transform.position, shootOrigin.position);
-					if(dist < autoAimRange && dist < minDist)
+					distance = Vector3.Distance(aimTargets[i].transform.position, shootOrigin.position);
+					if(distance < autoAimRange && distance < minDist)
 					{
-						minDist = dist;
-						minDistIndx = i;
+						minDist = distance;
+						nearestIndex = i;
 					}
 				}		
 			} else {
-				toAimArray = GameObject.FindGameObjectsWithTag(tagToAim);
+				aimTargets = GameObject.FindGameObjectsWithTag(tagToAim);
 				return;
 			}
 		}
-		if(minDistIndx != -1)
+		if(nearestIndex != -1)
 		{
 			// LookAt is used only to get the wanted angle; the old rotation is restored so the
 			// turn can be eased by Slerp.
-			Quaternion old = towerHorizontalRotation.transform.rotation;			
-			towerHorizontalRotation.transform.LookAt(toAimArray[minDistIndx].transform.position);
+			Quaternion savedRotation = towerHorizontalRotation.transform.rotation;			
+			towerHorizontalRotation.transform.LookAt(aimTargets[nearestIndex].transform.position);
 			// Keeps only yaw for the tower.
 			towerHorizontalRotation.transform.localEulerAngles = new Vector3(0f,towerHorizontalRotation.transform.localEulerAngles.y, 0f);
-			newQuat = towerHorizontalRotation.transform.localRotation;
-			towerHorizontalRotation.transform.rotation = old;
+			targetTowerRotation = towerHorizontalRotation.transform.localRotation;
+			towerHorizontalRotation.transform.rotation = savedRotation;
 			
 			if(barrelVerticalMove != null && hasVerticalAiming)
 			{
 				
-				old = barrelVerticalMove.transform.rotation;
-				barrelVerticalMove.transform.LookAt(toAimArray[minDistIndx].transform.position);
+				savedRotation = barrelVerticalMove.transform.rotation;
+				barrelVerticalMove.transform.LookAt(aimTargets[nearestIndex].transform.position);
 				// Keeps only pitch for the barrel.
 				barrelVerticalMove.transform.localEulerAngles = new Vector3(barrelVerticalMove.transform.localEulerAngles.x, 0, 0f);
-				newVertQuat = barrelVerticalMove.transform.localRotation;
-				barrelVerticalMove.transform.rotation = old;
+				targetBarrelRotation = barrelVerticalMove.transform.localRotation;
+				barrelVerticalMove.transform.rotation = savedRotation;
 			}
 			
 		} else {
 			// With no target the turret returns to its local rest pose, not to defRot.
-			newQuat = Quaternion.identity;
-			newVertQuat = Quaternion.identity;
+			targetTowerRotation = Quaternion.identity;
+			targetBarrelRotation = Quaternion.identity;
 		}
 		
-		towerHorizontalRotation.transform.localRotation = Quaternion.Slerp(towerHorizontalRotation.transform.localRotation, newQuat, Time.deltaTime*aimSpeed);
+		towerHorizontalRotation.transform.localRotation = Quaternion.Slerp(towerHorizontalRotation.transform.localRotation, targetTowerRotation, Time.deltaTime*aimSpeed);
         if (barrelVerticalMove != null && hasVerticalAiming)
         {
-            barrelVerticalMove.transform.localRotation = Quaternion.Slerp(barrelVerticalMove.transform.localRotation, newVertQuat, Time.deltaTime * aimSpeed);
+            barrelVerticalMove.transform.localRotation = Quaternion.Slerp(barrelVerticalMove.transform.localRotation, targetBarrelRotation, Time.deltaTime * aimSpeed);
         }
 	}
 

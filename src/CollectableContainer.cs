@@ -8,8 +8,7 @@ public class CollectableContainer : MonoBehaviour {
 	
 	public virtual void activateCollectableItems() {
 		for(int i = 0; i < collectablesArray.Length; i++) {
-			Collectable tmp = collectablesArray[i].GetComponentInChildren<Collectable>();
-			tmp.activateCollectable();
+			collectablesArray[i].GetComponentInChildren<Collectable>().activateCollectable();
 		}
 	}
 	

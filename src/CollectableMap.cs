@@ -33,7 +33,7 @@ public class CollectableMap : MonoBehaviour
 
 		private float defMargin = 0.03f;
 		private Texture2D tempTexture;
-		private Color32[] colorArray;
+		private Color32[] clearPixels;
 
 		private bool hasAdvert;
 	
@@ -73,13 +73,13 @@ public class CollectableMap : MonoBehaviour
 				collectableObjects = new ArrayList ();
 				objectsToRender = new Rect[collectableEngine.collectablesArray.Length];
 				for (int i = 0; i < collectableEngine.collectablesArray.Length; i++) {
-					Collectable coll = collectableEngine.collectablesArray [i].GetComponentInChildren<Collectable> ();
-					collectableObjects.Add (coll);
-					if (coll == null) continue;
-					Vector2 colPosition = scaleToGUI (((Collectable)collectableObjects [i]).transform.position);
+					Collectable collectable = collectableEngine.collectablesArray [i].GetComponentInChildren<Collectable> ();
+					collectableObjects.Add (collectable);
+					if (collectable == null) continue;
+					Vector2 guiPosition = scaleToGUI (collectable.transform.position);
 					// Positions are made relative to the map's top-left corner so they can index
 					// pixels of the map texture in prepareTexture.
-					objectsToRender [i] = new Rect (colPosition.x - xGuiLocPercentage, colPosition.y - yGuiLocPercentage, pointHeightPerc / 2, pointHeightPerc / 2);	
+					objectsToRender [i] = new Rect (guiPosition.x - xGuiLocPercentage, guiPosition.y - yGuiLocPercentage, pointHeightPercHalf, pointHeightPercHalf);	
 				}
 		}
 
@@ -102,8 +102,7 @@ public class CollectableMap : MonoBehaviour
 		/// + 100.
 		/// </summary>
 		private Vector2 scaleToGUI(Vector3 pos) {
-				Vector2 guiPos = new Vector2 (xGuiLocPercentage + defMargin + ((pos.x - minLocation.x) / areaWidth) * (wPercentage - 2 * defMargin), yGuiLocPercentage + hPercentage - ((pos.z - minLocation.z) / areaHeight) * (hPercentage - 2 * defMargin) - defMargin);
-				return guiPos;
+				return new Vector2 (xGuiLocPercentage + defMargin + ((pos.x - minLocation.x) / areaWidth) * (wPercentage - 2 * defMargin), yGuiLocPercentage + hPercentage - ((pos.z - minLocation.z) / areaHeight) * (hPercentage - 2 * defMargin) - defMargin);
 		}
 
 		private void Update() {
@@ -137,46 +136,46 @@ public class CollectableMap : MonoBehaviour
 		/// fixed after the first call.
 		/// </summary>
 		private void prepareTexture() {
-				int wtex = (int)wPercentage;
-				int htex = (int)hPercentage;
+				int textureWidth = (int)wPercentage;
+				int textureHeight = (int)hPercentage;
 				if (tempTexture == null) {
-					tempTexture = new Texture2D(wtex, htex, TextureFormat.ARGB32, false);		
-					colorArray = new Color32[wtex * htex];
-					for (long i = 0; i < colorArray.Length;i++) {
-						colorArray[i] = Color.clear;
+					tempTexture = new Texture2D(textureWidth, textureHeight, TextureFormat.ARGB32, false);		
+					clearPixels = new Color32[textureWidth * textureHeight];
+					for (long i = 0; i < clearPixels.Length;i++) {
+						clearPixels[i] = Color.clear;
 					}
 				}
-				Color32[] tempColorArray = new Color32[colorArray.Length];
-				System.Array.Copy(colorArray, tempColorArray, colorArray.Length);
-				int tempArrayLength = tempColorArray.Length;
+				Color32[] pixels = new Color32[clearPixels.Length];
+				System.Array.Copy(clearPixels, pixels, clearPixels.Length);
+				int tempArrayLength = pixels.Length;
 				for (ind = 0; ind < objectsToRender.Length;ind++) {
-						Collectable coll = (Collectable)collectableObjects[ind];
-						if (coll != null && coll.isObjectActive()) {
+						Collectable collectable = (Collectable)collectableObjects[ind];
+						if (collectable != null && collectable.isObjectActive()) {
 							// Texture rows count from the bottom while GUI y counts from the top,
-							// so the row is flipped with htex - y.
-							int onePixelIndex = ((int)htex - (int)objectsToRender[ind].y) * (int)wtex + (int)objectsToRender[ind].x;
+							// so the row is flipped with textureHeight - y.
+							int onePixelIndex = (textureHeight - (int)objectsToRender[ind].y) * textureWidth + (int)objectsToRender[ind].x;
 							int onePixelXIndex = onePixelIndex + 1;
-							int onePixelYIndex = onePixelIndex + (int)wtex;
+							int onePixelYIndex = onePixelIndex + textureWidth;
 							int onePixelXYIndex = onePixelYIndex + 1;
 							// Only the upper bound is checked; points that land past the right
 							// edge wrap onto the next row.
 							if (onePixelIndex < tempArrayLength) {
-								tempColorArray[onePixelIndex] = Color.white;
+								pixels[onePixelIndex] = Color.white;
 							}
 							if (onePixelXIndex < tempArrayLength) {
-								tempColorArray[onePixelXIndex] = Color.white;
+								pixels[onePixelXIndex] = Color.white;
 							}
 						
 							if (onePixelYIndex < tempArrayLength) {
-								tempColorArray[onePixelYIndex] = Color.white;
+								pixels[onePixelYIndex] = Color.white;
 							}
 						
 							if (onePixelXYIndex < tempArrayLength) {
-								tempColorArray[onePixelXYIndex] = Color.white;
+								pixels[onePixelXYIndex] = Color.white;
 							}
 						}
 				}
-				tempTexture.SetPixels32(tempColorArray);
+				tempTexture.SetPixels32(pixels);
 				tempTexture.Apply();
 		}
 		

@@ -31,7 +31,6 @@ public class DeliverableItemColliderScript : Collectable {
 				GameObject destination = taxiDeliveredItem.getRandomDestination();
 				Transform destinationCollider = destination.transform.Find("Collider");
 				DestinationColliderScript destinationColliderScript = destinationCollider.GetComponent<DestinationColliderScript>();
-				bool woman = taxiDeliveredItem.isPersonWoman(); 
 			
 				mision2Engine.setPersonAndDestinationForInfoShow(taxiDeliveredItem, destinationColliderScript);
 				// Blocks a second offer until the car leaves the trigger.

@@ -42,17 +42,17 @@ public class DestinationColliderScript : Collectable {
 	void Update () {
 		if(active && currentDeliveringItem != null) {
 			// Counts down the engine's remaining time, set to deliveringTime when the ride is accepted.
-			float left = mision2Engine.getRemainingTime() - Time.deltaTime;
-			if(left <= 0.0f) {
+			float remainingTime = mision2Engine.getRemainingTime() - Time.deltaTime;
+			if(remainingTime <= 0.0f) {
 				// Clamped so the displayed time never goes negative.
-				left = 0.0f;
+				remainingTime = 0.0f;
 				mision2Engine.onDeliveringFailed(deliveringPenlaty);
 				// Deactivating first stops the failure from firing again on the next frame.
 				active = false;
 				updateRendererState();
 				Destroy(currentDeliveringItem);
 			}
-			mision2Engine.setRemainingTime(left);
+			mision2Engine.setRemainingTime(remainingTime);
 		}
 	}
 	
@@ -60,9 +60,9 @@ public class DestinationColliderScript : Collectable {
 	/// The passenger model under "ItemToDeliver" is destroyed, not hidden, so it cannot be shown
 	/// again from this object.
 	/// </summary>
-	public void activateDestinationForObject(GameObject gobj) {
+	public void activateDestinationForObject(GameObject deliveringItem) {
 		active = true;
-		currentDeliveringItem = gobj;
+		currentDeliveringItem = deliveringItem;
 		GameObject itemToDeliver = currentDeliveringItem.transform.Find("ItemToDeliver").gameObject;
 		Destroy(itemToDeliver);
 		updateRendererState();

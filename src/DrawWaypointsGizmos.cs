@@ -13,14 +13,14 @@ public class DrawWaypointsGizmos : MonoBehaviour {
 		// setup.
 		waypointsArrays = gameObject.GetComponentsInChildren<Transform>();
 		
-		foreach(Transform obj in waypointsArrays)
+		foreach(Transform child in waypointsArrays)
 		{
-			WaypointPoints waypointPoint = obj.gameObject.GetComponent<WaypointPoints>();
+			WaypointPoints waypointPoint = child.gameObject.GetComponent<WaypointPoints>();
 			if (waypointPoint!=null && waypointPoint.alternativeWaypoints!=null) {
 				foreach (GameObject point in waypointPoint.alternativeWaypoints) {
-					Waypoint w = point.GetComponent<Waypoint>();
+					Waypoint waypoint = point.GetComponent<Waypoint>();
 					// Points without a Waypoint component are drawn with a radius of 1.
-					float radius = (w!=null) ? w.radius : 1f;
+					float radius = (waypoint!=null) ? waypoint.radius : 1f;
 					Gizmos.DrawSphere(point.transform.position, radius);
 				}
 			}

@@ -28,17 +28,16 @@ public class DrawWaypointsInEditorScript : MonoBehaviour
 		waypoints = base.gameObject.GetComponentsInChildren<Transform>();
 		if (waypoints != null)
 		{
-			Transform[] transformArray = waypoints;
-			for (int ii = 0; ii < transformArray.Length; ii++)
+			for (int i = 0; i < waypoints.Length; i++)
 			{
-				Transform transformWaypoint = transformArray[ii];
+				Transform transformWaypoint = waypoints[i];
 				// The parent is skipped so only real waypoints get gizmos.
-				if (!(transformWaypoint == base.transform))
+				if (transformWaypoint != base.transform)
 				{
 					// A 1-unit ray shows each waypoint's forward direction.
-					Vector3 position = transformWaypoint.TransformDirection(Vector3.forward) * 1f;
+					Vector3 direction = transformWaypoint.TransformDirection(Vector3.forward);
 					Gizmos.DrawSphere(transformWaypoint.position, 0.5f);
-					Gizmos.DrawRay(transformWaypoint.position, position);
+					Gizmos.DrawRay(transformWaypoint.position, direction);
 				}
 			}
 		}

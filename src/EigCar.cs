@@ -50,24 +50,24 @@ public class EigCar : GenericCar {
 		return weaponItem;
 	}
 	
-	public void setWeaponItem(WeaponItem w)
+	public void setWeaponItem(WeaponItem weapon)
 	{
-		weaponItem=w;
+		weaponItem=weapon;
 	}
 	
-	public void setWheelItem(WheelItem w)
+	public void setWheelItem(WheelItem wheel)
 	{
-		wheelItem=w;
+		wheelItem=wheel;
 	}
 	
-	public void setCarItem(CarItem c)
+	public void setCarItem(CarItem car)
 	{
-		carItem=c;
+		carItem=car;
 	}
 	
-	public void setEngineItem(EngineItem e)
+	public void setEngineItem(EngineItem engine)
 	{
-		engineItem=e;
+		engineItem=engine;
 	}
 	
 	/// <summary>
@@ -90,25 +90,25 @@ public class EigCar : GenericCar {
 		GameObject raceEngine= GameObject.Find ("__RaceEngine");
 		if(raceEngine!=null)
 		{
-			OpponentsRaceEngine ore=raceEngine.GetComponent<OpponentsRaceEngine>();
-			if(ore!=null)
+			OpponentsRaceEngine opponentsRaceEngine=raceEngine.GetComponent<OpponentsRaceEngine>();
+			if(opponentsRaceEngine!=null)
 			{
-				ore.handlePlayerDestroyed();
+				opponentsRaceEngine.handlePlayerDestroyed();
 			}
 		}
 	}
 	
-	public void setPartItem(PartItem en)
+	public void setPartItem(PartItem part)
 	{
-		if(en is EngineItem)
+		if(part is EngineItem)
 		{
-			engineItem=(EngineItem)en;
-		}else if(en is WheelItem)
+			engineItem=(EngineItem)part;
+		}else if(part is WheelItem)
 		{
-			wheelItem=(WheelItem)en;
-		}else if(en is WeaponItem)
+			wheelItem=(WheelItem)part;
+		}else if(part is WeaponItem)
 		{
-			weaponItem=(WeaponItem)en;
+			weaponItem=(WeaponItem)part;
 		}
 	}
 	
@@ -184,8 +184,8 @@ public class EigCar : GenericCar {
         if (weaponItem != null)
         {
             Debug.Log("Loking for mount point");
-            Transform partPlace = transform.Find(GUN_MOUNT_POINT_ELEMENT_NAME);
-            if (partPlace != null)
+            Transform gunMountPoint = transform.Find(GUN_MOUNT_POINT_ELEMENT_NAME);
+            if (gunMountPoint != null)
             {
                 Debug.Log("Mount point found");
                 if (oldCar != null && !isPrefab)
@@ -193,7 +193,7 @@ public class EigCar : GenericCar {
                     Debug.Log("Player car found");
 
                     //instantiate item
-                    gun = (GameObject)Instantiate(weaponItem.gameObject, partPlace.position, transform.rotation);
+                    gun = (GameObject)Instantiate(weaponItem.gameObject, gunMountPoint.position, transform.rotation);
                     gun.name = TOP_GUN_NAME;
                     gun.transform.parent = transform;
                 }

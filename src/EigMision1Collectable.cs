@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class EigMision1Collectable : Collectable {	
 	private EigMision1Engine mision1Engine;
-	private Vector3 removeDir;
+	private Vector3 riseTarget;
 	private Vector3 startPos;
 	// Use this for initialization
 	void Start () {
@@ -14,7 +14,7 @@ public class EigMision1Collectable : Collectable {
 		active = true;
 		startPos = new Vector3(transform.parent.parent.position.x, transform.parent.parent.position.y, transform.parent.parent.position.z);
 		// Target point 10 units above the start; hiding happens at 8 units, before it is reached.
-		removeDir = new Vector3(0.0f, 10.0f, 0.0f) + startPos;
+		riseTarget = new Vector3(0.0f, 10.0f, 0.0f) + startPos;
 	}
 	
 	// Update is called once per frame
@@ -24,7 +24,7 @@ public class EigMision1Collectable : Collectable {
 		} 
 		if(!active && transform.parent.gameObject.renderer.enabled) {
 			// Rises at 8 units per second, so the item disappears after about one second.
-			transform.parent.parent.position = Vector3.MoveTowards(transform.parent.parent.position, removeDir, Time.deltaTime * 8.0f);
+			transform.parent.parent.position = Vector3.MoveTowards(transform.parent.parent.position, riseTarget, Time.deltaTime * 8.0f);
 			if(transform.parent.parent.position.y > startPos.y + 8.0f) {
 				transform.parent.gameObject.renderer.enabled = false;
 				// Counted only when the rise ends, not on contact, so the tally lags the touch by

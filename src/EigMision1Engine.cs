@@ -23,12 +23,12 @@ public class EigMision1Engine : CollectableContainer {
 				Destroy(createdContainer);
 			}
 			createdContainer = (GameObject) Instantiate(collectableObjectsContainer);
-			Collectable[] collectablesArr = createdContainer.GetComponentsInChildren<Collectable>();
-			Debug.Log("FOUND CONTEINER " + collectablesArr.Length);
-			collectablesArray = new GameObject[collectablesArr.Length];
+			Collectable[] foundCollectables = createdContainer.GetComponentsInChildren<Collectable>();
+			Debug.Log("FOUND CONTEINER " + foundCollectables.Length);
+			collectablesArray = new GameObject[foundCollectables.Length];
 			int i = 0;
-			foreach(Collectable node in collectablesArr) {
-				collectablesArray[i] = node.gameObject;
+			foreach(Collectable collectable in foundCollectables) {
+				collectablesArray[i] = collectable.gameObject;
 				i++;
 			}
 		}
@@ -50,19 +50,18 @@ public class EigMision1Engine : CollectableContainer {
 	/// length.
 	/// </summary>
 	protected void takeOnlyFewRandom(int few) {
-		ArrayList tmpList = new ArrayList();
+		ArrayList remaining = new ArrayList();
 		for(int i = 0; i < collectablesArray.Length; i++) {
-			tmpList.Add(collectablesArray[i]);
+			remaining.Add(collectablesArray[i]);
 		}
 		collectablesArray = new GameObject[few];
 		for(int i = 0; i < collectablesArray.Length; i++) {
-		 	int removeIndex = Random.Range(0, tmpList.Count);
-			collectablesArray[i] = (GameObject)tmpList[removeIndex];
-			tmpList.Remove(tmpList[removeIndex]);
+		 	int removeIndex = Random.Range(0, remaining.Count);
+			collectablesArray[i] = (GameObject)remaining[removeIndex];
+			remaining.Remove(remaining[removeIndex]);
 		}
-		for(int i = 0; i < tmpList.Count; i++) {
-			GameObject gObj = (GameObject)tmpList[i];
-			Destroy(gObj);
+		for(int i = 0; i < remaining.Count; i++) {
+			Destroy((GameObject)remaining[i]);
 		}
 	} 
 	

@@ -27,8 +27,7 @@ public class EigMision2Engine : EigMision1Engine {
 	/// </summary>
 	public override void activateCollectableItems() {
 		for(int i = 0; i < collectablesArray.Length; i++) {
-			Collectable tmp = collectablesArray[i].GetComponentInChildren<Collectable>();
-			tmp.activateCollectable();
+			collectablesArray[i].GetComponentInChildren<Collectable>().activateCollectable();
 		}
 	}
 	
@@ -59,13 +58,13 @@ public class EigMision2Engine : EigMision1Engine {
 	}
 	
 	public int getPeopleNumber() { 
-		int output = 0;
+		int count = 0;
 		for(int i = 0; i < taxiDeliveringItems.Length; i++) {
 			if(taxiDeliveringItems[i] != null) {
-				output++;
+				count++;
 			}
 		}
-		return output;
+		return count;
 	}
 	
 	public bool anyPeopleRemained() {
@@ -79,8 +78,8 @@ public class EigMision2Engine : EigMision1Engine {
 	public void activatePeople() {
 		for(int i = 0; i < taxiDeliveringItems.Length; i++) {
 			if(taxiDeliveringItems[i] != null) {
-				TaxiDeliveredItem tdo = taxiDeliveringItems[i].GetComponent<TaxiDeliveredItem>();
-				tdo.activateCollectable();
+				TaxiDeliveredItem passenger = taxiDeliveringItems[i].GetComponent<TaxiDeliveredItem>();
+				passenger.activateCollectable();
 			} 
 		}
 		copyPeopleToCollectableArray();
@@ -92,8 +91,8 @@ public class EigMision2Engine : EigMision1Engine {
 	public void deactivatePeople() {
 		for(int i = 0; i < taxiDeliveringItems.Length; i++) {
 			if(taxiDeliveringItems[i] != null) {
-				TaxiDeliveredItem tdo = taxiDeliveringItems[i].GetComponent<TaxiDeliveredItem>();
-				tdo.disableCollectable();
+				TaxiDeliveredItem passenger = taxiDeliveringItems[i].GetComponent<TaxiDeliveredItem>();
+				passenger.disableCollectable();
 			} 
 		}
 	}
@@ -101,18 +100,18 @@ public class EigMision2Engine : EigMision1Engine {
 	/// <summary>
 	/// Stores the offered ride; nothing starts until handleRaceConfirmed is called.
 	/// </summary>
-	public void setPersonAndDestinationForInfoShow(TaxiDeliveredItem tdo, DestinationColliderScript cst) {
-		currentDeliveredItem = tdo;
-		expectedDestination = cst;
-		mission2GUI.displayRaceQuestion(tdo.isPersonWoman(), cst.deliveringPrize, cst.deliveringTime, cst.deliveringPenlaty);
+	public void setPersonAndDestinationForInfoShow(TaxiDeliveredItem passenger, DestinationColliderScript destination) {
+		currentDeliveredItem = passenger;
+		expectedDestination = destination;
+		mission2GUI.displayRaceQuestion(passenger.isPersonWoman(), destination.deliveringPrize, destination.deliveringTime, destination.deliveringPenlaty);
 	}
 	
 	public float getRemainingTime() {
 		return remainingTime;
 	}
 	
-	public void  setRemainingTime(float tt) {
-		remainingTime = tt;
+	public void  setRemainingTime(float time) {
+		remainingTime = time;
 	}
 	
 	/// <summary>
@@ -130,10 +129,10 @@ public class EigMision2Engine : EigMision1Engine {
 		return expectedDestination != null;
 	}
 	
-	private void addDestinationToMap(GameObject obj) {
+	private void addDestinationToMap(GameObject destination) {
 		// The map then shows only the destination while a ride is running.
 		collectablesArray = new GameObject[1];
-		collectablesArray[0] = obj;
+		collectablesArray[0] = destination;
 		if(guiMap != null) {
 			guiMap.initMapPoints();
 		}

@@ -134,8 +134,8 @@ public class EigMision3Engine : EigRaceEngine {
 		makeCarKinematic(true);
 	}
 	
-	private void makeCarKinematic(bool flag) {
-		playerCar.rigidbody.isKinematic = flag;
+	private void makeCarKinematic(bool isKinematic) {
+		playerCar.rigidbody.isKinematic = isKinematic;
 	}
 	
 	/// <summary>

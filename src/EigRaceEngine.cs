@@ -120,26 +120,26 @@ public class EigRaceEngine : MonoBehaviour
 	protected virtual void putPlayerOnSpawnPoint()
 	{
 		//the spawn position has to destoryed- otherwise cab reuse issues
-		GameObject destroyOldCarInstance = GameObject.FindWithTag("Player");
-		if(destroyOldCarInstance != null)
+		GameObject oldCar = GameObject.FindWithTag("Player");
+		if(oldCar != null)
 		{
-			Destroy(destroyOldCarInstance);
+			Destroy(oldCar);
 		}
 
-		GameObject gameObject = gameManager.getCurrentPlayerCar();
-		playerCar = Instantiate(gameObject, playersCarSpawnPoint.transform.position,  
+		GameObject carPrefab = gameManager.getCurrentPlayerCar();
+		playerCar = Instantiate(carPrefab, playersCarSpawnPoint.transform.position,  
 		                                    playersCarSpawnPoint.transform.rotation) as GameObject;
 		EigCar eigCar = playerCar.GetComponent<EigCar>();
 		//copy all parts from car - so new can have modified parts properties
-		eigCar.copyPartsFromCar(gameObject.GetComponent<EigCar>());
+		eigCar.copyPartsFromCar(carPrefab.GetComponent<EigCar>());
 
 
 		playersCarSpawnPoint.active = false;
 		//assign new car to camera
-		GameObject camera = GameObject.Find("Camera");
-		if(camera != null)
+		GameObject cameraObject = GameObject.Find("Camera");
+		if(cameraObject != null)
 		{
-			camera.GetComponent<SmoothFollow>().setTarget(playerCar.transform);
+			cameraObject.GetComponent<SmoothFollow>().setTarget(playerCar.transform);
 		}
 		//assing to prepositioned transform
 		lastCheckpointPosition = playersCarSpawnPoint.transform.position;
@@ -148,33 +148,33 @@ public class EigRaceEngine : MonoBehaviour
 
 	protected void loadCameraSettings()
 	{
-		CameraSettings cmSets = new CameraSettings(5, 1, 3, false);
-		cameraSettings.Add(cmSets);
+		CameraSettings settings = new CameraSettings(5, 1, 3, false);
+		cameraSettings.Add(settings);
 
-		cmSets = new CameraSettings(10, 3, 3, false);
-		cameraSettings.Add(cmSets);
+		settings = new CameraSettings(10, 3, 3, false);
+		cameraSettings.Add(settings);
 
-		cmSets = new CameraSettings(5, 0.2f, 10, true);
-		cameraSettings.Add(cmSets);
+		settings = new CameraSettings(5, 0.2f, 10, true);
+		cameraSettings.Add(settings);
 
-		cmSets = new CameraSettings(6, 0.5f, 0.4f, false);
-		cameraSettings.Add(cmSets);
+		settings = new CameraSettings(6, 0.5f, 0.4f, false);
+		cameraSettings.Add(settings);
 
-		cmSets = new CameraSettings(5, 10, 3, false);
-		cameraSettings.Add(cmSets);
+		settings = new CameraSettings(5, 10, 3, false);
+		cameraSettings.Add(settings);
 
-		cmSets = new CameraSettings(10, 20, 3, false);
-		cameraSettings.Add(cmSets);
+		settings = new CameraSettings(10, 20, 3, false);
+		cameraSettings.Add(settings);
 
-		cmSets = new CameraSettings(10, 10, 3, false);
-		cameraSettings.Add(cmSets);
+		settings = new CameraSettings(10, 10, 3, false);
+		cameraSettings.Add(settings);
 		
 		// The first call moves the index from -1 to 0, so the race starts with the first camera
 		// preset.
 		changeCamera();
 
-		GameObject controllerCross = (GameObject) Instantiate(gameManager.gameControllerCrosshairPrefab);
-		controllerCrosshair = controllerCross.GetComponent<ControllerCrosshair>();
+		GameObject crosshairObject = (GameObject) Instantiate(gameManager.gameControllerCrosshairPrefab);
+		controllerCrosshair = crosshairObject.GetComponent<ControllerCrosshair>();
 		controllerCrosshair.setListener(this.gameObject);
 	}
 
@@ -188,8 +188,8 @@ public class EigRaceEngine : MonoBehaviour
 
 		if(camera != null)
 		{
-			CameraSettings camSets = getNextCameraSettings();
-			camera.GetComponent<SmoothFollow>().switchCameraValues(camSets.distance, camSets.height, camSets.rotationDamping, camSets.insideCamera);
+			CameraSettings settings = getNextCameraSettings();
+			camera.GetComponent<SmoothFollow>().switchCameraValues(settings.distance, settings.height, settings.rotationDamping, settings.insideCamera);
 		}
 	}
 
@@ -213,11 +213,11 @@ public class EigRaceEngine : MonoBehaviour
 		//deactivate all checkpoints, player must pass all
 		for (int i =  checkpointsArray.Length - 1; i > 0 ; i --)
 		{
-			EigCheckpoint checkpoint = (EigCheckpoint) checkpointsArray[i].GetComponentInChildren<EigCheckpoint>();
+			EigCheckpoint checkpoint = checkpointsArray[i].GetComponentInChildren<EigCheckpoint>();
 			checkpoint.deactivateCheckpoint();
 		}
-		EigFinish finishlive = (EigFinish) finish.GetComponentInChildren<EigFinish>();
-		finishlive.deactivateFinish();
+		EigFinish finishScript = finish.GetComponentInChildren<EigFinish>();
+		finishScript.deactivateFinish();
 
 		//activate first 
 		activateNextCheckpoint();
@@ -287,16 +287,16 @@ public class EigRaceEngine : MonoBehaviour
 		if(currentCheckpoint <= checkpointsArray.Length)
 		{
 			//current checkpoint becomes active
-			EigCheckpoint checkpoint = (EigCheckpoint) checkpointsArray[currentCheckpoint - 1].GetComponentInChildren<EigCheckpoint>();
+			EigCheckpoint checkpoint = checkpointsArray[currentCheckpoint - 1].GetComponentInChildren<EigCheckpoint>();
 			checkpoint.activateCheckpoint();
 			
 		}else
 		{
 			//last one is finish
-			EigFinish finishlive = (EigFinish) finish.GetComponentInChildren<EigFinish>();
-			if(finishlive != null)
+			EigFinish finishScript = finish.GetComponentInChildren<EigFinish>();
+			if(finishScript != null)
 			{
-				finishlive.activateFinish();
+				finishScript.activateFinish();
 			}
 		}
 
@@ -475,28 +475,26 @@ public class EigRaceEngine : MonoBehaviour
 		public float rotationDamping;
 		public bool insideCamera;
 
-		public CameraSettings(float d, float h, float r, bool ins)
+		public CameraSettings(float distance, float height, float rotationDamping, bool insideCamera)
 		{
-			distance = d;
-			height = h;
-			rotationDamping = r;
-			insideCamera = ins;
+			this.distance = distance;
+			this.height = height;
+			this.rotationDamping = rotationDamping;
+			this.insideCamera = insideCamera;
 		}
 	}
 
 	public void initPrize(int prizeIndex, TimeoutHappenHandler toHandleAfter)
 	{
 		//take the prefab
-		GameObject mainEigMapPrizePrefab = gameManager.prizePrefab;
-		GameObject camera = GameObject.Find("Camera");
-		Vector3 outVector =  Vector3.forward;
+		GameObject prizePrefab = gameManager.prizePrefab;
+		GameObject cameraObject = GameObject.Find("Camera");
 		//one unit far
-		Vector3 outValue = outVector * prizeDistance;
-		prizeDestPos = outValue;
+		prizeDestPos = Vector3.forward * prizeDistance;
 		Vector3 initPosition = prizeDestPos + Vector3.up * prizeDistance;
-		GameObject mapPrizeInst = (GameObject) Instantiate(mainEigMapPrizePrefab, initPosition, Quaternion.identity);
+		GameObject prizeInstance = (GameObject) Instantiate(prizePrefab, initPosition, Quaternion.identity);
 		//assing correct price
-		GameObject cupObject = mapPrizeInst.transform.Find("prize_cup").gameObject;
+		GameObject cupObject = prizeInstance.transform.Find("prize_cup").gameObject;
 		EigMapPrizeCup cupPrize = cupObject.GetComponent<EigMapPrizeCup>();
 		//set right model for prize
 		switch (prizeIndex) 
@@ -509,12 +507,12 @@ public class EigRaceEngine : MonoBehaviour
 					break;
 		}
 		
-		mapPrizeInst.name = "Prize";
-		mapPrizeInst.transform.parent = camera.transform;
+		prizeInstance.name = "Prize";
+		prizeInstance.transform.parent = cameraObject.transform;
 		//must be in local pos
-		mapPrizeInst.transform.localPosition = initPosition;
-		mapPrizeInst.transform.localRotation = Quaternion.identity;
-		prizeObject = mapPrizeInst;
+		prizeInstance.transform.localPosition = initPosition;
+		prizeInstance.transform.localRotation = Quaternion.identity;
+		prizeObject = prizeInstance;
 		showPrize = true;
 		//It starts destroy after some time
 		StartCoroutine(toHandleAfter());

@@ -45,7 +45,7 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 {
 	protected EigMision2Engine mision2Engine;
 	protected bool isDelivering;
-	protected IntroInfo qs;
+	protected IntroInfo dialog;
 	int alreadyCollected;
 	string missionInfo = "With such nice car you can try acting as a taxi driver.\n\n Take people to desitnations they want, but be careful - if you are too slow you will pay for that";
 	//num of items to prize coresponding to gold, silver, bronze, if lower - then nothing
@@ -72,9 +72,9 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 	{
 		updateLogic();
 
-		if(qs != null)
+		if(dialog != null)
 		{
-			qs.updateLocation();
+			dialog.updateLocation();
 		}
 	}
 
@@ -85,17 +85,17 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 
 		if(!loading)
 		{
-			if(qs != null && !qs.isHidden())
+			if(dialog != null && !dialog.isHidden())
 			{
-				qs.render();
+				dialog.render();
 			}
 		}
 	}
 
-	public void displayRaceQuestion(bool isPersonWoman, float deliveringPrize, float deliveringTime, float deliveringPenlaty)
+	public void displayRaceQuestion(bool isPersonWoman, float deliveringPrize, float deliveringTime, float deliveringPenalty)
 	{
-		string personSex = isPersonWoman ? "She ": "He ";
-		string personsSex = isPersonWoman ? "her": "him";
+		string subjectPronoun = isPersonWoman ? "She ": "He ";
+		string objectPronoun = isPersonWoman ? "her": "him";
 
 		// The first test is on the prize and the second on the time, so a prize over 300 counts as
 		// "far" whatever the time.
@@ -111,20 +111,20 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 			range = "near";
 		}
 		
-		string question = personSex + "is asking you to take " + personsSex + " to some " + range + " place within " + deliveringTime + " seconds.\n\n";
-		question += personSex + "will pay you " + deliveringPrize + " dollars\n but if you fail you will pay " 
-			            + personsSex + " " + deliveringPenlaty + ".\n\nAre you in?";
+		string question = subjectPronoun + "is asking you to take " + objectPronoun + " to some " + range + " place within " + deliveringTime + " seconds.\n\n";
+		question += subjectPronoun + "will pay you " + deliveringPrize + " dollars\n but if you fail you will pay " 
+			            + objectPronoun + " " + deliveringPenalty + ".\n\nAre you in?";
 
-		qs = new QuestionDialog("GO!", "NOT THIS TIME", new ActionClickHandler(onYes), new ActionClickHandler(onNo),
+		dialog = new QuestionDialog("GO!", "NOT THIS TIME", new ActionClickHandler(onYes), new ActionClickHandler(onNo),
 		                gameManager.infoBoxMultiResSkin, question);
-		qs.show();
+		dialog.show();
 		// The game stays paused until the player picks an answer, and both answers unpause it.
 		raceEngineScript.pauseGame();
 	}
 	
 	private void onYes()
 	{
-		qs.hide();
+		dialog.hide();
 		mision2Engine.handleRaceConfirmed();
 		raceEngineScript.unpauseGame();
 		isDelivering = true;
@@ -132,7 +132,7 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 	
 	private void onNo()
 	{
-		qs.hide();
+		dialog.hide();
 		mision2Engine.handleRaceRefused();
 		raceEngineScript.unpauseGame();
 	}
@@ -158,13 +158,13 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 		alreadyCollected ++;
 		if(isNextDeliveringPossible)
 		{
-			qs = new QuestionDialog("DO NEXT JOB",  "END RACE", new ActionClickHandler(onNextRace), new ActionClickHandler(onRaceEnd), 
+			dialog = new QuestionDialog("DO NEXT JOB",  "END RACE", new ActionClickHandler(onNextRace), new ActionClickHandler(onRaceEnd), 
 		                gameManager.infoBoxMultiResSkin, winInfo);
-			qs.show();
+			dialog.show();
 		}else
 		{
-			qs = new IntroInfo(gameManager.infoBoxMultiResSkin, winInfo + "\n\nThere are no more people in this area, so let's return to the parking lot.");
-			qs.addRendererAction("END RACE", new ActionClickHandler(onRaceEnd), true);
+			dialog = new IntroInfo(gameManager.infoBoxMultiResSkin, winInfo + "\n\nThere are no more people in this area, so let's return to the parking lot.");
+			dialog.addRendererAction("END RACE", new ActionClickHandler(onRaceEnd), true);
 
 			//knock the prizes init here, because stunt challenge can still have finish where prizes are checked
 			if(alreadyCollected >= toPrizeNumber[2])
@@ -174,7 +174,7 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 				raceEngineScript.initPrize(indexForPrize, new TimeoutHappenHandler(scheduleRaceEnded));
 			}else
 			{
-				qs.show();
+				dialog.show();
 			}
 		}
 		raceEngineScript.playEndRaceApplause();
@@ -189,7 +189,7 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 	protected IEnumerator scheduleRaceEnded()
 	{
 		yield return new WaitForSeconds(2.0f);
-		qs.show();
+		dialog.show();
 	}
 
 	public void handleDeliveringFailed(float deliveringPenalty)
@@ -201,12 +201,12 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 		isDelivering = false;
 		if(isNextDeliveringPossible)
 		{
-			qs = new QuestionDialog("TRY NEXT JOB", "END RACE", new ActionClickHandler(onNextRace), new ActionClickHandler(onRaceEnd), 
+			dialog = new QuestionDialog("TRY NEXT JOB", "END RACE", new ActionClickHandler(onNextRace), new ActionClickHandler(onRaceEnd), 
 			                gameManager.infoBoxMultiResSkin, loseInfo);
 		}else
 		{
-			qs = new IntroInfo(gameManager.infoBoxMultiResSkin, loseInfo + "\n\nThere are no more people in this area, so let's return to the parking lot.");
-			qs.addRendererAction("END RACE", new ActionClickHandler(onRaceEnd), true);
+			dialog = new IntroInfo(gameManager.infoBoxMultiResSkin, loseInfo + "\n\nThere are no more people in this area, so let's return to the parking lot.");
+			dialog.addRendererAction("END RACE", new ActionClickHandler(onRaceEnd), true);
 
 			//knock the prizes init here, because stunt challenge can still have finish where prizes are checked
 			if(alreadyCollected >= toPrizeNumber[2])
@@ -219,12 +219,12 @@ public class EigRaceGUIMision2 : EIGRaceGUI
 				return;
 			}
 		}
-		qs.show();
+		dialog.show();
 	}
 
 	private void onNextRace()
 	{
-		qs.hide();
+		dialog.hide();
 		mision2Engine.activatePeople();
 	}
 
@@ -295,8 +295,8 @@ public class EigRaceGUIMision3 : EIGRaceGUI
 			lastPlayerTimeString = "\nYour best jump: " + mision3Engine.getBestJumpResult().ToString("0.0000") + " meters";
 			if(raceEngineScript.getRaceTime() > 0f)
 			{
-				string bestTimeString =  "\nLast Jump: " + mision3Engine.getJumpResult().ToString("0.0000") + " meters!";
-				lastPlayerTimeString = bestTimeString + lastPlayerTimeString;
+				string lastJumpString =  "\nLast Jump: " + mision3Engine.getJumpResult().ToString("0.0000") + " meters!";
+				lastPlayerTimeString = lastJumpString + lastPlayerTimeString;
 			}
 		}else
 		{
@@ -383,37 +383,37 @@ public class EigRaceGUIMision4 : EIGRaceGUI
 	
 public class EigRaceGUIOpponentsRace : EIGRaceGUI 
 {
-	protected OpponentsRaceEngine opsRaceEngine;
+	protected OpponentsRaceEngine opponentsRaceEngine;
 
 	public string toCollectItemGUICaption = "Position"; 
 	
 	void Start () 
 	{
-		opsRaceEngine = GetComponent<OpponentsRaceEngine>();
+		opponentsRaceEngine = GetComponent<OpponentsRaceEngine>();
 		initComponents();
 	}
 	
 	protected override string getCheckPointInfoString()
 	{
-		return toCollectItemGUICaption + " " + opsRaceEngine.getCurrentPosition() +  "/" + opsRaceEngine.getRacersNumber();
+		return toCollectItemGUICaption + " " + opponentsRaceEngine.getCurrentPosition() +  "/" + opponentsRaceEngine.getRacersNumber();
 	}
 	
 	protected override string prepareRaceStartInfoMessage()
 	{
 		string raceInfo = string.Empty;
 
-		if(opsRaceEngine.raceMode == RaceMode.HEAD_TO_HEAD)
+		if(opponentsRaceEngine.raceMode == RaceMode.HEAD_TO_HEAD)
 		{
 			raceInfo = raceTitle + "\n\n" + "You are going to take part in head to head race.\nRules are simple - winner takes the loser's car.\nAre you sure you want to proceed?";
-		}else if(opsRaceEngine.raceMode == RaceMode.NORMAL)
+		}else if(opponentsRaceEngine.raceMode == RaceMode.NORMAL)
 		{
-			raceInfo = raceTitle + "\n\n" + "Show who is the best driver in this area.\n\nPrizes are:\n1st place: " + opsRaceEngine.goldPrize + 
-									" dollars\n2nd place: " + opsRaceEngine.silverPrize +  
-										" dollars\n3rd place: " + opsRaceEngine.bronzePrize + " dollars";
-		}else if(opsRaceEngine.raceMode == RaceMode.HEAD_TO_HEAD_FOR_MONEY)
+			raceInfo = raceTitle + "\n\n" + "Show who is the best driver in this area.\n\nPrizes are:\n1st place: " + opponentsRaceEngine.goldPrize + 
+									" dollars\n2nd place: " + opponentsRaceEngine.silverPrize +  
+										" dollars\n3rd place: " + opponentsRaceEngine.bronzePrize + " dollars";
+		}else if(opponentsRaceEngine.raceMode == RaceMode.HEAD_TO_HEAD_FOR_MONEY)
 		{
 			raceInfo = raceTitle + "\n\n" + "You will race against one fast driver.\nThe winner takes loser's money, so watch out!\n\nYou can win or lose " +
-							 opsRaceEngine.goldPrize + " dollars\n\nAre you in?";
+							 opponentsRaceEngine.goldPrize + " dollars\n\nAre you in?";
 		}
 		
 		// When there is a prize text from the last race, it goes in front of the mode description.

@@ -38,7 +38,7 @@ public class JumpVehiclesRaceEngine : EigRaceEngine
 	
 	/// <summary>
 	/// Cars are laid out in a straight line, car i at spawn + i*(second spawn - spawn); the landing
-	/// jumper goes one step past the last car. With 5 cars it sits at spawn + 5*dist.
+	/// jumper goes one step past the last car. With 5 cars it sits at spawn + 5*carSpacing.
 	/// </summary>
 	protected void createOpponents(int number){
 		obstacleCars =  new ArrayList();
@@ -46,36 +46,35 @@ public class JumpVehiclesRaceEngine : EigRaceEngine
         // rows pile up.
         destroyOldCars();
         
-        Vector3 dist = obstacleSecondSpawnPoint.transform.position - obstacleSpawnPoint.transform.position;
+        Vector3 carSpacing = obstacleSecondSpawnPoint.transform.position - obstacleSpawnPoint.transform.position;
        
         int i;
 		for (i=0; i<number; i++){
             
             int randomCarIndex = UnityEngine.Random.Range(0, allowedOpponentsCars.Length);            
-		    GameObject opp = allowedOpponentsCars[randomCarIndex];
+		    GameObject carPrefab = allowedOpponentsCars[randomCarIndex];
 			
-            Vector3 inst = obstacleSpawnPoint.transform.position + ((float)(i)*dist);
+            Vector3 spawnPosition = obstacleSpawnPoint.transform.position + (i * carSpacing);
             
-			GameObject newCar;
-			newCar = (GameObject)Instantiate(opp, inst, obstacleSpawnPoint.transform.rotation);
+			GameObject newCar = (GameObject)Instantiate(carPrefab, spawnPosition, obstacleSpawnPoint.transform.rotation);
 			obstacleCars.Add(newCar);
 		}
 
         // Uses i after the loop, which equals number, so the jumper lands just beyond the row.
-        movedJumper.transform.position = obstacleSpawnPoint.transform.position + ((float)(i) * dist);
+        movedJumper.transform.position = obstacleSpawnPoint.transform.position + ((float)(i) * carSpacing);
 		// The spawn markers are hidden after spawning, but their transforms are still read on
 		// later calls.
 		obstacleSpawnPoint.active = false;
         obstacleSecondSpawnPoint.active = false;
         GameObject failCollider = GameObject.Find("FailJumpCollider");
         if(failCollider != null) {
-            Vector3 scaleFailVec = failCollider.transform.localScale;
+            Vector3 failScale = failCollider.transform.localScale;
             // Stretches the fail collider along x to span from the first spawn point to the
             // landing jumper.
             float failDist = movedJumper.transform.position.x - obstacleSpawnPoint.transform.position.x;
-            failCollider.transform.localScale = new Vector3(failDist, scaleFailVec.y, scaleFailVec.z);
-            // Centre is half of dist plus both jumper positions.
-            failCollider.transform.position = 0.5f * (dist + movedJumper.transform.position + firstJumper.transform.position);
+            failCollider.transform.localScale = new Vector3(failDist, failScale.y, failScale.z);
+            // Centre is half of carSpacing plus both jumper positions.
+            failCollider.transform.position = 0.5f * (carSpacing + movedJumper.transform.position + firstJumper.transform.position);
         }
 	}
     public bool prevJumpSuccess()
@@ -143,7 +142,7 @@ public class JumpVehiclesRaceEngine : EigRaceEngine
 		// Records grow with the car count, so a higher count is better; zero means no record yet.
 		if(bestJumpResult < currentObstaclesNumber || bestJumpResult == 0)
 		{
-			bestJumpResult = (float)currentObstaclesNumber;
+			bestJumpResult = currentObstaclesNumber;
 			gameManager.storeLocalRecord(trackId, currentObstaclesNumber);
 			// The leaderboard gets the count divided by 100, e.g. 15 cars posts 0.15.
 			gameManager.postTrackResult(leaderboardId, bestJumpResult/100);
@@ -160,7 +159,7 @@ public class JumpVehiclesRaceEngine : EigRaceEngine
         yield return new WaitForSeconds(1.0f);
 
         int scoreToAdd = 0;
-        Debug.Log("[EigMision3Engine] Check race prizes called");
+        Debug.Log("[JumpVehiclesRaceEngine] Check race prizes called");
         prizeInfo = string.Empty;
         // Exact matches only, so a row that passes a prize count by more than one step never pays
         // that prize.

@@ -40,13 +40,13 @@ public class JumpVehiclesRaceGUI : EIGRaceGUI
 	protected override string prepareRaceStartInfoMessage()
 	{
 		int initialCars = raceJumpEngine.getInitialCarsNumber();
-		int prevJumpLength = raceJumpEngine.getPrevCarsNumber();
+		int prevCars = raceJumpEngine.getPrevCarsNumber();
         int currentCars = raceJumpEngine.getCurrentCarsNumber();
 		
 		string message = raceTitle + "\n\n";
 		// Before the first jump the previous count is below the initial one, so no praise is
 		// shown.
-		if(raceJumpEngine.prevJumpSuccess() && prevJumpLength >= initialCars)
+		if(raceJumpEngine.prevJumpSuccess() && prevCars >= initialCars)
 		{
             // An empty prize text means the landing earned no prize at this count.
             if (raceJumpEngine.getPrizeInfo() == String.Empty)
@@ -61,9 +61,9 @@ public class JumpVehiclesRaceGUI : EIGRaceGUI
             message += "That wasn't a good jump actually,\n but maybe you would try once more?\n\n";
         }
 
-        if (prevJumpLength >= initialCars)
+        if (prevCars >= initialCars)
 		{
-			message += "You already jumped over " + prevJumpLength + " cars.\n"
+			message += "You already jumped over " + prevCars + " cars.\n"
 			+"Now you need to jump over "+ currentCars + " cars.\n\n"
 			+ "Would you like to coninue?";
 		}

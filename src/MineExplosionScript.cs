@@ -28,14 +28,14 @@ public class MineExplosionScript : MonoBehaviour {
         StartCoroutine (activateMine (0.3f));
 	}
 
-    private IEnumerator activateMine(float tt) {
-        yield return new WaitForSeconds(tt);
+    private IEnumerator activateMine(float delay) {
+        yield return new WaitForSeconds(delay);
         mineActive = true;
     }
 	
-	void OnTriggerEnter(Collider collid) {
+	void OnTriggerEnter(Collider other) {
         // Only colliders on layer 8 can set the mine off; all other layers are ignored.
-        if (collid.gameObject.layer == 8)
+        if (other.gameObject.layer == 8)
         {
             if (mineActive)
             {
@@ -43,17 +43,17 @@ public class MineExplosionScript : MonoBehaviour {
                 // Cleared before exploding so a second trigger contact in the same window cannot
                 // explode it twice.
                 mineActive = false;
-                handleExplosion(collid.gameObject);
+                handleExplosion(other.gameObject);
             }
         }
 	}
 
-    protected void handleExplosion(GameObject gameObj)
+    protected void handleExplosion(GameObject hitObject)
     {
-        GameObject expl = (GameObject)GameObject.Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+        GameObject explosion = (GameObject)GameObject.Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         // Parented to the mine, so the explosion is destroyed with it two seconds later.
-        expl.transform.parent = transform;
-        expl.transform.localPosition = Vector3.zero;
+        explosion.transform.parent = transform;
+        explosion.transform.localPosition = Vector3.zero;
 
         animator.enabled = false;
         foreach (Renderer r in mineRenderers)
@@ -64,7 +64,7 @@ public class MineExplosionScript : MonoBehaviour {
         // The delay lets the explosion play out before the mine object is removed.
         Destroy(mineObject, 2);
 
-        GenericCar car = getCarInParent(gameObj.transform);
+        GenericCar car = getCarInParent(hitObject.transform);
         if (car != null)
         {
             // The force passed is strength times 10000, e.g. 30 gives 300000.

@@ -48,23 +48,23 @@ public class OpponentsRaceEngine : EigRaceEngine
         if (currentRaceState == RaceStateEnum.started)
         {
             currentPosition = 1;
-            GameObject nextCheck = null;
+            GameObject nextCheckpoint = null;
             
             // currentCheckpoint is 1-based; beyond the last checkpoint the target is the finish.
             if (currentCheckpoint <=checkpointsArray.Length)
             {
-                nextCheck = checkpointsArray[currentCheckpoint-1];
+                nextCheckpoint = checkpointsArray[currentCheckpoint-1];
             
             } else {
-                   nextCheck = finish;
+                   nextCheckpoint = finish;
             }
             
-            float playerDist = Vector3.Distance(playerCar.transform.position, nextCheck.transform.position);
+            float playerDist = Vector3.Distance(playerCar.transform.position, nextCheckpoint.transform.position);
             
-            float otherDist = 0f;   
-            foreach(AICar copp in opponentsCars)
+            float opponentDist = 0f;   
+            foreach(AICar opponent in opponentsCars)
             {
-                if(copp.passedCheckpoint(nextCheck))
+                if(opponent.passedCheckpoint(nextCheckpoint))
                 {
                     currentPosition++;
                     continue;
@@ -73,13 +73,13 @@ public class OpponentsRaceEngine : EigRaceEngine
                 // Opponents that have not passed the player's previous checkpoint are still behind
                 // and are skipped.
                 if(currentCheckpoint >1 && currentCheckpoint < (checkpointsArray.Length+2) 
-                   && !copp.passedCheckpoint(checkpointsArray[currentCheckpoint-2]))
+                   && !opponent.passedCheckpoint(checkpointsArray[currentCheckpoint-2]))
                 {
                     continue;
                 }
                 
-                otherDist = Vector3.Distance(copp.gameObject.transform.position, nextCheck.transform.position);
-                if(playerDist > otherDist)
+                opponentDist = Vector3.Distance(opponent.gameObject.transform.position, nextCheckpoint.transform.position);
+                if(playerDist > opponentDist)
                 {
                     currentPosition++;
                 }   
@@ -96,20 +96,20 @@ public class OpponentsRaceEngine : EigRaceEngine
 		opponentsFiltered = new ArrayList();
         for (int i=0; i<allowedOpponentsCars.Length; i++)
         {
-            CarItem aci = allowedOpponentsCars[i].GetComponent<CarItem>();
-            if (aci != null && 
-                playerCar.GetComponent<CarItem>().id != aci.id)
+            CarItem carItem = allowedOpponentsCars[i].GetComponent<CarItem>();
+            if (carItem != null && 
+                playerCar.GetComponent<CarItem>().id != carItem.id)
             {
                 opponentsFiltered.Add(allowedOpponentsCars[i]);
             }
         }
-        ArrayList tmpOpp = new ArrayList();
+        ArrayList spawnedCars = new ArrayList();
         opponentsCars = new AICar[opponentsCarSpawnPoints.Length];
         
 		for (int i=0; i<opponentsCarSpawnPoints.Length; i++){
             
             int randomCarIndex = UnityEngine.Random.Range(0, opponentsFiltered.Count);            
-		    GameObject opp = (GameObject)opponentsFiltered[randomCarIndex];
+		    GameObject carPrefab = (GameObject)opponentsFiltered[randomCarIndex];
             // Once too few cars remain for the remaining spawn points, the picked car stays in the
             // list and may repeat.
             if (opponentsFiltered.Count >= (opponentsCarSpawnPoints.Length - i))
@@ -117,14 +117,13 @@ public class OpponentsRaceEngine : EigRaceEngine
                 opponentsFiltered.RemoveAt(randomCarIndex);
             }
 			
-			GameObject newCar;
-			newCar = (GameObject)Instantiate(opp, opponentsCarSpawnPoints[i].transform.position, opponentsCarSpawnPoints[i].transform.rotation);
+			GameObject newCar = (GameObject)Instantiate(carPrefab, opponentsCarSpawnPoints[i].transform.position, opponentsCarSpawnPoints[i].transform.rotation);
 			opponentsCarSpawnPoints[i].active = false;
-			tmpOpp.Add(newCar);
+			spawnedCars.Add(newCar);
             opponentsCars[i] = newCar.GetComponent<AICar>();
 		}
         // The filtered list is reused to hold the spawned instances.
-        opponentsFiltered = tmpOpp;
+        opponentsFiltered = spawnedCars;
 	}
 	
 	private void clearOpponents(){
@@ -201,7 +200,7 @@ public class OpponentsRaceEngine : EigRaceEngine
         }
 	}
 	
-	private void removeCurrentCar(string mess){
+	private void removeCurrentCar(string message){
 		EIGRaceGUI gui = GetComponent<EIGRaceGUI>();
 		// removePlayerCarById returning false is treated as the player having no car left, which
 		// leads back to parking.
@@ -214,7 +213,7 @@ public class OpponentsRaceEngine : EigRaceEngine
 			onBackClick = new ActionClickHandler(gui.returnToParking);
 		}
 		
-		gui.showMessage(mess, "GO BACK", onBackClick );
+		gui.showMessage(message, "GO BACK", onBackClick );
 		pauseGame();
 	}
 
@@ -223,10 +222,10 @@ public class OpponentsRaceEngine : EigRaceEngine
         GameObject[] opponents = GameObject.FindGameObjectsWithTag("Opponent");
     	
     	if (opponents != null){
-    		foreach (GameObject opp in opponents)
+    		foreach (GameObject opponent in opponents)
     		{
-    			if (opp.GetComponent<AICar>() != null)
-    				opp.GetComponent<AICar>().isCarReady = false;
+    			if (opponent.GetComponent<AICar>() != null)
+    				opponent.GetComponent<AICar>().isCarReady = false;
     		}
 	    }
     }
@@ -238,11 +237,11 @@ public class OpponentsRaceEngine : EigRaceEngine
 	protected virtual string getWonCarString()
 	{
 		string message = "Congratulations!";
-		GameObject opp = System.Array.Find(GameObject.FindGameObjectsWithTag("Opponent"), o => o.GetComponent<CarItem>() != null);
+		GameObject wonCar = System.Array.Find(GameObject.FindGameObjectsWithTag("Opponent"), o => o.GetComponent<CarItem>() != null);
 		
-		if(opp != null)
+		if(wonCar != null)
 		{
-			CarItem ci = opp.GetComponent<CarItem>();
+			CarItem ci = wonCar.GetComponent<CarItem>();
 			if(gameManager.getPlayerCarById(ci.id) == null)
 			{
                 gameManager.addCarById(ci.destPrefabId);

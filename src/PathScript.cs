@@ -188,10 +188,10 @@ public class PathScript : MonoBehaviour {
         if (waypointContainer == null) {
             return;
         }
-        Transform[] wPoints = waypointContainer.GetComponentsInChildren<Transform>();
-        foreach (Transform trans in wPoints) {
-            if (trans != waypointContainer.transform) {
-                waypoints.Add(trans);
+        Transform[] children = waypointContainer.GetComponentsInChildren<Transform>();
+        foreach (Transform child in children) {
+            if (child != waypointContainer.transform) {
+                waypoints.Add(child);
             }
         }
     }

@@ -13,9 +13,9 @@ public class SmoothFollow : MonoBehaviour {
 	public float rotationDamping = 3f;
 	public bool insideCamera = false;
 	
-	public void setTarget(Transform t)
+	public void setTarget(Transform newTarget)
 	{
-		target = t;
+		target = newTarget;
 	}
 	
 	public void switchCameraValues(float distance, float height, float rotationDamping, bool insideCamera)
