@@ -8,7 +8,7 @@ public static class Prefabs
 	// Child name that GenericCar.GUN_MOUNT_POINT_ELEMENT_NAME (protected) looks for.
 	const string GUN_MOUNT = "GunMountPoint";
 	/// <summary>Gun rays hit the default layer (props, monsters) and layer 8 (cars).</summary>
-	public const int HIT_LAYERS = (1 << 0) | (1 << 8);
+	public const int HIT_LAYERS = (1 << 0) | (1 << CAR_LAYER);
 	public const int CAR_LAYER = 8;
 
 	public static GameObject gameManager;

@@ -50,7 +50,7 @@ public static class Tracks
 		new Location(10, "HEAD TO HEAD", "One fast driver, one race: the winner takes the loser's car.", id => opponents(id, RaceMode.HEAD_TO_HEAD, false)),
 		new Location(11, "CHAMPIONS' ROAD", "A time race for drivers with a few cups.", timeRace) { requiredGold = 2, requiredSilver = 1, requiredBronze = 1, dragWheel = true },
 		new Location(12, "ONE SHOT RACE", "A time race you can win only once.", timeRace) { singleRace = true },
-		// Three more time races make the 16 gold cups that GameManagerScript.hasAllGolden wants.
+		// With these three time races the map holds the 16 gold cups that GameManagerScript.hasAllGolden wants.
 		new Location(13, "HARBOUR RUN", "A time race along the docks.", timeRace),
 		new Location(14, "DESERT RUN", "A time race across the dunes.", timeRace),
 		new Location(15, "NIGHT RUN", "A time race through the sleeping town.", timeRace),
@@ -66,8 +66,7 @@ public static class Tracks
 		EngineHost.registerLevel(2, map);
 		foreach (Location l in locations)
 		{
-			Location loc = l;
-			if (loc.build != null) EngineHost.registerLevel(3 + loc.levelId, () => loc.build(loc.levelId));
+			if (l.build != null) EngineHost.registerLevel(3 + l.levelId, () => l.build(l.levelId));
 		}
 	}
 

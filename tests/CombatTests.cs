@@ -178,7 +178,6 @@ public class CombatTests
 	{
 		newGame(false);
 		OpponentsRaceEngine e = race(1);
-		GameObject opp = opponents[0].gameObject;
 		string[] infos = { "You are first!\nGold Prize! You get 200 S", "You are second!\nSilver Prize! You get 100 S", "You are third!\nBronze Prize! You get 50 S", "Great race!" };
 		int[] prizes = { 200, 100, 50, 0 };
 		for (int place = 0; place < 4; place++)

@@ -40,7 +40,7 @@ public class MissionTests
 	[Fact]
 	public void jumpCountsGivePrizesOnlyAtTheirCountAndTheRecordKeepsTheBest()
 	{
-		// A record of 8 cars saved by an earlier session.
+		// A record of 8 cars saved by an earlier game.
 		open(3, false, () => PlayerPrefs.SetFloat("TRACK_BESTTIME3", 8));
 		JumpVehiclesRaceEngine e = engine.GetComponent<JumpVehiclesRaceEngine>();
 		int[] prizes = new int[11];

@@ -123,8 +123,8 @@ public class RaceTests
 		Assert.True(car.up.y > 0.99f && car.forward.z > 0.99f);
 		Play.run("ouya U", "click CONTROLS", "click STEERING WHEEL", "slider 8", "click BACK");
 		Assert.Equal(SteeringMethod.STEERING_WHEEL, Play.gm.getSteeringMethod());
-		Assert.Equal(1, PlayerPrefs.GetInt("CURRENT_CONTROL_ID"));
-		Assert.Equal(0.8f, PlayerPrefs.GetFloat("SENSITIVITY1"), 3);
+		Assert.Equal((int)SteeringMethod.STEERING_WHEEL, PlayerPrefs.GetInt("CURRENT_CONTROL_ID"));
+		Assert.Equal(0.8f, PlayerPrefs.GetFloat("SENSITIVITY" + (int)SteeringMethod.STEERING_WHEEL), 3);
 		Assert.True(Play.shows("RESTART RACE"));
 		Play.run("press menu");
 		Assert.True(!Play.shows("RESTART RACE") && Time.timeScale == 1);

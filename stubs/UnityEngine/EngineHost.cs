@@ -52,7 +52,7 @@ namespace UnityEngine
 		public static List<DrawnControl> drawn { get { return GUI.drawn; } }
 		public static List<string> openedUrls { get { return Application.urls; } }
 		public static bool quitRequested { get { return Application.quit; } }
-		// Added: exceptions thrown by scripts' messages and coroutines (also written to Console.Error).
+		// Exceptions thrown by scripts' messages and coroutines (also written to Console.Error).
 		public static List<string> errors { get { return World.errors; } }
 	}
 }

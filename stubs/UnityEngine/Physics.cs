@@ -210,7 +210,7 @@ namespace UnityEngine
 				}
 			foreach (Rigidbody r in rest) r.settle();
 			foreach (var k in triggerPairs)
-				if (!trig.Contains(k)) { var p = k; msgs.Add(() => { if (alive(p.Item1) && alive(p.Item2)) { send(p.Item1, "OnTriggerExit", p.Item2); send(p.Item2, "OnTriggerExit", p.Item1); } }); }
+				if (!trig.Contains(k)) msgs.Add(() => { if (alive(k.Item1) && alive(k.Item2)) { send(k.Item1, "OnTriggerExit", k.Item2); send(k.Item2, "OnTriggerExit", k.Item1); } });
 			triggerPairs = trig; contactPairs = cont;
 			foreach (Action m in msgs) m();
 		}
