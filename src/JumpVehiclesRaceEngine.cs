@@ -61,7 +61,7 @@ public class JumpVehiclesRaceEngine : EigRaceEngine
 		}
 
         // Uses i after the loop, which equals number, so the jumper lands just beyond the row.
-        movedJumper.transform.position = obstacleSpawnPoint.transform.position + ((float)(i) * carSpacing);
+        movedJumper.transform.position = obstacleSpawnPoint.transform.position + (i * carSpacing);
 		// The spawn markers are hidden after spawning, but their transforms are still read on
 		// later calls.
 		obstacleSpawnPoint.active = false;
