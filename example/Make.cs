@@ -23,11 +23,19 @@ public static class Make
 	}
 
 	/// <summary>A blank placeholder texture.</summary>
-	public static Texture2D tex(string name)
+	public static Texture2D tex(string name, int width = 64, int height = 64)
 	{
-		Texture2D t = new Texture2D(64, 64);
+		Texture2D t = new Texture2D(width, height);
 		t.name = name;
 		return t;
+	}
+
+	/// <summary>A blank placeholder material.</summary>
+	public static Material material(string name)
+	{
+		Material m = new Material();
+		m.name = name;
+		return m;
 	}
 
 	/// <summary>A blank placeholder sound.</summary>

@@ -13,7 +13,6 @@ public static class Prefabs
 
 	public static GameObject gameManager;
 	public static GameObject[] aiCars;
-	public static GameObject crosshair;
 
 	/// <summary>Builds the prefabs once per EngineHost.reset (the reset kills them, so a later call
 	/// rebuilds); serverUrl is the data server's address.</summary>
@@ -44,10 +43,10 @@ public static class Prefabs
 		s.prizePrefab = prize();
 		s.lockedLocationPrefab = EngineHost.makePrefab("Locked");
 		model(s.lockedLocationPrefab, "lock");
-		crosshair = EngineHost.makePrefab("Crosshair");
+		GameObject crosshair = EngineHost.makePrefab("Crosshair");
 		crosshair.AddComponent<ControllerCrosshair>().crosshairTexture = Make.tex("CROSSHAIR");
 		s.gameControllerCrosshairPrefab = crosshair;
-		s.defaultWheelMaterial = material("default wheel");
+		s.defaultWheelMaterial = Make.material("default wheel");
 		s.menuMusic = Make.clip("menu music");
 		s.start3SFX = Make.clip("3");
 		s.start2SFX = Make.clip("2");
@@ -86,17 +85,10 @@ public static class Prefabs
 		}
 	}
 
-	static Material material(string name)
-	{
-		Material m = new Material();
-		m.name = name;
-		return m;
-	}
-
 	static MeshRenderer model(GameObject g, string materialName)
 	{
 		MeshRenderer r = g.AddComponent<MeshRenderer>();
-		r.material = material(materialName);
+		r.material = Make.material(materialName);
 		return r;
 	}
 
@@ -164,7 +156,7 @@ public static class Prefabs
 	{
 		WheelItem w = item<WheelItem>(id, name, price);
 		w.angleModifier = angle;
-		w.materialsArray = new Material[] { material(name) };
+		w.materialsArray = new Material[] { Make.material(name) };
 		return w.gameObject;
 	}
 
@@ -253,9 +245,9 @@ public static class Prefabs
 		GameObject cup = Make.obj("prize_cup", g.transform, Vector3.zero);
 		model(cup, "cup").enabled = false;
 		EigMapPrizeCup p = cup.AddComponent<EigMapPrizeCup>();
-		p.goldPrizeMaterial = material("gold");
-		p.silverPrizeMaterial = material("silver");
-		p.bronzePrizeMaterial = material("bronze");
+		p.goldPrizeMaterial = Make.material("gold");
+		p.silverPrizeMaterial = Make.material("silver");
+		p.bronzePrizeMaterial = Make.material("bronze");
 		return g;
 	}
 }

@@ -83,18 +83,18 @@ public static class Tracks
 		EigMapMenu menu = cam.AddComponent<EigMapMenu>();
 		menu.buttonSkinMs = Make.skin(cam, "map buttons");
 		menu.multiSkin = Make.skin(cam, "map dialogs");
-		menu.titleTXT = tex("CHOOSE YOUR LEVEL", 512, 128);
+		menu.titleTXT = Make.tex("CHOOSE YOUR LEVEL", 512, 128);
 		menu.upButtonTexture = Make.tex("UP");
 		menu.downButtonTexture = Make.tex("DOWN");
 		menu.leftButtonTexture = Make.tex("LEFT");
 		menu.rightButtonTexture = Make.tex("RIGHT");
-		Material gold = material("gold"), silver = material("silver"), bronze = material("bronze");
+		Material gold = Make.material("gold"), silver = Make.material("silver"), bronze = Make.material("bronze");
 		for (int i = 0; i < locations.Length; i++)
 		{
 			Location l = locations[i];
 			GameObject g = Make.box("Location " + l.title, null, new Vector3(10 + 14 * (i % 5), 0, -1 - 8 * (i / 5)), new Vector3(6, 2, 6), false);
 			g.tag = "MapObject";
-			g.AddComponent<MeshRenderer>().material = material(l.title);
+			g.AddComponent<MeshRenderer>().material = Make.material(l.title);
 			EigMapLocation m = g.AddComponent<EigMapLocation>();
 			m.levelId = l.levelId;
 			m.levelTitle = l.title;
@@ -140,7 +140,8 @@ public static class Tracks
 		GameObject e = Make.obj("__RaceEngine", r, Vector3.zero);
 		t.engine = (EigRaceEngine)e.AddComponent(engineType);
 		t.gui = (EIGRaceGUI)e.AddComponent(guiType);
-		SteeringWheel sw = (SteeringWheel)e.AddComponent(find(trackId)?.dragWheel == true ? typeof(SteeringWheelDrag) : typeof(SteeringWheel));
+		Location loc = find(trackId);
+		SteeringWheel sw = (SteeringWheel)e.AddComponent(loc?.dragWheel == true ? typeof(SteeringWheelDrag) : typeof(SteeringWheel));
 		sw.steeringWheelTexture = Make.tex("STEERING WHEEL");
 		sw.pedalFrontTxt = Make.tex("GAS");
 		sw.pedalBackTxt = Make.tex("BRAKE");
@@ -151,14 +152,13 @@ public static class Tracks
 		t.engine.steeringWheel = sw;
 		t.engine.trackId = trackId;
 		t.engine.playersCarSpawnPoint = t.spawn.gameObject;
-		Location loc = find(trackId);
 		if (loc != null)
 		{
 			t.gui.raceTitle = loc.title;
 			t.gui.singleRaceLocation = loc.singleRace;
 		}
 
-		Material on = material("checkpoint active"), off = material("checkpoint inactive");
+		Material on = Make.material("checkpoint active"), off = Make.material("checkpoint inactive");
 		t.engine.checkpointsArray = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
@@ -262,22 +262,8 @@ public static class Tracks
 		if (parked != null) return parked;
 		parked = EngineHost.makePrefab("ParkedCar");
 		parked.tag = "Opponent";
-		parked.AddComponent<MeshRenderer>().material = material("parked car");
+		parked.AddComponent<MeshRenderer>().material = Make.material("parked car");
 		Make.box("Body", parked.transform, new Vector3(0, 0.75f, 0), new Vector3(2, 1.5f, 4), false);
 		return parked;
-	}
-
-	static Material material(string name)
-	{
-		Material m = new Material();
-		m.name = name;
-		return m;
-	}
-
-	static Texture2D tex(string name, int w, int h)
-	{
-		Texture2D t = new Texture2D(w, h);
-		t.name = name;
-		return t;
 	}
 }
